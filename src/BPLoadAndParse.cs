@@ -65,7 +65,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 						if (loads > 3)
 						{
-							System.Windows.MessageBox.Show(comEx1.Message, "Error", System.Windows.MessageBoxButton.OK);
+							BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(comEx1.Message);
 							throw new System.Runtime.InteropServices.COMException(comEx1.Message);
 						}
 					}

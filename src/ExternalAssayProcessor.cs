@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.IO;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Reflection;
 using System.Globalization;
 using BelneLia.TorroRex.Infrastructure;
@@ -54,6 +54,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             set { _logFile = value; }
         }
         public string DownloadPath { get; set; }
+
+        /// <summary>
+        /// The local folder of the download log, the download history and the bulk temporary file.
+        /// </summary>
+        public static string DownloadAssaysFolder
+        {
+            get
+            {
+                string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                localAppData += @"\BelneLia\Aspen Assay Management\Download Assays";
+                return localAppData;
+            }
+        }
+
+        /// <summary>
+        /// The bulk temporary file that ProceedProcessXMLs removes after a bulk download.
+        /// </summary>
+        public static string BulkDownloadTemporaryFile
+        {
+            get { return DownloadAssaysFolder + @"\BulkDownloadtemporaryFile.xml"; }
+        }
         public List<Guid> ParsedAssayIDs { get; set; }
 
         /// <summary>
@@ -453,8 +474,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         public void ProceedProcessXMLs(bool bWriteLog)
         {
             _parsedoc.AddedAssayIDs.Clear();
-            string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            localAppData += @"\BelneLia\Aspen Assay Management\Download Assays";
+            string localAppData = DownloadAssaysFolder;
             var logFile = new VALVARIADownloadLog();
             if(bWriteLog)
                 openLogFileForReadingAssay(logFile, localAppData);
@@ -488,7 +508,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // The bulk temporary file is deleted only in bulk mode and only when a case is set.
             if (_parsedoc != null && ProcessBulkDownload && _parsedoc.CurrentCase != null)
             {
-                string localLogFile = localAppData + @"\BulkDownloadtemporaryFile.xml";
+                string localLogFile = BulkDownloadTemporaryFile;
                 if (File.Exists(localLogFile))
                 {
                     File.Delete(localLogFile);

@@ -33,7 +33,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
     catch (COMException)
     {
       // When opening throws COMException, it keeps retrying with a Thread.Yield between attempts.
-      // After the fifth consecutive failure the user sees a message box and a new COMException
+      // After the fifth consecutive failure the message goes to the message service and a new COMException
       // carrying the same message is thrown.
       int funcCounter = 0;
       bool errorFound = true;
@@ -55,7 +55,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
           funcCounter++;
           if (funcCounter > 3)
           {
-            MessageBox.Show(exp.Message, "Error", MessageBoxButton.OK);
+            BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(exp.Message);
             throw new COMException(exp.Message);
           }
         }

@@ -1281,7 +1281,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             errCount++;
                             if (errCount > 3)
                             {
-                                System.Windows.MessageBox.Show(comExc.Message, "Error", System.Windows.MessageBoxButton.OK);
+                                BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(comExc.Message);
                                 // The exception thrown carries only the message text. The caught
                                 // exception's stack and HRESULT are not passed on.
                                 throw new System.Runtime.InteropServices.COMException(comExc.Message);

@@ -59,7 +59,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // not counted, so the file is opened at most six times in all.
                         if (j > 3)
                         {
-                            MessageBox.Show(ex_sub.Message, "Error", MessageBoxButton.OK);
+                            BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(ex_sub.Message);
                             throw new COMException(ex_sub.Message);
                         }
                     }

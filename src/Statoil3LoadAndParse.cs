@@ -61,7 +61,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         readxlsCompleteCount++;
                         if (readxlsCompleteCount > 3)
                         {
-                            MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK);
+                            BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(ex.Message);
                             throw new COMException(ex.Message);
                         }
                     }

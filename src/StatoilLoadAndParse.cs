@@ -68,7 +68,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // exception and stack are not kept.
                         if (retryn > 3)
                         {
-                            System.Windows.MessageBox.Show(e2.Message, "Error");
+                            BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(e2.Message);
                             throw new System.Runtime.InteropServices.COMException(e2.Message);
                         }
                     }

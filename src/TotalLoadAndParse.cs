@@ -74,7 +74,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         ExCounter++;
                         if (ExCounter > 3)
                         {
-                            MessageBox.Show(Ex.Message, "Error", MessageBoxButton.OK);
+                            BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(Ex.Message);
                             throw new COMException(Ex.Message);
                         }
                     }

@@ -8,7 +8,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
     using BelneLia.TorroRex.UI.Infrastructure;
     using BelneLia.TorroRex.Utility;
     using Microsoft.Practices.Composite.Events;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Events;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Infrastructure;
