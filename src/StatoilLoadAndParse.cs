@@ -455,7 +455,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     TempCutPropertyNode.AppendChild(CutPseudoPureNode);
                     TempCutPropertyNode.AppendChild(CutPseudoPureEndNode);
 
-                    root.AppendChild(TempCutPropertyNode);
+                    Crude.AppendChild(TempCutPropertyNode);
 
                     //start to parse the cut
                     int nCol = 0;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using BelneLia.TorroRex.GridControls.Bindings;
 using BelneLia.TorroRex.GridControls;
 using BelneLia.TorroRex.Utility;
-using BelneLia.TorroRex.Utility.Models;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Localization;
 

@@ -9,9 +9,7 @@ using System.Windows.Documents;
 using BelneLia.TorroRex.GridControls;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
-using BelneLia.TorroRex.ExternalAssaySupport.ModuleSupport;
 using BelneLia.TorroRex.GridControls.Bindings;
-using BelneLia.TorroRex.ExternalAssaySupport.Model;
 using System.Windows.Media.Animation;
 
 namespace BelneLia.TorroRex.ExternalAssaySupport

@@ -33,7 +33,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             return this;
         }
 
-        /// <summary>Writes the workbook to path: .xls as BIFF8, anything else as .xlsx. Returns path.</summary>
+        /// <summary>
+        /// Writes the workbook to path: .xls as BIFF8, anything else as .xlsx. Returns path with
+        /// backslashes, as the host hands paths to the module (the processor names its temp file
+        /// after the part behind the last backslash; MONO_IOMAP maps them here).
+        /// </summary>
         public string Save(string path)
         {
             IWorkbook workbook = Path.GetExtension(path).ToLowerInvariant() == ".xls" ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
@@ -58,7 +62,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             }
             using (FileStream stream = File.Create(path))
                 workbook.Write(stream);
-            return path;
+            return path.Replace('/', '\\');
         }
     }
 }

@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using System.Linq;
+using BelneLia.TorroRex.UI.Infrastructure;
+using Xunit;
+namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
+{
+    public class ZzDebugCrudes
+    {
+        [Fact]
+        public void Dump()
+        {
+            using (TestHost host = new TestHost())
+            {
+                var m = typeof(CrudesTemplateTests).GetMethod("ChevronWorkbook", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                string path = (string)m.Invoke(null, new object[] { host.Folder, 36 });
+                try { var d = host.Processor.ProcessSingleAssay(path, VALVARIAAssayTemplate.Chevron); File.WriteAllText("/tmp/crudes-dbg/chevron.xml", d.OuterXml); }
+                catch (Exception e) { File.WriteAllText("/tmp/crudes-dbg/chevron.err", e.ToString()); }
+                File.WriteAllText("/tmp/crudes-dbg/chevron.log", host.Log);
+            }
+        }
+    }
+}
