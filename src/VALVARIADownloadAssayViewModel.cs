@@ -296,7 +296,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
 
             ExternalAssayProcessor processor = new ExternalAssayProcessor(this.UnityContainer, _eventAggregator, downloadFolder, "AssayConvert");
-            
+            processor.ProcessBulkDownload = bulk;
             List<VALVARIAExternalAssay_Assay> downloadedAssays = new List<VALVARIAExternalAssay_Assay>();
             foreach (var assay in assays)
             {
@@ -346,7 +346,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Only a converted file adds an entry; the log of the import names its assay.
                 if (processor.ReadAssayDataLst.Count > readCount)
                 {
-                    
+                    processor.ReadAssayDataLst.Last().DownloadAssay = assay;
                 }
             }
             processor.ProceedProcessXMLs(true);

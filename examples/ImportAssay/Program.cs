@@ -28,7 +28,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Examples
                 Console.WriteLine("Templates: " + string.Join(", ", Enum.GetNames(typeof(VALVARIAAssayTemplate))));
                 return 2;
             }
-            string file = Path.GetFullPath(args[1]);
+            // The host hands the module Windows paths: the processor names its temp file after the
+            // part behind the last backslash, and MONO_IOMAP maps backslashes back here.
+            string file = Path.GetFullPath(args[1]).Replace('/', '\\');
 
             string tempPath = Path.Combine(Path.GetTempPath(), "VALVARIA");
             IUnityContainer container = new UnityContainer();

@@ -29,9 +29,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Save(Path.Combine(host.Folder, "exxon.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Exxon);
-                System.IO.File.WriteAllText("/tmp/x89/exxon_log.txt", host.Log + "\n" + string.Join("\n", host.Processor.ReadAssayDataLst.Select(d => d.ConvertedXmlDoc.OuterXml)));
                 host.Processor.ProceedProcessXMLs(false);
-                System.IO.File.AppendAllText("/tmp/x89/exxon_log.txt", host.Log + "\n" + string.Join("\n", host.Case.Assays.Select(a => a.Name)));
 
                 IValvariaAssay assay = host.Case.Assays.Single();
                 Assert.Equal("ExxonMobil", assay.Description.SourceReference);

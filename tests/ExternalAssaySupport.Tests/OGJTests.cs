@@ -45,9 +45,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             using (TestHost host = new TestHost())
             {
                 host.Processor.ProcessAssayFiles(Workbook(host.Folder), VALVARIAAssayTemplate.OGJ);
-                System.IO.File.WriteAllText("/tmp/x89/ogj_log.txt", host.Log + "\n" + string.Join("\n", host.Processor.ReadAssayDataLst.Select(d => d.ConvertedXmlDoc.OuterXml)));
                 host.Processor.ProceedProcessXMLs(false);
-                System.IO.File.AppendAllText("/tmp/x89/ogj_log.txt", host.Log + "\n" + string.Join("\n", host.Case.Assays.Select(a => a.Name)));
 
                 IValvariaAssay alpha = host.Case.Assays.Single(a => a.Name == "Alpha-2010");
                 Assert.Equal("PennEnergy research", alpha.Description.SourceReference);

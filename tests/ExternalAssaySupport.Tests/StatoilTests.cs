@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.UI.Infrastructure;
@@ -29,9 +28,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(1, 1, "Boiling Point (°C)").Set(1, 2, "Wgt %")
                     .Set(2, 1, 100).Set(2, 2, 10)
                     .Set(3, 1, 350).Set(3, 2, 50)
-                    .Save(host.Folder + @"\statoil.xlsx");
+                    .Save(host.FilePath("statoil.xlsx"));
 
-                DebugRun(host, path, VALVARIAAssayTemplate.Statoil);
+                host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
+                host.Processor.ProceedProcessXMLs(false);
+
                 IValvariaAssay assay = host.Case.Assays.Single();
                 Assert.Equal("Statoil", assay.Description.SourceReference);
                 Assert.Equal(850, host.Value(assay, "Whole Crude", "StdLiquidDensity", "kg/m3").Value, 6);
@@ -73,9 +74,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(22, 1, "TEST")
                     .Set(23, 1, "Sulphur").Set(23, 2, "mass%").Set(23, 4, "ASTM D4294")
                     .Set(24, 1, "End of report")
-                    .Save(host.Folder + @"\statoil2.xls");
+                    .Save(host.FilePath("statoil2.xls"));
 
-                DebugRun(host, path, VALVARIAAssayTemplate.Statoil);
+                host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
+                host.Processor.ProceedProcessXMLs(false);
+
                 IValvariaAssay assay = host.Case.Assays.Single();
                 Assert.Equal("Statoil", assay.Description.SourceReference);
                 Assert.Equal(850, host.Value(assay, "Whole Crude", "StdLiquidDensity", "kg/m3"));
@@ -109,9 +112,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(17, 5, 65)
                     .Set(19, 1, "Propane").Set(19, 4, 0.5).Set(19, 5, 0.6)
                     .Set(21, 1, "C10+")
-                    .Save(host.Folder + @"\equinor.xlsx");
+                    .Save(host.FilePath("equinor.xlsx"));
 
-                DebugRun(host, path, VALVARIAAssayTemplate.Statoil3);
+                host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil3);
+                host.Processor.ProceedProcessXMLs(false);
+
                 IValvariaAssay assay = host.Case.Assays.Single();
                 Assert.Equal("Equinor", assay.Description.SourceReference);
                 Assert.Equal(1.5, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
@@ -127,7 +132,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             {
                 string path = new WorkbookBuilder().Sheet("Assay")
                     .Set(1, 1, "Crude assay").Set(2, 1, "Sulphur").Set(2, 2, 1.2)
-                    .Save(host.Folder + @"\other.xls");
+                    .Save(host.FilePath("other.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
                 host.Processor.ProceedProcessXMLs(false);
@@ -136,16 +141,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Empty(host.Case.Assays);
                 Assert.Contains("(Statoil): Error", host.Log);
             }
-        }
-
-        private static void DebugRun(TestHost host, string path, VALVARIAAssayTemplate t)
-        {
-            try { var d = host.Processor.ProcessSingleAssay(path, t); System.Console.Error.WriteLine("XML: " + d.OuterXml); }
-            catch (System.Exception e) { System.Console.Error.WriteLine("CONVERT: " + e); }
-            host.Processor.ProcessAssayFiles(path, t);
-            var pm = host.Processor.ReadAssayDataLst;
-            foreach (var a in pm) { try { var p = new ParseToAssayManager(host.Container, host.EventAggregator); p.ConvertXMLToAssay(a, false, host.Processor.LogFile, false); } catch (System.Exception e) { System.Console.Error.WriteLine("IMPORT: " + e); } }
-            System.Console.Error.WriteLine("LOG: " + host.Log);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(6, 8, "Yield on Crude")
                     .Set(7, 8, "C5 to 150°C").Set(7, 9, 20).Set(7, 10, 24)
                     .Set(8, 8, "150 to 350°C").Set(8, 9, 50).Set(8, 10, 55)
-                    .Set(10, 1, "TBP cut point (°C)").Set(10, 3, "Total crude").Set(10, 4, "C5-150").Set(10, 5, "150-350")
+                    .Set(10, 1, "TBP cut point (°C)").Set(10, 3, "Total crude").Set(10, 4, "C5-150").Set(10, 5, "150+")
                     .Set(11, 1, "Yield on crude (% wt)").Set(11, 3, 100).Set(11, 4, 20).Set(11, 5, 30)
                     .Set(12, 1, "Density at 15°C (kg/litre)").Set(12, 3, 0.858).Set(12, 4, 0.72).Set(12, 5, 0.83)
                     .Set(13, 1, "Total Sulphur (% wt)").Set(13, 3, 1.8).Set(13, 4, 0.02).Set(13, 5, 0.9)
@@ -77,6 +77,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Equal(1.8, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
                 Assert.Equal(30, host.Value(assay, "Cut2", "CutYieldByWt", "wt %"));
                 Assert.Equal(0.9, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
+                IValvariaCutDescription cut2 = assay.namedRawDataCuts["Input"].Cuts.Cuts.Single(c => c.Name == "Cut2");
+                Assert.Equal(150, cut2.LowerTemperature.GetValueInUnits(null), 6);
+                Assert.Equal(VALVARIAPreDefineValue.FBP, cut2.UpperTemperature.GetValueInUnits(null), 6);
                 Assert.Equal(0.3, Composition(assay, "ISOBUTANE"), 6);
                 Assert.Equal(350, MassDistillation(host, assay, "Dist1", 50), 6);
             }

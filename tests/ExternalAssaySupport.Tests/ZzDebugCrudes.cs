@@ -14,7 +14,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             {
                 var m = typeof(CrudesTemplateTests).GetMethod("ChevronWorkbook", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
                 string path = (string)m.Invoke(null, new object[] { host.Folder, 36 });
-                try { var d = host.Processor.ProcessSingleAssay(path, VALVARIAAssayTemplate.Chevron); File.WriteAllText("/tmp/crudes-dbg/chevron.xml", d.OuterXml); }
+                try {
+                    var d = host.Processor.ProcessSingleAssay(path, VALVARIAAssayTemplate.Chevron);
+                    var p = new ParseToAssayManager(host.Container, host.EventAggregator);
+                    p.ConvertXMLToAssay(new VALVARIAReadingAssayData { ConvertedXmlDoc = d, AssaySource = "Chevron", DownloadxlsFileName = path }, false, host.Processor.LogFile, false);
+                }
                 catch (Exception e) { File.WriteAllText("/tmp/crudes-dbg/chevron.err", e.ToString()); }
                 File.WriteAllText("/tmp/crudes-dbg/chevron.log", host.Log);
             }
