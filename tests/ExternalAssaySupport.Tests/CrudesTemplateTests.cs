@@ -31,7 +31,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
         /// Sheet 1: name, date, labels in column 1, whole crude in column 2, nine cuts in columns 3
         /// to 11 (sulfur 0.1 to 0.9). Sheet 2: nine distillation cuts in columns 3 to 11.
         /// </summary>
-        private static string ChevronWorkbook(string folder, int sulfurRow)
+        internal static string ChevronWorkbook(string folder, int sulfurRow)
         {
             double[] bounds = { 65, 100, 150, 200, 250, 350, 450, 550 };
             WorkbookBuilder b = new WorkbookBuilder().Sheet("Page 1").Set(2, 1, "Sample Crude 2A").Set(74, 10, 43831, "dd-mmm-yy");
