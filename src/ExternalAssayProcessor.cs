@@ -127,7 +127,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         /// <summary>
         /// Converts one file and appends it to ReadAssayDataLst only on success. On failure the
-        /// error is logged, nothing is appended, and the exception does not propagate.
+        /// error and its message are logged, nothing is appended, and the exception does not propagate.
         /// </summary>
         public void ProcessAssayFiles(string assayInFile, VALVARIAAssayTemplate assayFormat)
         {
@@ -197,12 +197,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 ReadAssayDataLst.Add(assayData);
                 _logFile.AddConvertInfo(assayData.AssaySource, assayData.DownloadxlsFileName, "Completed", string.Empty);
             }
-            catch(System.Exception)
+            catch(System.Exception ex)
             {
                 _logFile.PopTab();
                 string error = string.Format(VALVARIABasicScreensResource.ConvertErrorMsg, Environment.NewLine,
                                            assayData.AssaySource, Environment.NewLine);
-                _logFile.AddConvertInfo(assayData.AssaySource, assayData.DownloadxlsFileName, "Error" , error);               
+                _logFile.AddConvertInfo(assayData.AssaySource, assayData.DownloadxlsFileName, "Error" , error + ex.Message);               
             }
         }
 

@@ -96,6 +96,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Empty(host.Processor.ReadAssayDataLst);
                 Assert.Empty(host.Case.Assays);
                 Assert.Contains("(Chevron): Error", host.Log);
+                Assert.Contains("expected \"Sulfur, wt%\" at row 36, column 1", host.Log);
                 Assert.DoesNotContain("parsed all data", host.Log);
             }
         }
