@@ -52,45 +52,24 @@ namespace Microsoft.Practices.Composite.Events
     {
     }
 
-    /// <summary>An event that delivers each published payload to every subscriber whose filter takes it.</summary>
+    /// <summary>An event that delivers each published payload to every subscriber.</summary>
     public class CompositePresentationEvent<TPayload> : EventBase
     {
-        private readonly List<KeyValuePair<Action<TPayload>, Predicate<TPayload>>> _subscribers =
-            new List<KeyValuePair<Action<TPayload>, Predicate<TPayload>>>();
+        private readonly List<Action<TPayload>> _subscribers = new List<Action<TPayload>>();
 
         public virtual void Subscribe(Action<TPayload> action)
         {
-            Subscribe(action, null);
-        }
-
-        public virtual void Subscribe(Action<TPayload> action, Predicate<TPayload> filter)
-        {
             lock (_subscribers)
-                _subscribers.Add(new KeyValuePair<Action<TPayload>, Predicate<TPayload>>(action, filter));
-        }
-
-        public virtual void Unsubscribe(Action<TPayload> action)
-        {
-            lock (_subscribers)
-                _subscribers.RemoveAll(s => s.Key == action);
-        }
-
-        public virtual bool Contains(Action<TPayload> action)
-        {
-            lock (_subscribers)
-                return _subscribers.Exists(s => s.Key == action);
+                _subscribers.Add(action);
         }
 
         public virtual void Publish(TPayload payload)
         {
-            List<KeyValuePair<Action<TPayload>, Predicate<TPayload>>> subscribers;
+            List<Action<TPayload>> subscribers;
             lock (_subscribers)
-                subscribers = new List<KeyValuePair<Action<TPayload>, Predicate<TPayload>>>(_subscribers);
-            foreach (var s in subscribers)
-            {
-                if (s.Value == null || s.Value(payload))
-                    s.Key(payload);
-            }
+                subscribers = new List<Action<TPayload>>(_subscribers);
+            foreach (Action<TPayload> subscriber in subscribers)
+                subscriber(payload);
         }
     }
 }
