@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.UI.Infrastructure;
@@ -45,7 +46,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(4, 1, "Gas Chromatography").Set(4, 3, "Cut").Set(4, 4, "Crude")
                     .Set(5, 3, "% m/m").Set(5, 4, "% m/m")
                     .Set(6, 1, "Propano").Set(6, 3, 1.5).Set(6, 4, 0.2)
-                .Save(host.FilePath("Jalralor.xls"));
+                .Save(Path.Combine(host.Folder, "Jalralor.xls"));
         }
 
         /// <summary>The value at the named cut of the first instance that matches, in base units.</summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.UI.Infrastructure;
@@ -28,7 +29,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(1, 1, "Boiling Point (°C)").Set(1, 2, "Wgt %")
                     .Set(2, 1, 100).Set(2, 2, 10)
                     .Set(3, 1, 350).Set(3, 2, 50)
-                    .Save(host.FilePath("statoil.xlsx"));
+                    .Save(Path.Combine(host.Folder, "statoil.xlsx"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
                 host.Processor.ProceedProcessXMLs(false);
@@ -74,7 +75,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(22, 1, "TEST")
                     .Set(23, 1, "Sulphur").Set(23, 2, "mass%").Set(23, 4, "ASTM D4294")
                     .Set(24, 1, "End of report")
-                    .Save(host.FilePath("statoil2.xls"));
+                    .Save(Path.Combine(host.Folder, "statoil2.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
                 host.Processor.ProceedProcessXMLs(false);
@@ -112,7 +113,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(17, 5, 65)
                     .Set(19, 1, "Propane").Set(19, 4, 0.5).Set(19, 5, 0.6)
                     .Set(21, 1, "C10+")
-                    .Save(host.FilePath("equinor.xlsx"));
+                    .Save(Path.Combine(host.Folder, "equinor.xlsx"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil3);
                 host.Processor.ProceedProcessXMLs(false);
@@ -132,7 +133,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             {
                 string path = new WorkbookBuilder().Sheet("Assay")
                     .Set(1, 1, "Crude assay").Set(2, 1, "Sulphur").Set(2, 2, 1.2)
-                    .Save(host.FilePath("other.xls"));
+                    .Save(Path.Combine(host.Folder, "other.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
                 host.Processor.ProceedProcessXMLs(false);

@@ -61,15 +61,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
 
         public ExternalAssayProcessor Processor { get; private set; }
 
-        /// <summary>
-        /// A file in Folder, written the host's way with a backslash before the name: the processor
-        /// names its temp file after the text behind the last backslash (MONO_IOMAP maps the path).
-        /// </summary>
-        public string FilePath(string fileName)
-        {
-            return Folder + @"\" + fileName;
-        }
-
         /// <summary>The processor's log text; empty before anything is written.</summary>
         public string Log
         {
