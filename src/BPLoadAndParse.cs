@@ -289,9 +289,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					{
 
 						// These positions are taken on the combined name-plus-unit text before any
-						// trimming. The name is then cut at the first "%" or "PPM".
+						// trimming. The name is then cut at the first "%" or "PPM", in any case.
 						int b3 = leftCopy.IndexOf(@"%");
-						int BP = leftCopy.IndexOf(@"PPM");
+						int BP = leftCopy.ToUpperInvariant().IndexOf(@"PPM");
 						int a3 = leftCopy.IndexOf(@" ");
 
 						if (b3 >= 0)

@@ -1281,9 +1281,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             xn1 = CreateOrFindPropNodes("FBP", unit, temp, tempunit);
             putSubNode(string2, CutNum, xn1);
             double num;
-            // A ">" or "+" range leaves string2 as "FBP", which is not numeric, so such a cut
-            // returns false and is removed.
-            bool isDbl = double.TryParse(string2, out num);
+            // A ">" or "+" range leaves string2 as "FBP", an open-ended residue cut that is kept;
+            // any other end point must be numeric.
+            bool isDbl = string2 == "FBP" || double.TryParse(string2, out num);
             if (!isDbl)
             {
                 TopTemp = 0;

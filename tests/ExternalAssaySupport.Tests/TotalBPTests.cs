@@ -32,6 +32,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(12, 1, "°C").Set(12, 2, "%wt").Set(12, 3, "%wt")
                     .Set(13, 1, "IBP-150").Set(13, 2, 20).Set(13, 3, 0.02)
                     .Set(14, 1, "150-350").Set(14, 2, 30).Set(14, 3, 0.9)
+                    .Set(15, 1, ">550").Set(15, 2, 40).Set(15, 3, 2.9)
                     .Save(Path.Combine(host.Folder, "total.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Total);
@@ -44,6 +45,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Equal(12.5, host.Value(assay, "Whole Crude", "KinematicViscosity", "cSt"));
                 Assert.Equal(20, host.Value(assay, "Cut1", "CutYieldByWt", "wt %"));
                 Assert.Equal(0.9, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
+                // The open-ended residue cut keeps its lower temperature and its values.
+                IValvariaCutDescription residue = assay.namedRawDataCuts["Input"].Cuts.Cuts.Single(c => c.Name == "Cut3");
+                Assert.Equal(550, residue.LowerTemperature.GetValueInUnits(null), 6);
+                Assert.Equal(VALVARIAPreDefineValue.FBP, residue.UpperTemperature.GetValueInUnits(null), 6);
+                Assert.Equal(2.9, host.Value(assay, "Cut3", "SulfurByWt", "wt %"));
                 Assert.Equal(0.3, Composition(assay, "ISOBUTANE"), 6);
                 Assert.Equal(350, MassDistillation(host, assay, "Dist1", 50), 6);
             }
@@ -58,6 +64,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(1, 1, "SOURCE OF SAMPLE").Set(1, 4, "CRUDE DATA").Set(1, 8, "ASSAY SUMMARY")
                     .Set(2, 1, "Crude name").Set(2, 2, "Forties").Set(2, 4, "Ethane").Set(2, 5, "% wt").Set(2, 6, 0.1)
                     .Set(3, 1, "Origin").Set(3, 2, "UK").Set(3, 4, "Isobutane").Set(3, 5, "% wt").Set(3, 6, 0.3)
+                    .Set(4, 4, "H2S").Set(4, 5, "ppm").Set(4, 6, 14)
                     .Set(5, 8, "Gravity").Set(5, 9, 37.5)
                     .Set(6, 8, "Yield on Crude")
                     .Set(7, 8, "C5 to 150°C").Set(7, 9, 20).Set(7, 10, 24)
@@ -81,6 +88,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Equal(150, cut2.LowerTemperature.GetValueInUnits(null), 6);
                 Assert.Equal(VALVARIAPreDefineValue.FBP, cut2.UpperTemperature.GetValueInUnits(null), 6);
                 Assert.Equal(0.3, Composition(assay, "ISOBUTANE"), 6);
+                // Given in ppm, read as wt %.
+                Assert.Equal(0.0014, Composition(assay, "HYDROGEN-SULFIDE"), 6);
                 Assert.Equal(350, MassDistillation(host, assay, "Dist1", 50), 6);
             }
         }
