@@ -188,10 +188,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
+            assayData.DownloadxlsFileName = assayInFile;
             try
             {
                 XmlDocument xmlDoc = ProcessSingleAssay(assayInFile, assayFormat);
-                assayData.DownloadxlsFileName = assayInFile;
                 assayData.ConvertedXmlDoc = xmlDoc;
 
                 ReadAssayDataLst.Add(assayData);
@@ -495,7 +495,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     finally
                     {
                         if (bWriteLog)                        
-                            WriteLogfile(assay, _logFile);                        
+                            WriteLogfile(assay, logFile);                        
                     }
                 }
             }

@@ -61,8 +61,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
 
         /// <summary>
         /// A workbook in the Chevron layout (named DownloadTest.xls): sheet 1 holds the crude's name,
-        /// its assay date, the whole-crude values in column 2 and one cut in column 3 under the row
-        /// labels of column 1; sheet 2 the nine distillation cuts.
+        /// its assay date, the whole-crude values in column 2 and the nine cuts in columns 3 to 11
+        /// (values in the first) under the row labels of column 1; sheet 2 the nine distillation cuts.
         /// </summary>
         private string BuildChevronWorkbook()
         {
@@ -83,6 +83,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 builder.Set(26 + i, 1, labels[i]);
             builder.Set(35, 2, 0.85).Set(36, 2, 1.2)
                    .Set(26, 3, "Start").Set(27, 3, 150).Set(36, 3, 0.01);
+            for (int col = 4; col < 12; col++)
+                builder.Set(26, col, col * 50 - 50).Set(27, col, col * 50);
             builder.Sheet("Distillation");
             for (int row = 15; row < 24; row++)
                 builder.Set(row, 1, "TBP °C @ " + (row - 14) * 10 + "%");
@@ -102,6 +104,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             VALVARIADownloadAssayViewModel viewModel = CreateViewModel();
             List<double> progress = new List<double>();
             viewModel.DownloadProgressChanged += (sender, e) => progress.Add(e.Assay.DownLoadProgress);
+            string downloadLog = Path.Combine(ExternalAssayProcessor.DownloadAssaysFolder, "AssayDownload.log");
+            string logged = File.Exists(downloadLog) ? File.ReadAllText(downloadLog) : string.Empty;
 
             viewModel.DownloadAssays(viewModel.AssaySourceList.SelectMany(s => s.Assays).ToList(), false);
 
@@ -111,6 +115,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             Assert.Equal(1.2, _host.Value(assay, "Whole Crude", "SulfurByWt", "wt %").Value, 6);
             Assert.Equal(0d, progress.First());
             Assert.Equal(100d, progress.Last());
+            Assert.Contains("Chevron - Kern River: Completed", File.ReadAllText(downloadLog).Substring(logged.Length));
         }
 
         [Fact]

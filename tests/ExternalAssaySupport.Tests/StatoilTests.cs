@@ -140,7 +140,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
 
                 Assert.Empty(host.Processor.ReadAssayDataLst);
                 Assert.Empty(host.Case.Assays);
-                Assert.Contains("(Statoil): Error", host.Log);
+                Assert.Contains("Convert " + path + " (Statoil): Error", host.Log);
             }
         }
 
