@@ -91,13 +91,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void ViewModel_DownloadProgressChanged(object sender, VALVARIAAssayDownloadProgressEventArgs e)
         {
             string fileName = Path.GetFileName(e.FileName);
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                if (e.Assay.DownLoadProgress == 0d)
-                    _progressControl.AddDownLoadInfo(e.Assay, fileName);
-                else
-                    _progressControl.UpdateDownLoadInfo(e.Assay, fileName);
-            }));
+            // Decided on the progress as the event carries it: the download thread moves it on
+            // before the screen's thread runs. The add queues its row on the control's dispatcher,
+            // ahead of the updates queued here.
+            if (e.Assay.DownLoadProgress == 0d)
+                _progressControl.AddDownLoadInfo(e.Assay, fileName);
+            else
+                Dispatcher.BeginInvoke(new Action(() => _progressControl.UpdateDownLoadInfo(e.Assay, fileName)));
         }
     }
 }
