@@ -103,8 +103,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
 
         /// <summary>
-        /// This constructor leaves the container and parser null. GetBulkDownloadCase returns null
-        /// for such an instance, and the log goes under the options' TempPath in "Download Assays".
+        /// This constructor takes the container and event aggregator from the global object
+        /// accessor, and the log goes under the options' TempPath in "Download Assays".
         /// </summary>
         public ExternalAssayProcessor()
         {
@@ -116,8 +116,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             myExxonLoader = null;
             myNOISELoader = null;
             myNOISELoader2 = null;
-            this._container = null;
-            this._parsedoc = null;
+            this._container = VALVARIAGlobalObjectAccessor.Instance.UnityContainer;
+            this._eventAggregator = this._container.Resolve<IEventAggregator>();
+            this._parsedoc = new ParseToAssayManager(this._container, this._eventAggregator);
             _logFile = new VALVARIADownloadLog();
             var downloadfolder = Path.Combine(VALVARIAGlobalObjectAccessor.Instance.UnityContainer.Resolve<IValvariaOptions>().TempPath, "Download Assays");
             _logFile.OpenFile(Path.Combine(downloadfolder, "AssayDownload.log"));
@@ -207,9 +208,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
 
         /// <summary>
-        /// Numbers are parsed in the current culture and written back in the invariant one. Under
-        /// de-DE, "0,85" parses as 0.85 and is written "0.85". Under en-US the text already
-        /// matches, so nothing is rewritten.
+        /// Numbers are parsed in the current culture, without group separators, and written back
+        /// in the invariant one. Under de-DE, "0,85" parses as 0.85 and is written "0.85", while
+        /// "0.85" does not parse and is kept. Under en-US the text already matches, so nothing is
+        /// rewritten.
         /// </summary>
         public void MakeCultureIndependent(ref XmlDocument xmlDoc) {
             if (CultureInfo.CurrentCulture.Name == "en-US") {
@@ -223,7 +225,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             foreach(XmlNode node in nodeLst) {
                 try {
                     double val = 0;
-                    if (Double.TryParse(node.Value, out val)) {
+                    if (Double.TryParse(node.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
                         node.Value = Convert.ToString(val, usCulture);
                     }
                 }
@@ -239,7 +241,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 foreach (XmlElement assayNode in subNode.ChildNodes) {
                     try {
                         double val = 0;
-                        if (Double.TryParse(assayNode.InnerText, out val)) {
+                        if (Double.TryParse(assayNode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
                             assayNode.InnerText = Convert.ToString(val, usCulture);
                         }
                     }
@@ -404,10 +406,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
 
             // An empty document here means no parser accepted the file. The tab pushed at the
-            // start is popped before throwing so that log indentation stays balanced.
+            // start is popped by the caller's catch, as for any other failure here.
             if (rawXmlDoc.ChildNodes.Count == 0)
             {
-                _logFile.PopTab();
                 throw new Exception("Invalid file format");
             }
 
@@ -418,7 +419,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int k = assayInFile.LastIndexOf('.');
             // The temp file is named after the input's base name with ".xml". For
             // "C:\d\Crude.xlsx", j is 4 and k is 10, so Substring(5, 5) gives "Crude" and the file
-            // is the temp folder plus "Crude.xml".
+            // is the temp folder plus "Crude.xml". A name without an extension, even in a folder
+            // whose name holds a dot, is taken whole.
+            if (k <= j)
+                k = assayInFile.Length;
             string tempFileInEnglish = Path.GetTempPath() + assayInFile.Substring(j + 1, k - j - 1) + ".xml";
 
             // The letter replacement runs on the whole temp path, not just the base name, so a
@@ -429,12 +433,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // style sheet (the two with the "xslt" note and both Noise ones) write the raw
             // document unchanged.
             XmlWriter writer = XmlWriter.Create(tempFileInEnglish);
-            if (myXslTransform != null) {
-                myXslTransform.Transform(rawXmlDoc, null, writer);
-            } else {
-                rawXmlDoc.WriteTo(writer);
+            try {
+                if (myXslTransform != null) {
+                    myXslTransform.Transform(rawXmlDoc, null, writer);
+                } else {
+                    rawXmlDoc.WriteTo(writer);
+                }
+            } finally {
+                writer.Close();
             }
-            writer.Close();
 
             XmlDocument newDoc = new XmlDocument();
             newDoc.Load(tempFileInEnglish);

@@ -49,6 +49,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
         }
 
         [Fact]
+        public void ProcessorBuiltWithoutArguments_ImportsTheWorkbookIntoTheCurrentCase()
+        {
+            using (TestHost host = new TestHost())
+            {
+                ExternalAssayProcessor processor = new ExternalAssayProcessor();
+
+                processor.ProcessAssayFiles(CrudesTemplateTests.ChevronWorkbook(host.Folder, 36), VALVARIAAssayTemplate.Chevron);
+                processor.ProceedProcessXMLs(false);
+
+                IValvariaAssay assay = host.Case.Assays.Single();
+                Assert.Equal(new[] { assay.uuid }, processor.ParsedAssayIDs);
+                Assert.Equal(1.5, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
+            }
+        }
+
+        [Fact]
         public void GetAssayNameFromFile_GivesTheNamesOfAHostFileOnly()
         {
             using (TestHost host = new TestHost())

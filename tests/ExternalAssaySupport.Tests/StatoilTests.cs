@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BelneLia.TorroRex.Infrastructure;
@@ -43,6 +44,42 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 IValvariaPropertyInstance isobutane = gc.Properties.PropertyInstancesForProperty("MassComposition").Single(i => i.Parameter.StringValue == "ISOBUTANE");
                 Assert.Equal(0.3, gc[gc.Cuts[0], isobutane].ValueSI, 6);
                 AssertDistillation(assay, "Whole Distillation (Mass)", "Distillation Mass @ X Pct", 50, 350);
+            }
+        }
+
+        [Fact]
+        public void ProcessAssayFiles_EnglishTextValuesUnderGermanCulture_KeepTheirMagnitude()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (TestHost host = new TestHost())
+                {
+                    // Values typed as text, as an English sheet gives them, beside a number cell.
+                    string path = new WorkbookBuilder().Sheet("Summary")
+                        .Set(1, 1, "General Information").Set(1, 4, "Molecules (wt%)").Set(1, 7, "Whole Crude Properties")
+                        .Set(2, 1, "Crude Name").Set(2, 2, "Testcrude 2020")
+                        .Set(2, 7, "Density @ 15°C (g/cc)").Set(2, 8, "0.85")
+                        .Set(3, 7, "Total Sulphur (% wt)").Set(3, 8, 1.2)
+                        .Set(9, 1, "Start (°C)").Set(9, 2, "IBP").Set(9, 3, "IBP").Set(9, 4, 150)
+                        .Set(10, 1, "End (°C)").Set(10, 2, "FBP").Set(10, 3, 150).Set(10, 4, "FBP")
+                        .Set(11, 1, "Total Sulphur (% wt)").Set(11, 2, 1.2).Set(11, 3, 0.01).Set(11, 4, "2.1")
+                        .Sheet("Distillation")
+                        .Save(Path.Combine(host.Folder, "statoil.xlsx"));
+
+                    host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Statoil);
+                    host.Processor.ProceedProcessXMLs(false);
+
+                    IValvariaAssay assay = host.Case.Assays.Single();
+                    Assert.Equal(850, host.Value(assay, "Whole Crude", "StdLiquidDensity", "kg/m3").Value, 6);
+                    Assert.Equal(1.2, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
+                    Assert.Equal(2.1, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
