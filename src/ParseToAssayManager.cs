@@ -347,10 +347,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 strName += " (" + source + ")";
             }
             int index = 0;
+            string strBaseName = strName;
             while (ca.FindAssay(strName) != null)
             {
                 index++;
-                strName = string.Format("{0} - {1}", strName, index);
+                strName = string.Format("{0} - {1}", strBaseName, index);
             }
 
             assay = VALVARIACreateAssayService.CreateAssay(ca, strName);
@@ -593,14 +594,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 if (prop.Property.ParameterUnitDimensionName != null)
                                 {
                                     ParaUnitVal = this.UnitTable.FindDimension(prop.Property.ParameterUnitDimensionName).FindValue(ParameterUnit);
-                                    if (dParamiterVal != double.NaN && ParaUnitVal != null)
+                                    if (!double.IsNaN(dParamiterVal) && ParaUnitVal != null)
                                     {
                                         prop.Parameter.SetValueInUnits(dParamiterVal, ParaUnitVal);
                                     }
                                 }
-                                else
+                                else if (!double.IsNaN(dParamiterVal))
                                 {
-                                    prop.Parameter.ValueSI = double.Parse(ParameterValue);
+                                    prop.Parameter.ValueSI = dParamiterVal;
                                 }
                             }
 
