@@ -88,8 +88,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="fileName">Name of the file.</param>
         public void AddDownLoadInfo(VALVARIAExternalAssay_Assay assay, string fileName)
         {
-            // The duplicate check only sees rows already added. An add still queued on the
-            // dispatcher is not found, so two quick calls for one assay can queue two rows.
+            // Download threads call this: the call moves to the control's dispatcher, so the check
+            // below never reads the list while a row is added and sees every row added before it.
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() => AddDownLoadInfo(assay, fileName)));
+                return;
+            }
             if (DownloadInfos.FirstOrDefault(d => string.Equals(d.Name, assay.Name) && string.Equals(d.Source, assay.BindSourceName)) == null)
             {
                 var info = new DownloadInfo()
@@ -115,14 +120,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     info.Status = VALVARIABasicScreensResource.DownloadStatus_InProgress;
                 }
-                // Queued onto the control's dispatcher so download threads can call this. The
-                // method returns before the row exists, so an immediate update or remove may not
-                // find it.
-                Dispatcher.BeginInvoke(
-                    new Action(() =>
-                    {
-                        DownloadInfos.Add(info);                        
-                    }));
+                // Added at once on the control's thread, so an update queued after this call finds it.
+                DownloadInfos.Add(info);
             }
             else
             {

@@ -113,9 +113,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport {
 
         public void ClearConditions()
         {
-            // This casts to the result view model, not the filter condition one, and returns
-            // silently when the cast fails.
-            VALVARIAAssayFilterResultViewModel vm = ViewModel as VALVARIAAssayFilterResultViewModel;
+            // Rebuilding the filter condition view model's table empties its minimum and maximum
+            // cells; without such a view model there is nothing to clear.
+            VALVARIAAssayFilterConditionViewModel vm = ViewModel as VALVARIAAssayFilterConditionViewModel;
             if (vm == null)
             {
                 return;

@@ -207,7 +207,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         public IEnumerable<BindingDataColumn> CreateBindingFields()
         {
             var fields = new List<BindingDataColumn>();
-            double columndwidth = VALVARIAPreDefineValue.DataColumnWidth;
+            double columndwidth = 130;
 
             if (this.ColumnWidthSetting != null && this.ColumnWidthSetting.ContainsKey(0) == true)
                 columndwidth = this.ColumnWidthSetting[0];
@@ -216,7 +216,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 Header = VALVARIABasicScreensResource.TextPropertyColumn,
                 DefaultDataType = DataRow.StringType,
-                Width = 130,
+                Width = columndwidth,
                 IsReadOnly = true,
                 IsColumnSelected = true,
                 BindingMode = BindingMode.TwoWay,
