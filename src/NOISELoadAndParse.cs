@@ -102,7 +102,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 { "PrepDistillationYieldLV%", "" }, 
                 { "PredDistillationYieldWt.%", "" }, 
                 { "API@60F", "" }, 
-                { "SpecificGravity60/60", "20" }, 
+                { "SpecificGravity60/60", "15.5556" }, 
                 { "AnilinePoint(D611),degF", "" }, 
                 { "Bromine#(D1159),mg/gm", "" }, 
                 { "TotalNitrogen(D4629),wt.%", "" }, 
@@ -298,9 +298,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 C.BulkLightEndInfo = DoeCrudesCrudeBulkLightEndInfo.Parse();
                 C.DistillationInput = ParseCrudesCrudeDistillationInput();
 
-                // Sheets in FlexCel are 1-based, and this loop stops before SheetCount, so the
-                // last sheet is never examined.
-                for (int l = 1; l < ((FlexCel.Core.ExcelFile)xls).SheetCount; l++)
+                // Sheets in FlexCel are 1-based, so this loop runs up to and including SheetCount.
+                for (int l = 1; l <= ((FlexCel.Core.ExcelFile)xls).SheetCount; l++)
                 {
                     ((FlexCel.Core.ExcelFile)xls).ActiveSheet = l;
                     string currentSheetName = ((FlexCel.Core.ExcelFile)xls).ActiveSheetByName.ToUpperInvariant().Replace(" ", "");
@@ -387,9 +386,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 List<NOISECrudesCrudeBulkPropertyItem> items = new List<NOISECrudesCrudeBulkPropertyItem>();
                 ushort columnIndex = (ushort)(1 + formatOffset);
 
-                // Rows are scanned from row 5 up to RowCount - 1, so the last used row is never
-                // read.
-                for (ushort i = 5; i < ((FlexCel.Core.ExcelFile)xls).RowCount; i++)
+                // Rows are scanned from row 5 up to and including the last used row, RowCount.
+                for (ushort i = 5; i <= ((FlexCel.Core.ExcelFile)xls).RowCount; i++)
                 {
                     string doeName = string.Empty;
                     if (((FlexCel.Core.ExcelFile)xls).GetCellValue(i, columnIndex) == null)
@@ -515,7 +513,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         string Wt = ((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column).ToString();
                                         string Bp = ((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column + 2).ToString();
-                                        if (Wt.Length > 0 && Bp.Length > 0)
+                                        // A weight percent already read, in an earlier row or
+                                        // WT% column, keeps its first boiling point.
+                                        if (Wt.Length > 0 && Bp.Length > 0 && !wtBPDictionary.ContainsKey(Wt))
                                             wtBPDictionary.Add(Wt, Bp);
                                     }
                                 }

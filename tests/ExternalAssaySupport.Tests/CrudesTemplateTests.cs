@@ -168,7 +168,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
         /// <summary>
         /// One workbook for both Noise templates: bulk values in column 3 for the IBP - 950 F part
         /// and column 4 for the 950 F+ part; the SimDis sheet feeds Noise1, SimDis Full Noise2.
-        /// The last sheet is never read.
+        /// SimDis Full is the last sheet, sulfur the last row of its sheet, and each SimDis sheet
+        /// gives its weight percents again in a second table in °C.
         /// </summary>
         [Theory]
         [InlineData(VALVARIAAssayTemplate.Noise1, "noise-sample (IBP - 950 F)", 0.8, 200, 500)]
@@ -178,21 +179,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             using (TestHost host = new TestHost())
             {
                 WorkbookBuilder b = new WorkbookBuilder().Sheet("Bulk Properties").Set(6, 13, 43831, "dd-mmm-yy")
-                    .Set(5, 1, "Total Sulfur, (D4294), wt.%").Set(5, 3, 0.8).Set(5, 4, 2.1)
-                    .Set(6, 1, "Viscosity @ 210F (D445), cst").Set(6, 3, 3.2).Set(6, 4, 150)
-                    .Set(7, 1, "Notes");
+                    .Set(5, 1, "Viscosity @ 210F (D445), cst").Set(5, 3, 3.2).Set(5, 4, 150)
+                    .Set(6, 1, "Specific Gravity 60/60").Set(6, 3, 0.86).Set(6, 4, 0.98)
+                    .Set(7, 1, "Total Sulfur, (D4294), wt.%").Set(7, 3, 0.8).Set(7, 4, 2.1)
+                    .Sheet("HPLC");
                 double[] wt = { 0, 10, 50, 90, 100 };
                 double[][] bp = { new double[] { 100, 200, 500, 800, 950 }, new double[] { 950, 1000, 1100, 1250, 1400 } };
                 string[] sheets = { "SimDis", "SimDis Full" };
                 for (int s = 0; s < 2; s++)
                 {
-                    b.Sheet(sheets[s]).Set(1, 1, "Simulated distillation").Set(3, 1, "Wt%").Set(3, 3, "BP, °F");
+                    b.Sheet(sheets[s]).Set(1, 1, "Simulated distillation").Set(3, 1, "Wt%").Set(3, 3, "BP, °F").Set(3, 5, "Wt%").Set(3, 7, "BP, °C");
                     for (int r = 0; r < wt.Length; r++)
-                        b.Set(4 + r, 1, wt[r]).Set(4 + r, 3, bp[s][r]);
+                        b.Set(4 + r, 1, wt[r]).Set(4 + r, 3, bp[s][r]).Set(4 + r, 5, wt[r]).Set(4 + r, 7, (bp[s][r] - 32) / 1.8);
                 }
-                string path = b.Sheet("HPLC").Save(Path.Combine(host.Folder, "noise-sample.xls"));
+                string path = b.Save(Path.Combine(host.Folder, "noise-sample.xls"));
 
                 host.Processor.ProcessAssayFiles(path, template);
+                System.Xml.XmlNode sg = host.Processor.ReadAssayDataLst.Single().ConvertedXmlDoc.SelectSingleNode("//BulkProperty/StdLiquidDensity");
+                // 60/60 is measured at 60 F.
+                Assert.Equal("15.5556 C", sg.Attributes["ParameterValue"].Value + " " + sg.Attributes["ParameterUnit"].Value);
                 host.Processor.ProceedProcessXMLs(false);
 
                 IValvariaAssay assay = host.Case.Assays.Single();
