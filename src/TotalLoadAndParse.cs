@@ -609,8 +609,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 PropTitle = PropTitle.Substring(0, i).Trim();
                 unit = "vol %";
             }
-            // Both operands of this test are identical, so only "vol %" is matched here.
-            if (PropTitle.Contains("vol %") || PropTitle.Contains("vol %"))
+            if (PropTitle.Contains("vol %") || PropTitle.Contains("vol%"))
             {
                 i = PropTitle.IndexOf("vol");
                 PropTitle = PropTitle.Substring(0, i).Trim();
@@ -749,7 +748,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (unit.Contains("µ"))
             {
                 unit = "mg/kg";
-                if (val != "-" && val != "ND" && val != "nil" && val != "Nil")
+                if (val != "-" && val != "ND" && val != "nil" && val != "Nil" && FixVal(ref val))
                 {
                     Double val1 = Convert.ToDouble(val);
                     val1 = val1 / 1000;
@@ -814,7 +813,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                     double num;
                     // fixes extra symbols in value cell
-                    if (double.TryParse(val, out num) && FixVal(ref val))
+                    if (FixVal(ref val) && double.TryParse(val, out num))
                     {
                         XmlNode lightEndNode = doc.CreateNode("element", "Component", "");
                         attr = doc.CreateAttribute("Value");
@@ -1245,8 +1244,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             val = (xls.GetCellValue(DataRow, StartCol)).ToString();
             val = val.Replace(" ", "");
             val = val.Replace("*", "");
-            // The title passed here is left over from the last column in the loop above, so
-            // TitleUnitFixUp can rewrite the unit based on that title.
+            // The title and condition are cleared first, so nothing is left over from the last
+            // column in the loop above.
+            title = "";
+            temp = "";
+            tempunit = "";
             TitleUnitFixUp(ref title, ref unit, ref temp, ref tempunit, ref val);
 
             string string1, string2;
@@ -1498,13 +1500,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 title = "Arom";
             }
-            if (title.Contains("Naphtal"))
+            if (title.Contains("Naphtal") || title.Contains("Naphthal"))
             {
                 title = "Naphthalenes";
             }
-            // "Naphtal" also contains "Napht", so this later check also turns naphthalenes into
-            // "Naphthenes".
-            if (title.Contains("Napht"))
+            // Both naphthalene spellings also contain "Napht", so this check runs only when the
+            // one above did not match.
+            else if (title.Contains("Napht"))
             {
                 title = "Naphthenes";
             }

@@ -118,6 +118,7 @@
       <xsl:when test="$n = 'arom' or $n = 'aromatics'">AromByWt</xsl:when>
       <xsl:when test="$n = 'naphthenes' and $vol">NaphthenesByVol</xsl:when>
       <xsl:when test="$n = 'naphthenes'">NaphthenesByWt</xsl:when>
+      <xsl:when test="$n = 'naphthalenes' and $vol">NaphthalenesByVol</xsl:when>
       <xsl:when test="$n = 'paraffins' and $vol">ParaffinsByVol</xsl:when>
       <xsl:when test="$n = 'paraffins'">ParaffinsByWt</xsl:when>
       <xsl:when test="starts-with($n, 'pourpoint')">PourPoint</xsl:when>

@@ -23,16 +23,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(3, 1, "Assay Date").Set(3, 2, 43831, "dd-mmm-yy").Set(3, 8, "Temp °C").Set(3, 9, "% wt")
                     .Set(4, 8, 150).Set(4, 9, 20)
                     .Set(5, 8, 350).Set(5, 9, 50)
-                    .Set(6, 5, "% wt")
-                    .Set(7, 1, "Density at 15 °C, kg/m3").Set(7, 2, 858).Set(7, 4, "Ethane").Set(7, 5, 0.1)
+                    .Set(6, 1, "Density at 15 °C, kg/m3").Set(6, 2, 858).Set(6, 5, "% wt")
+                    .Set(7, 1, "Mercury, µg/kg").Set(7, 2, "<5").Set(7, 4, "Ethane").Set(7, 5, 0.1)
                     .Set(8, 1, "Sulphur, % wt").Set(8, 2, 1.8).Set(8, 4, "Iso-Butane").Set(8, 5, 0.3)
                     .Set(9, 1, "Viscosity at 20 °C, cSt").Set(9, 2, 12.5)
                     .Set(10, 1, "PROPERTIES OF CUTS")
-                    .Set(11, 1, "Cut").Set(11, 2, "Yield").Set(11, 3, "Sulphur")
-                    .Set(12, 1, "°C").Set(12, 2, "%wt").Set(12, 3, "%wt")
+                    .Set(11, 1, "Cut").Set(11, 2, "Yield").Set(11, 3, "Sulphur").Set(11, 4, "Naphtalenes").Set(11, 26, "Viscosity cSt")
+                    .Set(12, 1, "°C").Set(12, 2, "%wt").Set(12, 3, "%wt").Set(12, 4, "%vol").Set(12, 26, "50 °C")
                     .Set(13, 1, "IBP-150").Set(13, 2, 20).Set(13, 3, 0.02)
-                    .Set(14, 1, "150-350").Set(14, 2, 30).Set(14, 3, 0.9)
-                    .Set(15, 1, ">550").Set(15, 2, 40).Set(15, 3, 2.9)
+                    .Set(14, 1, "150-350").Set(14, 2, 30).Set(14, 3, 0.9).Set(14, 4, 5.5).Set(14, 26, 3.1)
+                    .Set(15, 1, ">550").Set(15, 2, 40).Set(15, 3, 2.9).Set(15, 26, 900)
                     .Save(Path.Combine(host.Folder, "total.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.Total);
@@ -43,8 +43,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 Assert.Equal(858, host.Value(assay, "Whole Crude", "StdLiquidDensity", "kg/m3"));
                 Assert.Equal(1.8, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
                 Assert.Equal(12.5, host.Value(assay, "Whole Crude", "KinematicViscosity", "cSt"));
+                // The cut ends take nothing from the last column (viscosity at 50 °C), so every cut keeps its values.
                 Assert.Equal(20, host.Value(assay, "Cut1", "CutYieldByWt", "wt %"));
                 Assert.Equal(0.9, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
+                Assert.Equal(5.5, host.Value(assay, "Cut2", "NaphthalenesByVol", "vol %"));
                 // The open-ended residue cut keeps its lower temperature and its values.
                 IValvariaCutDescription residue = assay.namedRawDataCuts["Input"].Cuts.Cuts.Single(c => c.Name == "Cut3");
                 Assert.Equal(550, residue.LowerTemperature.GetValueInUnits(null), 6);
