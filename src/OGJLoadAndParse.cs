@@ -279,10 +279,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         sampleDt = DateTime.FromOADate(oleDate).ToShortDateString();
                 }
 
-                // The last four characters of the sample date are appended to the crude name, so
-                // the date string must have at least four characters. For example "Arab Light"
-                // sampled 3/15/2010 becomes "Arab Light-2010".
-                crudeName = crudeName + "-" + sampleDt.Substring(sampleDt.Length - 4, 4);
+                // The last four characters of the sample date are appended to the crude name. For
+                // example "Arab Light" sampled 3/15/2010 becomes "Arab Light-2010". A crude with no
+                // sample date, or one shorter than four characters, keeps its name as it is.
+                if (sampleDt.Length >= 4)
+                    crudeName = crudeName + "-" + sampleDt.Substring(sampleDt.Length - 4, 4);
 
                 // Only one "(1)" suffix is tried, so any further crude with the same name and year
                 // gets the same suffixed name.
@@ -624,6 +625,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             }
                         }
 
+                        cutsCount++;
                     }
                 }
                 //BulkLightEndInfo part1
@@ -889,7 +891,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     // A distillation Cut that received no DistPoint is removed, so only rows with
                     // distillation data remain.
-                    XmlNode emptyNode1 = FindDescendantByName(distInputNode, "Cut", cutNameString);
+                    XmlNode emptyNode1 = cutProperty;
                     if (emptyNode1.HasChildNodes == false)
                         distInputNode.RemoveChild(emptyNode1);
                 }
@@ -961,12 +963,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         len = unit.Length;
                                         unit = unit.Substring(ind + 1, len - 1 - (ind + 1)).Trim();
                                     }
-                                    // For a unit such as "x @ 40 deg. F", the number after "@"
-                                    // becomes specUnit (the ParameterValue) and the text after
-                                    // "deg." becomes temp (the ParameterUnit). The unit itself is
-                                    // then cleared. With a comma, the part after the comma is kept
-                                    // as the unit and the condition is taken from the part before
-                                    // it.
+                                    // For a unit such as "x @ 40 deg. F" or "(@ 40 deg. F)", the
+                                    // number after "@" becomes specUnit (the ParameterValue) and the
+                                    // text after "deg.", less a closing bracket, becomes temp (the
+                                    // ParameterUnit). The unit itself is then cleared. With a comma,
+                                    // the part after the comma is kept as the unit and the condition
+                                    // is taken from the part before it.
                                     if (unit.Contains('@') && unit.Contains("deg."))
                                     {
                                         if (unit.Contains(','))//Handles the Saturate Value of Octane, particularly if Saturate Value mentioned properly in the stream
@@ -976,22 +978,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             unit = unit.Substring(ind + 1, len - (ind + 1)).Trim();
                                             unitHolder = unitHolder.Substring(0, ind - 1).Trim();
                                             ind = unitHolder.IndexOf('@');
-                                            len = unitHolder.IndexOf('d');
-                                            ind3 = unitHolder.IndexOf('g');
+                                            len = unitHolder.IndexOf('d', ind);
+                                            ind3 = unitHolder.IndexOf('g', ind);
                                             ind4 = unitHolder.Length;
-                                            specUnit = unitHolder.Substring(ind + 2, len - 3).Trim();
+                                            specUnit = unitHolder.Substring(ind + 2, len - ind - 3).Trim();
                                             temp = unitHolder.Substring(ind3 + 3, ind4 - (ind3 + 3)).Trim();
                                         }
                                         else
                                         {
                                             ind = unit.IndexOf('@');
-                                            len = unit.IndexOf('d');
-                                            ind3 = unit.IndexOf('g');
+                                            len = unit.IndexOf('d', ind);
+                                            ind3 = unit.IndexOf('g', ind);
                                             ind4 = unit.Length;
                                             unit = unit.Substring(0, ind4).Trim();
                                             ind4 = unit.Length;
-                                            specUnit = unit.Substring(ind + 2, len - 3).Trim();
-                                            temp = unit.Substring(ind3 + 3, ind4 - (ind3 + 4)).Trim();
+                                            specUnit = unit.Substring(ind + 2, len - ind - 3).Trim();
+                                            temp = unit.Substring(ind3 + 3, ind4 - (ind3 + 3)).Trim(' ', ')');
                                             unit = "";
                                         }
                                     }
@@ -1282,34 +1284,31 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     unit = unit.Substring(ind1 + 1, ind2 - (ind1 + 1)).Trim();
                                     unitHolder = unitHolder.Substring(0, ind1 - 1).Trim();
                                     ind1 = unitHolder.IndexOf('@');
-                                    ind2 = unitHolder.IndexOf('d');
-                                    ind3 = unitHolder.IndexOf('g');
+                                    ind2 = unitHolder.IndexOf('d', ind1);
+                                    ind3 = unitHolder.IndexOf('g', ind1);
                                     ind4 = unitHolder.Length;
-                                    specUnit = unitHolder.Substring(ind1 + 2, ind2 - 3).Trim();
+                                    specUnit = unitHolder.Substring(ind1 + 2, ind2 - ind1 - 3).Trim();
                                     temp = unitHolder.Substring(ind3 + 3, ind4 - (ind3 + 3)).Trim();
                                 }
                                 else
                                 {
                                     ind1 = unit.IndexOf('@');
-                                    ind2 = unit.IndexOf('d');
-                                    ind3 = unit.IndexOf('g');
+                                    ind2 = unit.IndexOf('d', ind1);
+                                    ind3 = unit.IndexOf('g', ind1);
                                     ind4 = unit.Length;
                                     unit = unit.Substring(0, ind4).Trim();
                                     ind4 = unit.Length;
-                                    specUnit = unit.Substring(ind1 + 2, ind2 - 3).Trim();
-                                    temp = unit.Substring(ind3 + 3, ind4 - (ind3 + 4)).Trim();
+                                    specUnit = unit.Substring(ind1 + 2, ind2 - ind1 - 3).Trim();
+                                    temp = unit.Substring(ind3 + 3, ind4 - (ind3 + 3)).Trim(' ', ')');
                                     unit = "";
                                 }
                             }
                         }
 
                         XmlNode cutPropertyNode = crudeNode.SelectSingleNode("Cut");
-                        // For Viscosity no new node is built here. The matching node is chosen or
-                        // created per value below, once its test temperature is known.
-                        if (name != "Viscosity")
-                        {
-                            GCInputNode = AppendAttr(name, new string[] { "Unit", "ParameterValue", "ParameterUnit" }, new string[] { unit, specUnit, temp });
-                        }
+                        // Viscosity, too, gets this node from its headers. A value that names its
+                        // test temperature goes to the node chosen or created for it below.
+                        GCInputNode = AppendAttr(name, new string[] { "Unit", "ParameterValue", "ParameterUnit" }, new string[] { unit, specUnit, temp });
                         // When the first node receives no points it is removed after the rows are
                         // read, so properties with no data for this crude leave no element.
                         XmlNode propertyNode = cutPropertyNode.AppendChild(GCInputNode);
@@ -1593,7 +1592,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         // Only octane numbers with the unit "Other" are parsed.
                                         // They are expected to look like "RON: 0.15 g TEL/l + 98",
                                         // which splits on "+" and ":" into a label, a lead dose
-                                        // and the rating.
+                                        // and the rating. A value without a lead dose, such as
+                                        // "RON: 98", gives the rating with an empty dose.
                                         if (unit == "Other")
                                         {
                                             stringSeparators = new string[] { "+", ":" };
@@ -1601,9 +1601,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             if (value.Contains("RON") || value.Contains("MON"))
                                             {
                                                 parts = value.Split(stringSeparators, StringSplitOptions.None);
-                                                string spaceCheck = parts[1].Trim();
-                                                resultResult = parts[2].Trim();
-                                                ind1 = spaceCheck.IndexOf(' ');
+                                                string spaceCheck = parts.Length > 2 ? parts[1].Trim() : "";
+                                                resultResult = parts[parts.Length - 1].Trim();
+                                                ind1 = Math.Max(spaceCheck.IndexOf(' '), 0);
                                                 temp = spaceCheck.Substring(ind1).Trim();
                                                 // The first word of the middle part is the dose, for
                                                 // example "0.15" from "0.15 g TEL/l". It is divided
@@ -1793,7 +1793,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     temps = temps.Remove(0, firstIndex + 1).Trim();
                 }
             }
-            if (temps.Contains("-"))
+            if (temps.Contains("-") && temps.IndexOf("-", 1) > 0)
             {
                 // The search for "-" starts at index 1, so a leading minus sign stays with the
                 // IBP. For example "-10-50" gives IBP "-10" and FBP "50", and "100-200" gives
@@ -1806,7 +1806,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             else
             {
                 // A single value with no range separator is used as both IBP and FBP, so "350"
-                // yields 350 for each.
+                // yields 350 for each, and "-10" yields -10.
                 IBP = temps;
                 FBP = temps;
             }
@@ -1846,8 +1846,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             TextInfo usTextInfo = new CultureInfo("en-US", false).TextInfo;
 
             // One trailing "A" or "B" on the sheet name is dropped before the name is cased, so
-            // "ARAB LIGHT B" becomes "Arab Light".
-            if (crudeName.LastIndexOf("A") == crudeName.Length - 1 || crudeName.LastIndexOf("B") == crudeName.Length - 1)
+            // "ARAB LIGHT B" becomes "Arab Light". A letter that ends a longer word, as in
+            // "CABINDA", is part of the name and stays.
+            if ((crudeName.LastIndexOf("A") == crudeName.Length - 1 || crudeName.LastIndexOf("B") == crudeName.Length - 1) && crudeName.Length > 1 && !char.IsLetter(crudeName[crudeName.Length - 2]))
             {
                 crudeName = crudeName.Substring(0, crudeName.Length - 1);
 
