@@ -1,6 +1,7 @@
 using FlexCel.XlsAdapter;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace BelneLia.TorroRex.ExternalAssaySupport
@@ -1425,22 +1426,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             else if (buffy.Contains("Tab") && (buffy.Contains("2b") || buffy.Contains("2e")) && buffy.Contains("Gaschromatographic"))
                             {
                                 GasChromatographySheet(sheetRound, innerLoopRow, innerLoopCol);
-                                innerLoopRow = 25; innerLoopRow = 25;
+                                innerLoopRow = 25; innerLoopCol = 25;
                             }
                             else if (!buffy.Contains("Tab") && buffy.Contains("Gaschromatographic composition"))
                             {
                                 GasChromatographyComponentSheet(sheetRound, innerLoopRow, innerLoopCol);
-                                innerLoopRow = 25; innerLoopRow = 25;
+                                innerLoopRow = 25; innerLoopCol = 25;
                             }
                             else if (buffy.Contains("Tab") && buffy.Contains("2c") && buffy.Contains("Gaschromatographic"))
                             {
                                 GasChromatographyComponentSheet2(sheetRound, innerLoopRow, innerLoopCol);
-                                innerLoopRow = 25; innerLoopRow = 25;
+                                innerLoopRow = 25; innerLoopCol = 25;
                             }
                             else if (buffy.Contains("Tab") && buffy.Contains("Sulphur"))
                             {
                                 SulphurCompoundSheet(sheetRound, innerLoopRow, innerLoopCol);
-                                innerLoopRow = 25; innerLoopRow = 25;
+                                innerLoopRow = 25; innerLoopCol = 25;
                             }
                             else if (buffy.Contains("Property Name") || buffy.Contains("Tab") && (
                                     buffy.Contains("SUMMARY") || buffy.Contains("METHODS") || buffy.Contains("ASTM") || buffy.Contains("#REF!") || buffy.Contains("Symdist")
@@ -2321,8 +2322,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         // Totals are also stored as a cut property under their own
                                         // name. They stay in the GC table but are filtered out by
-                                        // "Total" when the XML is written.
-                                        addCutPropDicDicEntry(diegocarlos + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, Smith);
+                                        // "Total" when the XML is written. A Total column is named
+                                        // "Total 6", not "6 Total": the name becomes an element
+                                        // name, which cannot begin with a digit.
+                                        addCutPropDicDicEntry((Chavez.Contains("Total") ? Chavez + " " + rikuto : diegocarlos) + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, Smith);
                                     }
                                     else
                                     {
@@ -2371,7 +2374,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         nashi = BNE + " " + adams;
                                         if (nashi.Contains("Total"))
                                         {
-                                            addCutPropDicDicEntry(nashi + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, smith);
+                                            addCutPropDicDicEntry((adams.Contains("Total") ? adams + " " + BNE : nashi) + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, smith);
                                         }
                                         else
                                         {
@@ -2801,11 +2804,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             if (cMethod == 0)
                                             {
                                                 // cydyColumn is the first range column. Cut values
-                                                // are read from there across cMethod contiguous
-                                                // columns.
+                                                // are read from there across cMethod columns, up to
+                                                // the last range, empty columns between included.
                                                 cydyColumn = k; whiles++;
                                             }
-                                            cMethod++;
+                                            cMethod = k - cydyColumn + 1;
 
                                             txt = fixCutTempRange(txt);
 
@@ -2965,11 +2968,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         //Convert strings to doubles, add them, return a string
         private string AddEntriesTogether(string myTableValue, string myEntryValue)
         {
-            // Parsed with the current culture. Text that is not a number throws FormatException.
-            double myTblVal = Convert.ToDouble(myTableValue);
-            double myEntVal = Convert.ToDouble(myEntryValue);
+            // Cleaned as the XML values are ("<", ">", "[C]" dropped, decimal comma made a point)
+            // and parsed culture-invariant. Text that is still not a number throws FormatException.
+            double myTblVal = Convert.ToDouble(fixEntryValue(myTableValue), CultureInfo.InvariantCulture);
+            double myEntVal = Convert.ToDouble(fixEntryValue(myEntryValue), CultureInfo.InvariantCulture);
 
-            return Convert.ToString(myTblVal + myEntVal);
+            return Convert.ToString(myTblVal + myEntVal, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -3078,16 +3082,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             string myKey1 = PropertyName + "|1|" + buffy + "|2|" + tempUnit + "|3|" + val;
 
-            // Cut columns are assumed to be contiguous from the first range column.
+            // Columns from the first to the last range column; one without a range title is
+            // skipped, whatever it holds.
             for (int k = FirstCutCol; k < FirstCutCol + NumOfCuts; k++)
             {
                 Object cutrange = xls.GetCellValue(sheetIndex, TitleRow, k, ref XF);
                 Object cutval = xls.GetCellValue(sheetIndex, CurrentRow, k, ref XF);
 
-                if (cutval != null)
+                if (cutval != null && cutrange != null)
                 {
-                    // The title cell is assumed to be filled whenever the row has a value in that
-                    // column.
                     string myKey2 = cutrange.ToString();
                     string myValue = cutval.ToString();
                     myKey2 = fixCutTempRange(myKey2);
@@ -3111,7 +3114,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 Object cutrange = xls.GetCellValue(sheetIndex, TitleRow, k, ref XF);
                 Object cutval = xls.GetCellValue(sheetIndex, CurrentRow, k, ref XF);
 
-                if (cutval != null)
+                if (cutval != null && cutrange != null)
                 {
                     string myKey1 = myProp.ToString();
                     string myKey2 = cutrange.ToString();
@@ -3131,7 +3134,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 Object cutrange = xls.GetCellValue(sheetIndex, TitleRow, k, ref XF);
                 Object cutval = xls.GetCellValue(sheetIndex, CurrentRow, k, ref XF);
 
-                if (cutval != null)
+                if (cutval != null && cutrange != null)
                 {
                     string myKey2 = cutrange.ToString();
                     string myValue = cutval.ToString();
@@ -3150,7 +3153,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 Object cutrange = xls.GetCellValue(sheetIndex, TitleRow, k, ref XF);
                 Object cutval = xls.GetCellValue(sheetIndex, CurrentRow, k, ref XF);
 
-                if (cutval != null)
+                if (cutval != null && cutrange != null)
                 {
                     string myKey1 = cutrange.ToString();
                     string myValue = cutval.ToString();
@@ -3793,13 +3796,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
 
         /// <summary>
-        /// Takes the text after the first '-'. Two-digit years up to 50 become 20xx, and 51 to 1900
-        /// get 1900 added. For example "03-98" gives "1998". Non-numeric text, or text beyond the
-        /// Int16 range, throws.
+        /// Takes the text after the last '-'. Two-digit years up to 50 become 20xx, and 51 to 1900
+        /// get 1900 added. For example "03-98" and "12-03-98" give "1998". Non-numeric text, or text
+        /// beyond the Int16 range, throws.
         /// </summary>
         private string getYear(string Year)
         {
-            int index = Year.IndexOf('-');
+            int index = Year.LastIndexOf('-');
             Year = Year.Substring((index + 1), (Year.Length - index - 1));
 
             int yearInt = Convert.ToInt16(Year);
@@ -3941,8 +3944,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private string fixCutTempRange(string CutTempRange)
         {
             // Replacement order matters: C5 and C4 must be replaced before C1. "C1" also matches
-            // inside "C10". Spaces are removed last, so "C5 - 80" gives "8.88889-80".
-            CutTempRange = CutTempRange.Replace("C5", "8.88889"); CutTempRange = CutTempRange.Replace("C4", "-12.0");
+            // inside "C10". Spaces are removed last, so "C5 - 80" gives "8.88889-80". C4 becomes
+            // "M12.0", which getCutIBP writes as -12.0.
+            CutTempRange = CutTempRange.Replace("C5", "8.88889"); CutTempRange = CutTempRange.Replace("C4", "M12.0");
             CutTempRange = CutTempRange.Replace("C1", "IBP"); CutTempRange = CutTempRange.Replace("[C]", "");
             CutTempRange = CutTempRange.Replace("[c]", ""); CutTempRange = CutTempRange.Replace(" ", "");
             return CutTempRange;
