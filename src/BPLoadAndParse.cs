@@ -277,12 +277,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					count = 0;
 
 					// The gravity row is not written as a component. It is kept in
-					// attrName/attrVal for the whole-crude BulkProperty section.
+					// attrName/attrVal for the whole-crude BulkProperty section, named "Gravity"
+					// as in the property columns, since a label such as "API Gravity" cannot name
+					// an element.
 					if (leftCopy.Contains("Gravity"))
 					{
 						// grab the matching right hand value
 
-						attrName = leftCopy;
+						attrName = "Gravity";
 						attrVal = rightCopy;
 					}
 					else
@@ -625,7 +627,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 				count = 0;
 
-				if (isFormat1)
+				// With exactly two sheets the distillation labels stay in column 2.
+				if (isFormat1 && xls.SheetCount >= 3)
 				{
 					l2 = 1;
 				}
@@ -1289,10 +1292,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					// The three characters before the degree sign are taken as the temperature.
 					// For example, "Viscosity at 40°C" gives value "40", unit "C" and name
 					// "Viscosity". A sign closer than three characters to the start throws.
+					// Without " at ", as in "Kinematic viscosity 40°C", the name ends where the
+					// temperature starts.
 					paramval = propName.Substring(px1 - 3, 3).Trim();
 					paramunit = propName.Substring(px1 + 1, 1);
 
-					px1 = propName.IndexOf(@" at ");
+					px1 = propName.Contains(@" at ") ? propName.IndexOf(@" at ") : px1 - 3;
 					propName = propName.Substring(0, px1);
 				}
 				else
@@ -1356,12 +1361,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 				propName = propName.Substring(0, index);
 
-				if (propName.IndexOf(@"°") == -1)
+				if (propName.IndexOf(@"°") == -1 && propName.Contains(@"C"))
 				{
 					int indx = propName.IndexOf(@"C");
 
 					// A degree sign is inserted before "C" so that PropFixUp recognises the label
-					// as temperature-qualified. For example, "at 40C" becomes "at 40°C".
+					// as temperature-qualified. For example, "at 40C" becomes "at 40°C". A label
+					// with no "C", such as "Viscosity cSt", is left as it is.
 					propName = propName.Insert(indx, "°");
 				}
 			}
@@ -1388,7 +1394,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					unit = "wt %";
 					propName = propName.Replace(@"% wt", "%wt");
 
-					index = propName.IndexOf(@"%wt");
+					// A unit written the other way round, as in "wt %", is cut at "wt".
+					index = propName.Contains(@"%wt") ? propName.IndexOf(@"%wt") : propName.IndexOf(@"wt");
 
 					propName = propName.Substring(0, index);
 				}
@@ -1397,7 +1404,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					unit = "vol %";
 					propName = propName.Replace(@"% vol", "%vol");
 
-					index = propName.IndexOf(@"%vol");
+					index = propName.Contains(@"%vol") ? propName.IndexOf(@"%vol") : propName.IndexOf(@"vol");
 
 					propName = propName.Substring(0, index);
 				}
@@ -1422,7 +1429,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 					propName = propName.Substring(0, index);
 
-					if (propName.IndexOf(@"°") == -1)
+					if (propName.IndexOf(@"°") == -1 && propName.Contains(@"C"))
 					{
 						int indx = propName.IndexOf(@"C");
 

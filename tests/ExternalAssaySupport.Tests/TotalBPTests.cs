@@ -73,6 +73,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     .Set(11, 1, "Yield on crude (% wt)").Set(11, 3, 100).Set(11, 4, 20).Set(11, 5, 30)
                     .Set(12, 1, "Density at 15°C (kg/litre)").Set(12, 3, 0.858).Set(12, 4, 0.72).Set(12, 5, 0.83)
                     .Set(13, 1, "Total Sulphur (% wt)").Set(13, 3, 1.8).Set(13, 4, 0.02).Set(13, 5, 0.9)
+                    .Set(14, 1, "Nitrogen (wt %)").Set(14, 3, 0.12)
+                    .Set(15, 1, "Kinematic viscosity 40°C (cSt)").Set(15, 3, 5.1)
+                    .Set(16, 1, "Viscosity (cSt)").Set(16, 3, 4.2)
                     .Save(Path.Combine(host.Folder, "bp1.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.BP);
@@ -91,6 +94,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 // Given in ppm, read as wt %.
                 Assert.Equal(0.0014, Composition(assay, "HYDROGEN-SULFIDE"), 6);
                 Assert.Equal(350, MassDistillation(host, assay, "Dist1", 50), 6);
+                Assert.Equal(0.12, host.Value(assay, "Whole Crude", "NitrogenByWt", "wt %"));
+                Assert.Equal(4.2, host.Value(assay, "Whole Crude", "KinematicViscosity", "cSt"));
+                // No host property of that name, but read: the name ends before the temperature.
+                Assert.Contains("Kinematicviscosity", host.Log);
             }
         }
 
@@ -102,7 +109,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 string path = new WorkbookBuilder().Sheet("Summary")
                     .Set(1, 2, "SOURCE OF SAMPLE").Set(1, 5, "CRUDE DATA").Set(1, 8, "ASSAY SUMMARY")
                     .Set(2, 2, "Crude name").Set(2, 3, "Brent").Set(2, 5, "Ethane").Set(2, 6, "% wt").Set(2, 7, 0.2)
-                    .Set(5, 8, "Gravity").Set(5, 9, 38)
+                    .Set(3, 5, "API Gravity").Set(3, 7, 38.2)
                     .Set(6, 8, "Yield on Crude")
                     .Set(7, 8, "C5 to 150°C").Set(7, 9, 21).Set(7, 10, 25)
                     .Set(10, 2, "Start").Set(10, 3, "IBP").Set(10, 4, "C5").Set(10, 5, 150)
@@ -120,9 +127,41 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                 IValvariaAssay assay = host.Case.Assays.Single();
                 Assert.Equal("Brent", assay.Name);
                 Assert.Equal(0.4, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
+                // Taken from the light-ends columns and handed to the host, which logs it as ignored.
+                Assert.Contains("API Gravity **", host.Log);
                 Assert.Equal(0.3, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
                 IValvariaCutDescription cut2 = assay.namedRawDataCuts["Input"].Cuts.Cuts.Single(c => c.Name == "Cut2");
                 Assert.Equal(350, cut2.UpperTemperature.GetValueInUnits(null), 6);
+                Assert.Equal(350, MassDistillation(host, assay, "Dist3", 50), 6);
+            }
+        }
+
+        /// <summary>
+        /// Two sheets: the residue cuts and the distillation blocks share sheet 2, labels in column 2.
+        /// </summary>
+        [Fact]
+        public void ProcessAssayFiles_BPWorkbookWithTwoSheets_ReadsResidueAndDistillationFromSheet2()
+        {
+            using (TestHost host = new TestHost())
+            {
+                string path = new WorkbookBuilder().Sheet("Summary")
+                    .Set(1, 1, "SOURCE OF SAMPLE").Set(1, 4, "CRUDE DATA").Set(1, 8, "ASSAY SUMMARY")
+                    .Set(2, 1, "Crude name").Set(2, 2, "Ekofisk").Set(6, 8, "Yield on Crude")
+                    .Set(10, 1, "TBP cut point (°C)").Set(10, 3, "Total crude").Set(10, 4, "C5-150")
+                    .Set(11, 1, "Total Sulphur (% wt)").Set(11, 3, 0.2).Set(11, 4, 0.01)
+                    .Sheet("Residue")
+                    .Set(1, 2, "TBP cut point (°C)").Set(1, 3, "350+")
+                    .Set(2, 2, "Total Sulphur (% wt)").Set(2, 3, 0.6)
+                    .Set(4, 2, "TBP Cut point").Set(4, 3, 150).Set(4, 4, 350)
+                    .Set(5, 2, "Total distillate (% wt)").Set(5, 3, 20).Set(5, 4, 50)
+                    .Set(6, 2, "Total distillate (% vol)").Set(6, 3, 24).Set(6, 4, 55)
+                    .Save(Path.Combine(host.Folder, "bp3.xls"));
+
+                host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.BP);
+                host.Processor.ProceedProcessXMLs(false);
+
+                IValvariaAssay assay = host.Case.Assays.Single();
+                Assert.Equal(0.6, host.Value(assay, "Cut2", "SulfurByWt", "wt %"));
                 Assert.Equal(350, MassDistillation(host, assay, "Dist3", 50), 6);
             }
         }
