@@ -147,9 +147,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             /// This strips one trailing A or B, removes brackets, and removes the word "from".
             /// Digits are also removed unless the name contains B1NC41. Double spaces are then
             /// collapsed once and the ends trimmed. For example, "Sample (12) A" becomes "Sample".
+            /// A missing or empty name is returned as it is.
             /// </summary>
             public static string getTradedName(string TradedName)
             {
+                if (string.IsNullOrEmpty(TradedName))
+                {
+                    return TradedName;
+                }
+
                 if (TradedName.LastIndexOf("A") == TradedName.Length - 1 || TradedName.LastIndexOf("B") == TradedName.Length - 1)
                 {
                     TradedName = TradedName.Substring(0, TradedName.Length - 1);

@@ -101,12 +101,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
             }
         }
 
-        [Fact]
-        public void ProcessAssayFiles_DoeWorkbook_BecomesAssayWithSheetValues()
+        /// <summary>A workbook without a crude name is named after its file.</summary>
+        [Theory]
+        [InlineData("Doe Crude", "Doe Crude")]
+        [InlineData(null, "doe-assay")]
+        public void ProcessAssayFiles_DoeWorkbook_BecomesAssayWithSheetValues(string crudeName, string assayName)
         {
             using (TestHost host = new TestHost())
             {
-                WorkbookBuilder b = new WorkbookBuilder().Sheet("Assay").Set(4, 3, "Doe Crude").Set(6, 13, 43831, "dd-mmm-yy")
+                WorkbookBuilder b = new WorkbookBuilder().Sheet("Assay").Set(6, 13, 43831, "dd-mmm-yy")
                     .Set(9, 3, "Sediment by Extraction, mass %").Set(9, 4, 0.01).Set(9, 9, "Water, mass %").Set(9, 12, "Salt, mass %")
                     .Set(16, 9, "Viscosity:  77° F").Set(16, 11, 12.5).Set(17, 10, "100° F").Set(22, 2, "Cut Temp.");
                 string[][] bulk =
@@ -145,13 +148,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport.Tests
                     b.Set(22, column, p < 8 ? bounds[p + 1] : 1200);
                     b.Set(30, column, (p + 1) / 10.0);
                 }
+                if (crudeName != null)
+                    b.Set(4, 3, crudeName);
                 string path = b.Save(Path.Combine(host.Folder, "doe-assay.xls"));
 
                 host.Processor.ProcessAssayFiles(path, VALVARIAAssayTemplate.USDOE);
                 host.Processor.ProceedProcessXMLs(false);
 
                 IValvariaAssay assay = host.Case.Assays.Single();
-                Assert.Equal("Doe Crude", assay.Name);
+                Assert.Equal(assayName, assay.Name);
                 Assert.Equal("USDOE", assay.Description.SourceReference);
                 Assert.Equal(0.45, host.Value(assay, "Whole Crude", "SulfurByWt", "wt %"));
                 Assert.Equal(12.5, host.Value(assay, "Whole Crude", "KinematicViscosity", "cSt"));
