@@ -225,8 +225,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
               // Lower bound: take the last 15 characters, find the 'o' of "to", then walk back to
               // the second space. For example, "Lt. Naphtha 90 to 160" gives a tail of "phtha 90
               // to 160", 'o' at 10, stop at j=5 with counter=6, and Substring(6, 2) = "90". This
-              // only works when the "to" holds the first 'o' in that tail.
-              minCut = cellValue.Substring(cellValueLength - 15, 15).Trim();
+              // only works when the "to" holds the first 'o' in that tail. A shorter text is padded
+              // with leading spaces, which the walk stops at.
+              minCut = cellValue.PadLeft(16).Substring(Math.Max(cellValueLength, 16) - 15, 15).TrimEnd();
               int j = minCut.IndexOf("o");
 
               int counter = 0;
@@ -254,7 +255,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
               // Upper bound from the last 8 characters. For example, "0 to 160" has 'o' at 3, and
               // Substring(5) gives "160".
-              maxCut = cellValue.Substring(cellValueLength2 - 8, 8).Trim();
+              maxCut = cellValue.PadLeft(8).Substring(Math.Max(cellValueLength2, 8) - 8, 8).Trim();
               int j = maxCut.IndexOf("o");
               int maxCutCharCount = maxCut.Length;
               maxCut = maxCut.Substring(j + 2, maxCutCharCount - (j + 2)).Trim();
@@ -263,11 +264,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // When both bounds still equal the whole text, no " to " was found. Whole crude then
             // spans IBP to FBP. Other cuts take numbers from tokens that begin with digits: two
             // numbers give both bounds, "IBP" or "+" fixes one end, and otherwise the lower bound
-            // is the last boundary already recorded. That last case throws if no earlier cut was
-            // parsed.
+            // is the last boundary already recorded other than FBP (IBP for the first cut after
+            // whole crude). That last case throws if no earlier cut was parsed.
             if (cellValue.Equals(minCut) && cellValue.Equals(maxCut))
             {
-              if (cellValue.Contains("Whole crude"))
+              if (cellValue.Contains("Whole crude") || cellValue == "Whole Crude")
               {
                 minCut = "IBP";
                 maxCut = "FBP";
@@ -307,7 +308,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                  minCut = cutRange.Last();
+                  minCut = cutRange.Last(b => b != "FBP");
                   maxCut = numList[0];
                 }
               }
@@ -365,9 +366,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         distNode.AppendChild(cutNode);
 
-        // Keyed by the raw cell text. A repeated label, or a second blank column, makes
-        // Dictionary.Add throw ArgumentException.
-        cutRange_Dict.Add(cellValue, new List<string> { minCut, maxCut });
+        // Keyed by the raw cell text. A repeated label, or a second blank column, sets the same
+        // entry again.
+        cutRange_Dict[cellValue] = new List<string> { minCut, maxCut };
 
         // Distillation points come from the rows after the method row through the EP row. The
         // yield label in the label column is mapped as follows: an IBP label becomes "0", "50
@@ -435,7 +436,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
     if (foundCuts)
     {
-      for (int row = colStart_WholeCrude; row <= colEnd_Cuts || functionCounter > 0; row++)
+      for (int row = colStart_WholeCrude; row <= colEnd_Cuts; row++)
       {
 
         int col = colStart_Cuts;
@@ -482,8 +483,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         else
         {
-          // A blank range cell raises functionCounter, which keeps the loop condition true past
-          // colEnd_Cuts.
+          // A blank range cell raises functionCounter; the loop still ends at colEnd_Cuts.
           functionCounter++;
         }
         XmlNode distNode = crudeNode.SelectSingleNode("DistillationInput");
@@ -707,10 +707,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             cutLower = cellValue;
             int cellValueLength = cellValue.Length;
             int numValues = 0;
-            // Only the listed cut names get IBP/FBP children, so the P numbering here counts just
-            // those cuts. The bounds come from cutRange_Dict when the text was seen in the
-            // distillation pass, and are re-parsed with the same tail rules otherwise.
-            if (cellValue.Contains("Whole crude") || cellValue.Contains("Butane and Lighter") || cellValue.Contains("Lt. Naphtha") || cellValue.Contains("Hvy Naphtha") || cellValue.Contains("Kerosene") || cellValue.Contains("Diesel") || cellValue.Contains("Vacuum Gas Oil") || cellValue.Contains("Vacuum Residue"))
+            // Every cut name seen in the distillation pass gets IBP/FBP children, as do the listed
+            // cut names, so the P numbering here matches the cut-name pass. The bounds come from
+            // cutRange_Dict when the text was seen in the distillation pass, and are re-parsed with
+            // the same tail rules otherwise.
+            if (cutRange_Dict.ContainsKey(cellValue) || cellValue.Contains("Whole crude") || cellValue.Contains("Butane and Lighter") || cellValue.Contains("Lt. Naphtha") || cellValue.Contains("Hvy Naphtha") || cellValue.Contains("Kerosene") || cellValue.Contains("Diesel") || cellValue.Contains("Vacuum Gas Oil") || cellValue.Contains("Vacuum Residue"))
             {
               if (cutRange_Dict.ContainsKey(cellValue))
               {
@@ -781,8 +782,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
           {
             cellValue2 = xlsfile.GetCellValue(col2, row).ToString();
             
-            // Only range cells containing " to " take a P index. A cut without a range shifts the
-            // numbering of the cuts after it.
+            // Only range cells containing " to " give bounds. A cut without a range keeps empty
+            // bounds, as its distillation cut does.
             if (cellValue2 != "" && cellValue2.Contains(" to "))
             {
 
@@ -790,7 +791,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int cellValue2Counter = cellValue2.Length;
                 cutLower = cellValue2.Substring(0, i - 1).Trim();
                 cutUpper = cellValue2.Substring(i + 3, cellValue2Counter - (i + 3)).Trim();
-
+            }
+          }
+          // Every named cut takes a P index, as in the cut-name pass, so each cut keeps its own
+          // bounds.
+          if (xlsfile.GetCellValue(colStart_Cuts, row) != null && xlsfile.GetCellValue(colStart_Cuts, row).ToString() != "")
+          {
                 cutRef = "P" + (possCutCounter);
                 XmlNode crudeCompon = crudeNode.SelectSingleNode("Cut").SelectSingleNode("FBP");
 
@@ -806,7 +812,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 crudeComponIBP.SelectSingleNode(cutRef).InnerText = cutLower;
 
                 possCutCounter++;
-            }
           }
       }
     }
@@ -851,11 +856,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
           string attrName = value;
           string attrUnitParam = "";
           string attrUnit = "";
-          // Labels are read as "Name, unit" split at the first comma. A label without a comma
-          // gives i = -1, and Substring(0, -1) then throws.
+          // Labels are read as "Name, unit" split at the first comma. A label without a comma is
+          // all name and has no unit.
           int i = value.IndexOf(',');
           int valueCount = value.Length;
-          string attrUnitValue = value.Substring(i + 1, valueCount - i - 1).Trim();
+          if (i < 0)
+            i = valueCount;
+          string attrUnitValue = i < valueCount ? value.Substring(i + 1, valueCount - i - 1).Trim() : "";
           attrName = value.Substring(0, i).Trim();
           
           if (attrUnitValue == "psi")
@@ -920,8 +927,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
           int possCutCounter = 0;
           col = colStart_WholeCrude + 1;
-          // A null cell still advances possCutCounter. That keeps each value's P index tied to its
-          // cut column even when earlier columns are empty.
+          // A null cell under a cut name still advances possCutCounter. That keeps each value's P
+          // index tied to its cut column even when earlier columns are empty; a column without a
+          // cut name has no P index in the cut-name pass and takes none here.
           for (; col <= colEnd_Cuts && possibleCutCounter <= 3; col++)
           {
             cutRef = "";
@@ -934,7 +942,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (xlsfile.GetCellValue(row, col) == null)
             {
               cellValue = "";
-              possCutCounter++;
+              if (xlsfile.GetCellValue(colStart_Cuts, col) != null && xlsfile.GetCellValue(colStart_Cuts, col).ToString() != "")
+                possCutCounter++;
             }
 
 
@@ -962,8 +971,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
     functionCounter = 0;
     // Whole-crude properties: the label comes from the label column and the value from the next
-    // column with text before column 3. Each hit resets functionCounter, and the scan ends after
-    // 13 consecutive rows without both a label and a value.
+    // column with text up to the whole-crude column. Each hit resets functionCounter, and the scan
+    // ends after 13 consecutive rows without both a label and a value.
     for (int row = rowEnd_CutProperties + 2; row < 100 && functionCounter <= 12; row++)
     {
       bool assessParameter = false;
@@ -971,7 +980,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
       string attrValue = "";
       string attrUnit = "";
 
-      for (int j = colStart_PropertyLabels; j < 3 && !assessParameter; j++)
+      for (int j = colStart_PropertyLabels; j <= colStart_WholeCrude && !assessParameter; j++)
       {
         if (j == colStart_PropertyLabels && xlsfile.GetCellValue(row, j) != null)
         {
@@ -1015,7 +1024,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
           string paramUnit = "";
           int i = attrName.IndexOf(',');
           int valueCount = attrName.Length;
-          attrUnit = attrName.Substring(i + 1, valueCount - i - 1).Trim();
+          if (i < 0)
+            i = valueCount;
+          attrUnit = i < valueCount ? attrName.Substring(i + 1, valueCount - i - 1).Trim() : "";
           name = attrName.Substring(0, i).Trim();
           
           if (attrUnit == "psi")
