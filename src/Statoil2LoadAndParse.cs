@@ -365,7 +365,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             
             // If the sheet ends inside the last "TEST" block, the row count is added as that
             // block's closing break. Without it the last pair would be incomplete.
-            if (i >= xls.RowCount)
+            if (i >= xls.RowCount && foundZone)
             {
                 keyPosBreaks.Add(i);
             }
@@ -400,7 +400,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private string getTradedName(string TradedName)
         {
             // Remove 'A' in the traded name
-            if (TradedName.LastIndexOf("A") == (TradedName.Length - 1) || TradedName.LastIndexOf("B") == (TradedName.Length -1))
+            if (TradedName != "" && (TradedName.LastIndexOf("A") == (TradedName.Length - 1) || TradedName.LastIndexOf("B") == (TradedName.Length -1)))
             {
                 // A single trailing 'A' or 'B' is dropped before anything else. "Egina 3A" goes
                 // through the steps below to "Egina".
@@ -586,7 +586,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             if (list[1].ToString().Contains("µg/kg"))
                             {
                                 cutProperty.Unit = "wt %";
-                                dVal = Math.Pow(10, -9);
+                                dVal = Math.Pow(10, -7);
                             }
                             else if (list[1].ToString().Contains("0.1mm") || list[1].ToString().Contains("0,1mm"))
                             {
@@ -676,8 +676,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         strTmp = (Double.Parse(strTmp.Substring(0, strTmp.Length)) * dVal).ToString(); // cut yield
                                     }
 
-                                    // Value range
-                                    if (strTmp.IndexOf("-") > 0)
+                                    // Value range. A number written with an exponent, such as
+                                    // "5E-06", is not a range.
+                                    if (strTmp.IndexOf("-") > 0 && !strTmp.Contains("E-"))
                                     {
                                         int intTmp = strTmp.IndexOf("-");
 
@@ -888,12 +889,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         if (cell.ToString().Contains("Temperature") || cell.ToString().Contains("Degrees"))
                         {
                             tempPos = j+1;
-                            if (xls.GetCellValue(tempPos, 6).ToString().Contains("Celsius") || xls.GetCellValue(tempPos, 6).ToString().Contains("C"))
+                            if (Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains("Celsius") || Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains("C"))
                             {
                                 objCut.TempUnit = "C";
                                 break;
                             }
-                            else if (xls.GetCellValue(tempPos, 6).ToString().Contains('F'))
+                            else if (Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains('F'))
                             {
                                 objCut.TempUnit = "F";
                                 break;
@@ -914,7 +915,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
 
                 // Each row gives a point with its temperature from column 6 and its yield from
-                // column 5. A row with '+' in column 6 is skipped.
+                // column 5. A row with '+' in column 6 is skipped. The points end at a blank row
+                // or at the next break.
+                lstDistCut.Add(objCut);
                 for (int j = tempPos; j < keyPos[i + 1]; j++)
                 {
                     object cell1 = xls.GetCellValue(j, 6);
@@ -936,7 +939,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     else
                     {
-                        lstDistCut.Add(objCut);
                         break;
                     }
                 }
@@ -1024,7 +1026,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    cellVal = xls.GetCellValue(startIndex + 1, 2) == null ? null : xls.GetCellValue(startIndex + 1, 2).ToString();
+                    cellVal = xls.GetCellValue(startIndex + 1, 2) == null ? "" : xls.GetCellValue(startIndex + 1, 2).ToString();
                     if (cellVal.Contains("MASS"))
                     {
                         bleInfo.CompBasis = "wt %";
@@ -1045,7 +1047,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 //some wrongly values at last three lines
                 if (xls.GetCellValue(startIndex, 4) != null)
                 {
-                    string tmp = xls.GetCellValue(startIndex, 1).ToString();
+                    string tmp = xls.GetCellValue(startIndex, 1) == null ? "" : xls.GetCellValue(startIndex, 1).ToString();
                     if (!tmp.ToUpperInvariant().Contains("SUM ") && !tmp.Contains("Table ") && !tmp.TrimEnd().Equals(""))
                     {
                         Component component = new Component();
@@ -1077,9 +1079,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // An unidentified group takes its value from its first row. The rows
                             // after it are skipped up to the next row containing "SUM", and the
                             // outer loop carries on after that row.
+                            int groupRow = startIndex;
                             while (true) // find Sum of Unidentified C7 Paraffins
                             {
                                 startIndex = startIndex + 1;
+                                // With no sum row before the sheet ends, the group is its own
+                                // row alone and names itself.
+                                if (startIndex > xls.RowCount)
+                                {
+                                    startIndex = groupRow;
+                                    break;
+                                }
                                 if (xls.GetCellValue(startIndex, 1) != null && xls.GetCellValue(startIndex, 1).ToString().ToUpperInvariant().Contains("SUM"))
                                 {
                                     break;
@@ -1111,9 +1121,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 component.Value = value;
                             }
 
+                            int groupRow = startIndex;
                             while (true) // find Sum of Unidentified C7 NAPHTHENES
                             {
                                 startIndex = startIndex + 1;
+                                // With no sum row before the sheet ends, the group is its own
+                                // row alone and names itself.
+                                if (startIndex > xls.RowCount)
+                                {
+                                    startIndex = groupRow;
+                                    break;
+                                }
                                 if (xls.GetCellValue(startIndex, 1) != null && xls.GetCellValue(startIndex, 1).ToString().ToUpperInvariant().Contains("SUM"))
                                 {
                                     break;
@@ -1220,8 +1238,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     resultTmp = null;
                 }
 
-                // Rows mentioning "New method" are notes and produce no property.
-                if (temp != null && !resultTmp.Trim().Equals("") && !temp.Contains("New method"))
+                // Rows mentioning "New method" are notes and produce no property, and so do rows
+                // with no value in column 3.
+                if (temp != null && !resultTmp.Trim().Equals("") && !temp.Contains("New method") && xls.GetCellValue(startIndex, 3) != null)
                 {
                     // write result to BulkProperty class
                     BulkProperty bp = new BulkProperty();
@@ -1274,7 +1293,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         if (xls.GetCellValue(startIndex, 2).ToString().Contains("µg/kg"))
                         {
                             bp.Unit = "wt %";
-                            dVal = Math.Pow(10, -9);
+                            dVal = Math.Pow(10, -7);
                         }
                         else if (xls.GetCellValue(startIndex, 2).ToString().Contains("0.1mm") || xls.GetCellValue(startIndex, 2).ToString().Contains("0,1mm"))
                         {

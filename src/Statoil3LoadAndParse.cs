@@ -146,7 +146,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             {
                                 if (firstTimeFindCRUDElineFlag == false)
                                 {
-                                    for (int index = 0; index < lstKeyPos.Count - 1; index++)
+                                    for (int index = lstKeyPos.Count - 2; index >= 0; index--)
                                     {
                                         lstKeyPos.RemoveAt(index);
                                     }
@@ -294,7 +294,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // A trailing "A" or "B" is dropped, and so are brackets, digits, the word "from" and
             // double spaces, before title-casing. For example, "sample crude (12)A" gives "Sample
             // Crude". Digits are kept when the name contains "B1NC41".
-            if (TradedName.LastIndexOf("A") == TradedName.Length - 1 || TradedName.LastIndexOf("B") == TradedName.Length - 1)
+            if (TradedName != "" && (TradedName.LastIndexOf("A") == TradedName.Length - 1 || TradedName.LastIndexOf("B") == TradedName.Length - 1))
             {
                 TradedName = TradedName.Substring(0, TradedName.Length - 1);
             }
@@ -363,7 +363,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         tmpStr = curLineText = null;
                                     }
-                                } while (!(tmpStr.TrimStart().Equals(curLineText)));
+                                } while (tmpStr != null && !(tmpStr.TrimStart().Equals(curLineText)));
                                 i--;
                                 continue;
                             }
@@ -425,7 +425,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     cTo = bpValueStr.IndexOf("<");
                                     // A value such as "<0.1" is stored as 0.1 * 0.99 = 0.099, so
                                     // it stays a number just under the reported limit.
-                                    bulkProperty.Value = (double.Parse(bpValueStr.Substring(cTo + 1, bpValueStr.Length - cTo - 1)) * 0.99).ToString();
+                                    bulkProperty.Value = (double.Parse(bpValueStr.Substring(cTo + 1, bpValueStr.Length - cTo - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
                                 }
                                 else
                                 {
@@ -521,12 +521,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     {
                         // A "below detection" value such as "<0.5" is stored as 1% under the
                         // limit: 0.5 * 0.99 = 0.495. A value such as ">300" is stored as 1% over:
-                        // 300 * 1.01 = 303.
-                        tmpStr = (double.Parse(tmpStr.Substring(cFrom + 1, tmpStr.Length - cFrom - 1)) * 0.99).ToString();
+                        // 300 * 1.01 = 303. The sheet writes the limit with a dot; the result is
+                        // written in the current culture like the other cell values, which the
+                        // processor then makes culture independent.
+                        tmpStr = (double.Parse(tmpStr.Substring(cFrom + 1, tmpStr.Length - cFrom - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
                     }
                     if (cTo > -1)
                     {
-                        tmpStr = (double.Parse(tmpStr.Substring(cTo + 1, tmpStr.Length - cTo - 1)) * 1.01).ToString();
+                        tmpStr = (double.Parse(tmpStr.Substring(cTo + 1, tmpStr.Length - cTo - 1), CultureInfo.InvariantCulture) * 1.01).ToString();
                     }
                     if (propertyOfCuts.ContainsKey(currentBulkProperty))
                     {
@@ -684,8 +686,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     distillationInputCuts.Add(dCut);
                                 }
                             }
-                            // The scan carries on after the FBP row of the distillation block.
-                            i = beginDistillationPos + 1;
+                            // The scan carries on after the FBP row of the distillation block; the
+                            // loop's increment moves past it.
+                            i = beginDistillationPos;
                         }
                         //Cut property
                         else
@@ -979,7 +982,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // Only "<" is handled here, for example "<36" becomes 35.64. Any other
                             // text must parse as it stands.
                             tmpStr2 = tmpStr2.Replace("<", "");
-                            distPoint.Value = (double.Parse(tmpStr2) * 0.99).ToString();
+                            distPoint.Value = (double.Parse(tmpStr2, CultureInfo.InvariantCulture) * 0.99).ToString();
                         }
                         else
                         {

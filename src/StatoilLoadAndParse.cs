@@ -31,8 +31,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         /// <summary>
         /// Fills doc with one Crude element. If any of the four sheet-1 anchor labels is missing,
-        /// doc is emptied and the method returns with no progress or log output. Progress steps run
-        /// 10, 25, 45, 60, 80, 100.
+        /// doc is emptied and the method returns with no progress or log output. If the cut header
+        /// rows are missing, doc is emptied after the 45 step. Progress steps run 10, 25, 45, 60,
+        /// 80, 100.
         /// </summary>
         public void ProcessFile(string ifName, ref XmlDocument doc)
         {
@@ -509,6 +510,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
 
             }
+            // Without both cut header rows there is no cut table, which the document needs, so
+            // the sheet is not in this layout either.
+            if (cutRow == 0 || cutEndRow == 0)
+            {
+                doc.RemoveAll();
+                return;
+            }
             extAssayProc.UpdateParsingProgress(60);
 
             nBlankRow = 0;
@@ -858,7 +866,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         string getTradedName(string TradedName)
         {
             //delete A or B in the end if it is
-            if (TradedName.LastIndexOf("A") == TradedName.Length - 1 || TradedName.LastIndexOf("B") == TradedName.Length - 1)
+            if (TradedName != "" && (TradedName.LastIndexOf("A") == TradedName.Length - 1 || TradedName.LastIndexOf("B") == TradedName.Length - 1))
             {
                 TradedName = TradedName.Substring(0, TradedName.Length - 1);
             }
