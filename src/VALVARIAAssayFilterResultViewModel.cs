@@ -312,8 +312,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         private void InitializeUnits()
         {
-            var fam = _container.Resolve<IValvariaDocument>();
-            var currentCase = fam.GetCurrentCase();
+            var document = _container.Resolve<IValvariaDocument>();
+            var currentCase = document.GetCurrentCase();
             CurrentUnits = currentCase.CurrentUnits;
         }
 
@@ -359,7 +359,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     VALVARIADataTag infoTag = dataRecord.Tag as VALVARIADataTag;
                     double value = (dataRecord.DataColumns[_maxvalueindex] as double?).Value;
                     DataColumnFilterOperator dcfoMax = DataColumnFilterOperator.LessThanOrEqualTo;
-                    VALVARIAItemFilterCondition conditionMin = new VALVARIAItemFilterCondition()
+                    VALVARIAItemFilterCondition conditionMax = new VALVARIAItemFilterCondition()
                     {
                         FieldName = infoTag.Property.Name,
                         DataType = typeof(double),
@@ -367,7 +367,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         Operator = dcfoMax,
                         Unit = dataRecord.DataColumns.Last().ToString()
                     };
-                    conditions.Add(conditionMin);
+                    conditions.Add(conditionMax);
                 }
             }
             return conditions;
@@ -555,11 +555,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
             else
             {
-                foreach (var ilSource in (this.Parent as VALVARIADownloadAssayViewModel).AssaySourceList)
+                foreach (var source in (this.Parent as VALVARIADownloadAssayViewModel).AssaySourceList)
                 {
-                    if (sourceName.Equals(ilSource.Name))
+                    if (sourceName.Equals(source.Name))
                     {
-                        FilterAssaySource(ilSource, regionName, countryName, countryList);
+                        FilterAssaySource(source, regionName, countryName, countryList);
                         break;
                     }
                 }
@@ -777,19 +777,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             switch (commandname)
             {
                 case "ExportTableModel":
-                    VALVARIACommandGeneralResult result1 = args as VALVARIACommandGeneralResult;
-                    if (result1 != null)
+                    VALVARIACommandGeneralResult exportResult = args as VALVARIACommandGeneralResult;
+                    if (exportResult != null)
                     {
                         TableModel tableModel = new TableModel();
                         this.ExportTableModel(tableModel);
-                        result1.Result = tableModel;
+                        exportResult.Result = tableModel;
                     }
                     break;
                 case "SelectAssays":
-                    VALVARIACommandGeneralResult result2 = args as VALVARIACommandGeneralResult;
-                    if (result2 != null)
+                    VALVARIACommandGeneralResult selectResult = args as VALVARIACommandGeneralResult;
+                    if (selectResult != null)
                     {
-                        List<string> listSelAssays = result2.Parameter as List<string>;
+                        List<string> listSelAssays = selectResult.Parameter as List<string>;
                         // A null or empty list changes nothing.
                         if (listSelAssays != null && listSelAssays.Count > 0)
                         {
@@ -812,8 +812,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 foreach (var record in this.RawData.DataRecords)
                 {
-                    var downloadUrl = (record.Tag as VALVARIADataTag).CustomizedObject as VALVARIAExternalAssay_Assay;
-                    if (urls.Contains(downloadUrl.DownloadURL, StringComparer.OrdinalIgnoreCase))
+                    var assay = (record.Tag as VALVARIADataTag).CustomizedObject as VALVARIAExternalAssay_Assay;
+                    if (urls.Contains(assay.DownloadURL, StringComparer.OrdinalIgnoreCase))
                     {
                         record[0] = true;       //refer to columns, 0 index is for check box
                     }
