@@ -18,7 +18,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
             set
             {
-                this.SetValue(CheckBoxColumn.IsCheckedProperty, (object)value);
+                this.SetValue(CheckBoxColumn.IsCheckedProperty, value);
             }
         }
 
@@ -36,7 +36,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private static void OnIsCheckPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
         {
-            ((d as CheckBoxColumn) as NotifiableObjectBase).OnPropertyChanged("IsChecked");
+            (d as CheckBoxColumn).OnPropertyChanged("IsChecked");
         }
 
     }

@@ -292,9 +292,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             set
             {
                 if (_checkCol != null)
-                    ((NotifiableObjectBase)_checkCol).PropertyChanged -= new PropertyChangedEventHandler(Checkcol_PropertyChanged);
+                    _checkCol.PropertyChanged -= new PropertyChangedEventHandler(Checkcol_PropertyChanged);
                 if (value != null)
-                    ((NotifiableObjectBase)value).PropertyChanged += new PropertyChangedEventHandler(Checkcol_PropertyChanged);
+                    value.PropertyChanged += new PropertyChangedEventHandler(Checkcol_PropertyChanged);
                 _checkCol = value;
             }
         }
@@ -457,7 +457,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // others stay read-only text.
                 if (columns.Count == 0) //the first column is for CheckBox use
                 {
-                    CheckBoxColumn col = new CheckBoxColumn("[" + kvp.Key.ToString() + "]")
+                    CheckCol = new CheckBoxColumn("[" + kvp.Key.ToString() + "]")
                     {
                         Header = header,
                         DefaultDataType = isNumberCol ? DataRow.DoubleType : DataRow.StringType,
@@ -467,7 +467,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         CellContentHorizontalAlignment = isNumberCol ? HorizontalAlignment.Right : HorizontalAlignment.Left,
                         Visibility = vis
                     };
-                    CheckCol = col;
 
                     newColumn = CheckCol;
 
@@ -478,7 +477,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    BindingDataColumn newColumn1 = new BindingDataColumn("[" + kvp.Key.ToString() + "]")
+                    newColumn = new BindingDataColumn("[" + kvp.Key.ToString() + "]")
                     {
                         Header = header,
                         DefaultDataType = isNumberCol ? DataRow.DoubleType : DataRow.StringType,
@@ -488,7 +487,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         CellContentHorizontalAlignment = isNumberCol ? HorizontalAlignment.Right : HorizontalAlignment.Left,
                         Visibility = vis
                     };
-                    newColumn = newColumn1;
                 }
                 // Previous update is kept only for the update-icon comparison in BuildBindingData,
                 // so it is hidden.
