@@ -97,10 +97,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport {
 
         private void RawData_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var data = e.PropertyName.GetDataIndexFromString();
+            var dataIndex = e.PropertyName.GetDataIndexFromString();
             // Only property names that map to a data index count as condition changes; any other
             // notification is ignored.
-            if (data < 0)
+            if (dataIndex < 0)
             {
                 return;
             }

@@ -27,17 +27,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         void VALVARIAAssayFilterResultGridControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            double h1 = MainGrid.GetColumnHeaderHeight();
-            double h2 = MainGrid.GetRowHeight();
+            double headerHeight = MainGrid.GetColumnHeaderHeight();
+            double rowHeight = MainGrid.GetRowHeight();
             // Rows that fit below the header, truncated toward zero. Example: height 200, header
             // 25, row 20 gives (200-25)/20 = 8.75, so 8 rows.
-            int rowcount = (int)((e.NewSize.Height - h1) / h2);
+            int rowcount = (int)((e.NewSize.Height - headerHeight) / rowHeight);
             // With no whole row fitting (zero or negative count), MaxHeight keeps its previous
             // value.
             if (rowcount>=1){
                 // Caps the grid at the header plus 8 whole rows (25 + 8*20 = 185), so no part-row
                 // shows at the bottom.
-                MainGrid.MaxHeight = h1 + h2 * (int)((e.NewSize.Height - h1) / h2);
+                MainGrid.MaxHeight = headerHeight + rowHeight * (int)((e.NewSize.Height - headerHeight) / rowHeight);
             }
         }
 
