@@ -293,14 +293,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             prop.Property = allproperties.Find("StdLiquidDensity");
             // Density takes its starting unit from the "Standard Density" dimension by fixed name.
             // Sulfur and acid number instead take theirs from the current case's unit set.
-            var densitytau = _container.Resolve<IValvariaUnitTable>().FindDimension("Standard Density").FindValue("API");
+            var densityUnit = _container.Resolve<IValvariaUnitTable>().FindDimension("Standard Density").FindValue("API");
             // The four entries are read back by position (0 name, 1 min, 2 max, 3 unit) through
             // the "[n]" binding paths. The unit must stay last because GetPropertyFilter and
             // GetFilterUnits read it with Last().
             propdata.DataColumns.Add(VALVARIABasicScreensResource.TextDensity);
             propdata.DataColumns.Add(null);
             propdata.DataColumns.Add(null);
-            propdata.DataColumns.Add(densitytau.Name);
+            propdata.DataColumns.Add(densityUnit.Name);
             propdata.Tag = prop;
             RawData.DataRecords.Add(propdata);
 
@@ -310,11 +310,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             prop.Property = allproperties.Find("SulfurByWt");
             // The starting unit is whatever the current case uses for this property's dimension,
             // so a rebuild can start with a different unit after the case changes.
-            var sulfurtau = Case.CurrentUnits.GetUnitValueForDimension(prop.Property.Units.Name);
+            var sulfurUnit = Case.CurrentUnits.GetUnitValueForDimension(prop.Property.Units.Name);
             propdata.DataColumns.Add(VALVARIABasicScreensResource.TextSulfur);
             propdata.DataColumns.Add(null);
             propdata.DataColumns.Add(null);
-            propdata.DataColumns.Add(sulfurtau.Name);
+            propdata.DataColumns.Add(sulfurUnit.Name);
             propdata.Tag = prop;
             RawData.DataRecords.Add(propdata);
 
@@ -322,11 +322,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             prop = new VALVARIADataTag();
             prop.DataType = VALVARIADataColumnType.Property;
             prop.Property = allproperties.Find("TotalAcidNumber");
-            var tantau = Case.CurrentUnits.GetUnitValueForDimension(prop.Property.Units.Name);
+            var tanUnit = Case.CurrentUnits.GetUnitValueForDimension(prop.Property.Units.Name);
             propdata.DataColumns.Add(VALVARIABasicScreensResource.TextTan);
             propdata.DataColumns.Add(null);
             propdata.DataColumns.Add(null);
-            propdata.DataColumns.Add(tantau.Name);
+            propdata.DataColumns.Add(tanUnit.Name);
             propdata.Tag = prop;
             RawData.DataRecords.Add(propdata);
 
