@@ -292,9 +292,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             set
             {
                 if (_checkCol != null)
-                    ((NotifiableObjectBase)_checkCol).PropertyChanged -= new PropertyChangedEventHandler(Checkcol_PropertyChanged);
+                    _checkCol.PropertyChanged -= new PropertyChangedEventHandler(Checkcol_PropertyChanged);
                 if (value != null)
-                    ((NotifiableObjectBase)value).PropertyChanged += new PropertyChangedEventHandler(Checkcol_PropertyChanged);
+                    value.PropertyChanged += new PropertyChangedEventHandler(Checkcol_PropertyChanged);
                 _checkCol = value;
             }
         }
@@ -312,8 +312,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         private void InitializeUnits()
         {
-            var fam = _container.Resolve<IValvariaDocument>();
-            var currentCase = fam.GetCurrentCase();
+            var document = _container.Resolve<IValvariaDocument>();
+            var currentCase = document.GetCurrentCase();
             CurrentUnits = currentCase.CurrentUnits;
         }
 
@@ -359,7 +359,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     VALVARIADataTag infoTag = dataRecord.Tag as VALVARIADataTag;
                     double value = (dataRecord.DataColumns[_maxvalueindex] as double?).Value;
                     DataColumnFilterOperator dcfoMax = DataColumnFilterOperator.LessThanOrEqualTo;
-                    VALVARIAItemFilterCondition conditionMin = new VALVARIAItemFilterCondition()
+                    VALVARIAItemFilterCondition conditionMax = new VALVARIAItemFilterCondition()
                     {
                         FieldName = infoTag.Property.Name,
                         DataType = typeof(double),
@@ -367,7 +367,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         Operator = dcfoMax,
                         Unit = dataRecord.DataColumns.Last().ToString()
                     };
-                    conditions.Add(conditionMin);
+                    conditions.Add(conditionMax);
                 }
             }
             return conditions;
@@ -457,7 +457,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // others stay read-only text.
                 if (columns.Count == 0) //the first column is for CheckBox use
                 {
-                    CheckBoxColumn col = new CheckBoxColumn("[" + kvp.Key.ToString() + "]")
+                    CheckCol = new CheckBoxColumn("[" + kvp.Key.ToString() + "]")
                     {
                         Header = header,
                         DefaultDataType = isNumberCol ? DataRow.DoubleType : DataRow.StringType,
@@ -467,7 +467,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         CellContentHorizontalAlignment = isNumberCol ? HorizontalAlignment.Right : HorizontalAlignment.Left,
                         Visibility = vis
                     };
-                    CheckCol = col;
 
                     newColumn = CheckCol;
 
@@ -478,7 +477,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    BindingDataColumn newColumn1 = new BindingDataColumn("[" + kvp.Key.ToString() + "]")
+                    newColumn = new BindingDataColumn("[" + kvp.Key.ToString() + "]")
                     {
                         Header = header,
                         DefaultDataType = isNumberCol ? DataRow.DoubleType : DataRow.StringType,
@@ -488,7 +487,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         CellContentHorizontalAlignment = isNumberCol ? HorizontalAlignment.Right : HorizontalAlignment.Left,
                         Visibility = vis
                     };
-                    newColumn = newColumn1;
                 }
                 // Previous update is kept only for the update-icon comparison in BuildBindingData,
                 // so it is hidden.
@@ -555,11 +553,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
             else
             {
-                foreach (var ilSource in (this.Parent as VALVARIADownloadAssayViewModel).AssaySourceList)
+                foreach (var source in (this.Parent as VALVARIADownloadAssayViewModel).AssaySourceList)
                 {
-                    if (sourceName.Equals(ilSource.Name))
+                    if (sourceName.Equals(source.Name))
                     {
-                        FilterAssaySource(ilSource, regionName, countryName, countryList);
+                        FilterAssaySource(source, regionName, countryName, countryList);
                         break;
                     }
                 }
@@ -777,19 +775,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             switch (commandname)
             {
                 case "ExportTableModel":
-                    VALVARIACommandGeneralResult result1 = args as VALVARIACommandGeneralResult;
-                    if (result1 != null)
+                    VALVARIACommandGeneralResult exportResult = args as VALVARIACommandGeneralResult;
+                    if (exportResult != null)
                     {
                         TableModel tableModel = new TableModel();
                         this.ExportTableModel(tableModel);
-                        result1.Result = tableModel;
+                        exportResult.Result = tableModel;
                     }
                     break;
                 case "SelectAssays":
-                    VALVARIACommandGeneralResult result2 = args as VALVARIACommandGeneralResult;
-                    if (result2 != null)
+                    VALVARIACommandGeneralResult selectResult = args as VALVARIACommandGeneralResult;
+                    if (selectResult != null)
                     {
-                        List<string> listSelAssays = result2.Parameter as List<string>;
+                        List<string> listSelAssays = selectResult.Parameter as List<string>;
                         // A null or empty list changes nothing.
                         if (listSelAssays != null && listSelAssays.Count > 0)
                         {
@@ -812,8 +810,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 foreach (var record in this.RawData.DataRecords)
                 {
-                    var downloadUrl = (record.Tag as VALVARIADataTag).CustomizedObject as VALVARIAExternalAssay_Assay;
-                    if (urls.Contains(downloadUrl.DownloadURL, StringComparer.OrdinalIgnoreCase))
+                    var assay = (record.Tag as VALVARIADataTag).CustomizedObject as VALVARIAExternalAssay_Assay;
+                    if (urls.Contains(assay.DownloadURL, StringComparer.OrdinalIgnoreCase))
                     {
                         record[0] = true;       //refer to columns, 0 index is for check box
                     }
