@@ -97,8 +97,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             _logFile = new VALVARIADownloadLog();
 
             DownloadPath = downloadpath;
-            string downloadfolder = downloadpath;
-            _logFile.OpenFile(Path.Combine(downloadfolder, logFileName + ".log"));
+            _logFile.OpenFile(Path.Combine(downloadpath, logFileName + ".log"));
             _parsedoc.SetLogFile(_logFile);
         }
 
@@ -481,10 +480,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         public void ProceedProcessXMLs(bool bWriteLog)
         {
             _parsedoc.AddedAssayIDs.Clear();
-            string localAppData = DownloadAssaysFolder;
             var logFile = new VALVARIADownloadLog();
             if(bWriteLog)
-                openLogFileForReadingAssay(logFile, localAppData);
+                openLogFileForReadingAssay(logFile, DownloadAssaysFolder);
             foreach (VALVARIAReadingAssayData assay in ReadAssayDataLst)
             {
                 if (assay.ConvertedXmlDoc != null)
