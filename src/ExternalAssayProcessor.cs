@@ -216,7 +216,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (CultureInfo.CurrentCulture.Name == "en-US") {
                 return;
             }
-            CultureInfo usCulture = CultureInfo.InvariantCulture;
+            CultureInfo invariantCulture = CultureInfo.InvariantCulture;
 
             // This selects every Value and Yield attribute anywhere in the document. Text that
             // does not parse as a number is left as it was.
@@ -225,7 +225,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 try {
                     double val = 0;
                     if (Double.TryParse(node.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
-                        node.Value = Convert.ToString(val, usCulture);
+                        node.Value = Convert.ToString(val, invariantCulture);
                     }
                 }
                 catch (System.Exception) {
@@ -241,7 +241,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     try {
                         double val = 0;
                         if (Double.TryParse(assayNode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
-                            assayNode.InnerText = Convert.ToString(val, usCulture);
+                            assayNode.InnerText = Convert.ToString(val, invariantCulture);
                         }
                     }
                     catch (System.Exception) {
@@ -513,10 +513,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // The bulk temporary file is deleted only in bulk mode and only when a case is set.
             if (_parsedoc != null && ProcessBulkDownload && _parsedoc.CurrentCase != null)
             {
-                string localLogFile = BulkDownloadTemporaryFile;
-                if (File.Exists(localLogFile))
+                string bulkTemporaryFile = BulkDownloadTemporaryFile;
+                if (File.Exists(bulkTemporaryFile))
                 {
-                    File.Delete(localLogFile);
+                    File.Delete(bulkTemporaryFile);
                 }
             }
 
