@@ -165,24 +165,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             ArrayOfSource xmlFile = new ArrayOfSource();
             // Groups the assays by BindSourceName. This runs outside the try block, so a null list
             // or a null BindSourceName throws to the caller.
-            Dictionary<string, List<VALVARIAExternalAssay_Assay>> sourceAssayCount = new Dictionary<string, List<VALVARIAExternalAssay_Assay>>();
+            Dictionary<string, List<VALVARIAExternalAssay_Assay>> assaysBySource = new Dictionary<string, List<VALVARIAExternalAssay_Assay>>();
 
             foreach (var assay in assayLst)
             {
-                if (sourceAssayCount.ContainsKey(assay.BindSourceName))
+                if (assaysBySource.ContainsKey(assay.BindSourceName))
                 {
-                    sourceAssayCount[assay.BindSourceName].Add(assay);
+                    assaysBySource[assay.BindSourceName].Add(assay);
                 }
                 else
                 {
-                    var lstAssayTemp = new List<VALVARIAExternalAssay_Assay>();
-                    lstAssayTemp.Add(assay);
+                    var sourceAssays = new List<VALVARIAExternalAssay_Assay>();
+                    sourceAssays.Add(assay);
 
-                    sourceAssayCount.Add(assay.BindSourceName, lstAssayTemp);
+                    assaysBySource.Add(assay.BindSourceName, sourceAssays);
                 }
             }
 
-            int SourceCount = sourceAssayCount.Keys.Count;
+            int SourceCount = assaysBySource.Keys.Count;
             // Example: assays A and B from BP and C from Total give two Source elements, holding
             // two Assays and one. Because AssayOfSource uses XmlElement, they sit directly under
             // the root with no wrapper.
@@ -191,10 +191,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 // Index i names the same key on every pass, because the dictionary is not modified
                 // inside the loop.
-                string strKey = sourceAssayCount.Keys.ToList()[i];
-                int AssayCountInSource = sourceAssayCount[strKey].Count;
+                string sourceName = assaysBySource.Keys.ToList()[i];
+                int AssayCountInSource = assaysBySource[sourceName].Count;
                 VALVARIAExternalAssay_Source assaySource = new VALVARIAExternalAssay_Source();
-                assaySource.Name = strKey;
+                assaySource.Name = sourceName;
                 // Disclaimer and TermsConditions are written as empty elements. Site stays null,
                 // so no HomePage element is written.
                 assaySource.Disclaimer = string.Empty;
@@ -202,7 +202,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 assaySource.Assays = new VALVARIAExternalAssay_Assay[AssayCountInSource];
                 for (int j = 0; j < AssayCountInSource; ++j)
                 {
-                    assaySource.Assays[j] = sourceAssayCount[strKey][j];
+                    assaySource.Assays[j] = assaysBySource[sourceName][j];
                 }
                 xmlFile.AssayOfSource[i] = assaySource;
             }
