@@ -214,7 +214,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 // Creates or overwrites the file at path. A failure is only reported, and a partly
                 // written file may remain.
-                streamWriter = new StreamWriter(@path);
+                streamWriter = new StreamWriter(path);
                 if (streamWriter != null)
                 {
                     xmlSeriealizer.Serialize(streamWriter, xmlFile);
