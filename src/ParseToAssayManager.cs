@@ -1630,7 +1630,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (table.Cuts[i].LowerTemperature != null && table.Cuts[i].LowerTemperature.VType != ValvariaValueType.Empty &&
                     table.Cuts[i].UpperTemperature != null && table.Cuts[i].UpperTemperature.VType != ValvariaValueType.Empty)
                 {
-                    if (table.Cuts[i].LowerTemperature.ValueSI == -12345 && table.Cuts[i].UpperTemperature.ValueSI == 12345)
+                    if (table.Cuts[i].LowerTemperature.ValueSI == VALVARIAPreDefineValue.IBP && table.Cuts[i].UpperTemperature.ValueSI == VALVARIAPreDefineValue.FBP)
                     {
                         wholeCrude = table.Cuts[i];
                         break;
