@@ -238,9 +238,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             _logFile.AddEmptyLine();
             _logFile.AddLine("Endnotes:");
             _logFile.PushTab();
-            _logFile.AddLine(error1s);
-            _logFile.AddLine(error2s);
-            _logFile.AddLine(error3s);
+            _logFile.AddLine(calculatedNote);
+            _logFile.AddLine(ignoredNote);
+            _logFile.AddLine(unrecognizedNote);
             _logFile.PopTab();
         }
         /// <summary>
@@ -626,11 +626,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             nonPropList.Add(strPrperty);
                             string strError;
                             if (assayAllProp.Contains(strPrperty))
-                                strError = error1;
+                                strError = calculatedMark;
                             else if (strPrperty.Equals("API Gravity"))
-                                strError = error2;
+                                strError = ignoredMark;
                             else
-                                strError = error3;
+                                strError = unrecognizedMark;
                             this._logFile.AddLine(strPrperty + " " + strError);
                         }
                     }
@@ -927,11 +927,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             nonPropList.Add(strPrperty);
                             string strError;
                             if (assayAllProp.Contains(strPrperty))
-                                strError = error1;
+                                strError = calculatedMark;
                             else if (strPrperty.Equals("API Gravity"))
-                                strError = error2;
+                                strError = ignoredMark;
                             else
-                                strError = error3;
+                                strError = unrecognizedMark;
                             this._logFile.AddLine(strPrperty + " " + strError);
                         }
                     }
@@ -1946,19 +1946,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <summary>
         /// * list
         /// </summary>
-        private string error1 = "*";
+        private string calculatedMark = "*";
         /// <summary>
         /// ** list
         /// </summary>
-        private string error2 = "**";
+        private string ignoredMark = "**";
         /// <summary>
         /// † list 
         /// </summary>
-        private string error3 = "†";
+        private string unrecognizedMark = "†";
 
-        private string error1s = "* the property is always calculated in the Assay Manager, therefore cannot be read as input property.";
-        private string error2s = "** the property is ignored because StandardLiquidDensity is already imported.";
-        private string error3s = "† the property is not recognized in assay manager.";
+        private string calculatedNote = "* the property is always calculated in the Assay Manager, therefore cannot be read as input property.";
+        private string ignoredNote = "** the property is ignored because StandardLiquidDensity is already imported.";
+        private string unrecognizedNote = "† the property is not recognized in assay manager.";
 
         IValvariaCase _CurrentCase;
         public IValvariaCase CurrentCase
