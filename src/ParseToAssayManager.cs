@@ -1392,16 +1392,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="bulkList"></param>
         private void CreateSetDistillation(IValvariaAssay assay, XmlNode bulkList)
         {
-            IValvariaUnitValue tempUnitVi = null;
-            IValvariaUnitValue tempUnitV = null;
+            IValvariaUnitValue temperatureUnit = null;
+            IValvariaUnitValue yieldUnit = null;
             int cutCount = bulkList.ChildNodes.Count;
-            XmlNode eleDit = null;
+            XmlNode distCutNode = null;
             string disName = null;
             string comBaseStr = null;
             string IBPStr = null;
             string FBPStr = null;
             string methodStr = null;
-            string tempbp = null;
+            string tempUnitName = null;
             string valUnit = null;
             string cutYieldStr = null;
             string cutValueStr = null;
@@ -1422,19 +1422,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
 
                 disRecord.Clear();
-                eleDit = bulkList.ChildNodes.Item(i);
-                disName = eleDit.Attributes["Name"].Value;
-                comBaseStr = eleDit.Attributes["CompBasis"].Value;
-                IBPStr = eleDit.Attributes["IBP"].Value;
-                FBPStr = eleDit.Attributes["FBP"].Value;
-                methodStr = eleDit.Attributes["Method"].Value;
-                tempbp = eleDit.Attributes["TempUnit"].Value;
-                valUnit = eleDit.Attributes["Unit"].Value;
-                tempUnitVi = this.UnitTable.FindDimension("Temperature").FindValue(tempbp);
-                tempUnitV = this.UnitTable.FindDimension("Percent").FindValue(valUnit);
+                distCutNode = bulkList.ChildNodes.Item(i);
+                disName = distCutNode.Attributes["Name"].Value;
+                comBaseStr = distCutNode.Attributes["CompBasis"].Value;
+                IBPStr = distCutNode.Attributes["IBP"].Value;
+                FBPStr = distCutNode.Attributes["FBP"].Value;
+                methodStr = distCutNode.Attributes["Method"].Value;
+                tempUnitName = distCutNode.Attributes["TempUnit"].Value;
+                valUnit = distCutNode.Attributes["Unit"].Value;
+                temperatureUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempUnitName);
+                yieldUnit = this.UnitTable.FindDimension("Percent").FindValue(valUnit);
 
 
-                tmpCut = CreateCutInTable(table, IBPStr, FBPStr, tempUnitVi, ref isExist);
+                tmpCut = CreateCutInTable(table, IBPStr, FBPStr, temperatureUnit, ref isExist);
 
                 if (isExist)
                 {
@@ -1444,25 +1444,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     else
                     {
-                        for (int removeInt = table.Properties.Length - 1; removeInt >= 0; removeInt--)
+                        for (int propertyIndex = table.Properties.Length - 1; propertyIndex >= 0; propertyIndex--)
                         {
-                            table.Properties.RemovePropertyInstanceAt(removeInt);
+                            table.Properties.RemovePropertyInstanceAt(propertyIndex);
                         }
                     }
                 }
 
                 tmpCut.Name = disName;
 
-                int valueCount = eleDit.ChildNodes.Count;//eliminate redundent value (same percentage and different values)
+                int valueCount = distCutNode.ChildNodes.Count;//eliminate redundent value (same percentage and different values)
                 for (int j = 0; j < valueCount; j++)//loop for all volume
                 {
-                    cutValueStr = eleDit.ChildNodes.Item(j).Attributes["Value"].Value;
-                    cutYieldStr = eleDit.ChildNodes.Item(j).Attributes["Yield"].Value;
-                    double dblVal1 = getPropertyValueFromsValue(cutValueStr, tempbp);
-                    double dblVal2 = getPropertyValueFromsValue(cutYieldStr);
-                    if (!dblVal1.Equals(VALVARIAPreDefineValue.FEMPTY) && !dblVal2.Equals(VALVARIAPreDefineValue.FEMPTY) && (!disRecord.Contains(dblVal2)))
+                    cutValueStr = distCutNode.ChildNodes.Item(j).Attributes["Value"].Value;
+                    cutYieldStr = distCutNode.ChildNodes.Item(j).Attributes["Yield"].Value;
+                    double pointTemperature = getPropertyValueFromsValue(cutValueStr, tempUnitName);
+                    double pointYield = getPropertyValueFromsValue(cutYieldStr);
+                    if (!pointTemperature.Equals(VALVARIAPreDefineValue.FEMPTY) && !pointYield.Equals(VALVARIAPreDefineValue.FEMPTY) && (!disRecord.Contains(pointYield)))
                     {
-                        disRecord.Add(dblVal2);
+                        disRecord.Add(pointYield);
 
                         massInstance = table.Properties.PropertyInstancesForProperty("Distillation Mass @ X Pct");
                         volInstance = table.Properties.PropertyInstancesForProperty("Distillation Vol @ X Pct");
@@ -1509,22 +1509,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             voldis.Method = methodStr;
                             massdis.Parameter.VType = ValvariaValueType.Double; //fix SR#451733
                             voldis.Parameter.VType = ValvariaValueType.Double;
-                            massdis.Parameter.SetValueInUnits(dblVal2, tempUnitV);
-                            voldis.Parameter.SetValueInUnits(dblVal2, tempUnitV);
+                            massdis.Parameter.SetValueInUnits(pointYield, yieldUnit);
+                            voldis.Parameter.SetValueInUnits(pointYield, yieldUnit);
 
                         }
 
                         if (comBaseStr.Equals("wt %"))
                         {
-                            IValvariaPropertyValue temp_obj = table.CreateAt(tmpCut, massdis);
+                            IValvariaPropertyValue pointValue = table.CreateAt(tmpCut, massdis);
                             table[tmpCut, voldis] = null;
-                            temp_obj.SetValueInUnits(dblVal1, tempUnitVi);
+                            pointValue.SetValueInUnits(pointTemperature, temperatureUnit);
                         }
                         else
                         {
-                            IValvariaPropertyValue temp_obj = table.CreateAt(tmpCut, voldis);
+                            IValvariaPropertyValue pointValue = table.CreateAt(tmpCut, voldis);
                             table[tmpCut, massdis] = null;
-                            temp_obj.SetValueInUnits(dblVal1, tempUnitVi);
+                            pointValue.SetValueInUnits(pointTemperature, temperatureUnit);
                         }
                     }
                 }
