@@ -950,7 +950,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int gcLength = BulkLightNode.ChildNodes.Count;
             XmlNode tempNode = null;
             double ibp, fbp;
-            string tempBp;
+            string tempUnitName;
             IValvariaUnitValue tempUnit = null;
             IValvariaPropertiesForCutsTable table = assay.ComponentData;
             if (!isFromRefSYS)
@@ -958,17 +958,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 for (int i = 0; i < gcLength; i++)
                 {
                     tempNode = BulkLightNode.ChildNodes[i];
-                    tempBp = tempNode.Attributes["TempUnit"].Value;
-                    ibp = getPropertyValueFromsValue(tempNode.Attributes["IBP"].Value, tempBp);
+                    tempUnitName = tempNode.Attributes["TempUnit"].Value;
+                    ibp = getPropertyValueFromsValue(tempNode.Attributes["IBP"].Value, tempUnitName);
                     if (tempNode.Attributes["FBP"] != null)
-                        fbp = getPropertyValueFromsValue(tempNode.Attributes["FBP"].Value, tempBp);
+                        fbp = getPropertyValueFromsValue(tempNode.Attributes["FBP"].Value, tempUnitName);
                     else if (tempNode.Attributes["EBP"] != null)
                     {
-                        fbp = getPropertyValueFromsValue(tempNode.Attributes["EBP"].Value, tempBp);
+                        fbp = getPropertyValueFromsValue(tempNode.Attributes["EBP"].Value, tempUnitName);
                     }
                     else
                         fbp = VALVARIAPreDefineValue.FBP;
-                    tempUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempBp);
+                    tempUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempUnitName);
                     IValvariaCutDescription tmpCut = FindCut(table, ibp, fbp, tempUnit);
                     if (tmpCut == null)
                     {
@@ -1024,7 +1024,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             string CompBasis = BulkLightNode.Attributes["CompBasis"].Value;
             string strUnit = "%";
-            bool isWtVOl = false;
+            bool isMoleBasis = false;
 
             if (isFromRefSYS)
             {
@@ -1043,7 +1043,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    isWtVOl = true;
+                    isMoleBasis = true;
                     MassComposition = "MoleComposition";
                     VolumeComposition = "MassComposition";
                     MoleComposition = "VolumeComposition";
@@ -1065,7 +1065,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    isWtVOl = true;
+                    isMoleBasis = true;
                     MassComposition = "MoleComposition";
                     VolumeComposition = "MassComposition";
                     MoleComposition = "VolumeComposition";
@@ -1084,7 +1084,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             
             double percentLightEnd = 1.0;
       
-            if (isFromRefSYS && isWtVOl) 
+            if (isFromRefSYS && isMoleBasis) 
             {   
                 IValvariaUnitValue tempUnit = this.UnitTable.FindDimension("Temperature").FindValue("C");
                 double maxBPTemperature = -1000;
