@@ -180,9 +180,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="propMaxValDic"></param>
         private void GetPropertyMinMaxValue(XmlNode CutNode, ref Dictionary<string, double> propMinValDic, ref Dictionary<string, double> propMaxValDic)
         {
-            int CutsCount = CutNode.ChildNodes.Count;
+            int propertyCount = CutNode.ChildNodes.Count;
 
-            for (int i = 0; i < CutsCount; i++)
+            for (int i = 0; i < propertyCount; i++)
             {
                 string strPrperty = CutNode.ChildNodes[i].Name;
                 var Node = CutNode.ChildNodes[i];
@@ -439,36 +439,36 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             XmlNode bulkNode, bool isFromRefSYS, Dictionary<string, double> propMinValDic, Dictionary<string, double> propMaxValDic)
         {
             string strPrperty = null;
-            string xmlPropertyUnit = "Value", xmlPropertyValueUnit = "Unit", xmlParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
+            string xmlPropertyValue = "Value", xmlPropertyValueUnit = "Unit", xmlParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
 
             IValvariaCutDescription wholeCut = table.Cuts.Cuts.FirstOrDefault(x => this.IsWholeCrude(x));
             if (wholeCut == null) return;
-            XmlNodeList CutNode = bulkNode.ChildNodes;
-            int CutsCount = CutNode.Count;
+            XmlNodeList propertyNodes = bulkNode.ChildNodes;
+            int propertyCount = propertyNodes.Count;
             Dictionary<string, string> newUserPropsDic = new Dictionary<string, string>();
-            if (CutsCount > 0)
+            if (propertyCount > 0)
             {
-                for (int i = 0; i < CutsCount; i++)
+                for (int i = 0; i < propertyCount; i++)
                 {
                     //get min and max value from Ranges
                     double minVal = double.MinValue;
                     double MaxVal = double.MaxValue;
-                    if (propMinValDic.ContainsKey(CutNode.Item(i).Name))
+                    if (propMinValDic.ContainsKey(propertyNodes.Item(i).Name))
                     {
-                        minVal = propMinValDic[CutNode.Item(i).Name];
+                        minVal = propMinValDic[propertyNodes.Item(i).Name];
                     }
-                    if (propMaxValDic.ContainsKey(CutNode.Item(i).Name))
+                    if (propMaxValDic.ContainsKey(propertyNodes.Item(i).Name))
                     {
-                        MaxVal = propMaxValDic[CutNode.Item(i).Name];
+                        MaxVal = propMaxValDic[propertyNodes.Item(i).Name];
                     }
 
 
-                    strPrperty = CutNode.Item(i).Name.Replace("_", " ");
+                    strPrperty = propertyNodes.Item(i).Name.Replace("_", " ");
                     strPrperty = strPrperty.Replace("NPlus", "N+");
-                    string val = CutNode.Item(i).Attributes[xmlPropertyUnit].Value;
-                    string valUnit = CutNode.Item(i).Attributes[xmlPropertyValueUnit].Value;
-                    string ParameterUnit = CutNode.Item(i).Attributes[xmlParameterUnit].Value;
-                    string ParameterValue = CutNode.Item(i).Attributes[xmlParameterValue].Value;
+                    string val = propertyNodes.Item(i).Attributes[xmlPropertyValue].Value;
+                    string valUnit = propertyNodes.Item(i).Attributes[xmlPropertyValueUnit].Value;
+                    string ParameterUnit = propertyNodes.Item(i).Attributes[xmlParameterUnit].Value;
+                    string ParameterValue = propertyNodes.Item(i).Attributes[xmlParameterValue].Value;
 
                     double dVal = getDoubleValueFromString(val);
                     double dParamiterVal = getDoubleValueFromString(ParameterValue);
@@ -700,9 +700,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             string strPrperty = null;
             string propPropertyValueUnit = "Unit", propParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
-            int CutsCount = CutNode.ChildNodes.Count;
+            int propertyCount = CutNode.ChildNodes.Count;
             Dictionary<string, string> newUserPropsDic = new Dictionary<string, string>();
-            for (int n = 0; n < CutsCount; n++)
+            for (int n = 0; n < propertyCount; n++)
             {
                 // clear undefine properties ranges Max and Min values for every iteration
                 
@@ -720,9 +720,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 strPrperty = CutNode.ChildNodes[n].Name.Replace("_", " ");
                 strPrperty = strPrperty.Replace("NPlus", "N+");
-                XmlNode temNode = CutNode.ChildNodes[n];
+                XmlNode propertyNode = CutNode.ChildNodes[n];
 
-                int valCount = temNode.ChildNodes.Count;
+                int valCount = propertyNode.ChildNodes.Count;
                 if (valCount == 0) continue;
 
                 string SrcPropName = strPrperty;
@@ -862,8 +862,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                     for (int j = 0; j < valCount; j++)
                     {
-                        string cutId = temNode.ChildNodes.Item(j).Name;
-                        string smplValue = temNode.ChildNodes.Item(j).InnerText;
+                        string cutId = propertyNode.ChildNodes.Item(j).Name;
+                        string smplValue = propertyNode.ChildNodes.Item(j).InnerText;
                         IValvariaCutDescription Cuti = cutListName[cutId];
                         IValvariaPropertyValue v = table.CreateAt(Cuti, propInstance);
                         double dblVal = getPropertyValueFromsValue(smplValue);
@@ -906,8 +906,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string valUnit = CutNode.ChildNodes[n].Attributes[propPropertyValueUnit].Value;
                         for (int j = 0; j < valCount; j++)
                         {
-                            string cutId = temNode.ChildNodes.Item(j).Name;
-                            string smplValue = temNode.ChildNodes.Item(j).InnerText;
+                            string cutId = propertyNode.ChildNodes.Item(j).Name;
+                            string smplValue = propertyNode.ChildNodes.Item(j).InnerText;
 
                             double dblVal = getPropertyValueFromsValue(smplValue);
                             PureCompInProp Prop = new PureCompInProp();
