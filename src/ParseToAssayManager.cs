@@ -493,7 +493,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             if ((srcPropDic.ElementAt(index).Value.Replace("_", " ").Replace("NPlus", "N+")).ToUpperInvariant() == strPrperty.ToUpperInvariant())
                             {
                                 SrcPropName = srcPropDic.ElementAt(index).Key;
-                                isNewUserDefinedProp = false; ;
+                                isNewUserDefinedProp = false;
                                 break;
                             }
                             else
@@ -737,7 +737,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         if ((srcPropDic.ElementAt(index).Value.Replace("_", " ").Replace("NPlus", "N+")).ToUpperInvariant() == strPrperty.ToUpperInvariant())
                         {
                             SrcPropName = srcPropDic.ElementAt(index).Key;
-                            isNewUserDefinedProp = false; ;
+                            isNewUserDefinedProp = false;
                             break;
                         }
                         else
