@@ -97,8 +97,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             _logFile = new VALVARIADownloadLog();
 
             DownloadPath = downloadpath;
-            string downloadfolder = downloadpath;
-            _logFile.OpenFile(Path.Combine(downloadfolder, logFileName + ".log"));
+            _logFile.OpenFile(Path.Combine(downloadpath, logFileName + ".log"));
             _parsedoc.SetLogFile(_logFile);
         }
 
@@ -217,7 +216,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (CultureInfo.CurrentCulture.Name == "en-US") {
                 return;
             }
-            CultureInfo usCulture = CultureInfo.InvariantCulture;
+            CultureInfo invariantCulture = CultureInfo.InvariantCulture;
 
             // This selects every Value and Yield attribute anywhere in the document. Text that
             // does not parse as a number is left as it was.
@@ -226,7 +225,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 try {
                     double val = 0;
                     if (Double.TryParse(node.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
-                        node.Value = Convert.ToString(val, usCulture);
+                        node.Value = Convert.ToString(val, invariantCulture);
                     }
                 }
                 catch (System.Exception) {
@@ -242,7 +241,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     try {
                         double val = 0;
                         if (Double.TryParse(assayNode.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out val)) {
-                            assayNode.InnerText = Convert.ToString(val, usCulture);
+                            assayNode.InnerText = Convert.ToString(val, invariantCulture);
                         }
                     }
                     catch (System.Exception) {
@@ -481,10 +480,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         public void ProceedProcessXMLs(bool bWriteLog)
         {
             _parsedoc.AddedAssayIDs.Clear();
-            string localAppData = DownloadAssaysFolder;
             var logFile = new VALVARIADownloadLog();
             if(bWriteLog)
-                openLogFileForReadingAssay(logFile, localAppData);
+                openLogFileForReadingAssay(logFile, DownloadAssaysFolder);
             foreach (VALVARIAReadingAssayData assay in ReadAssayDataLst)
             {
                 if (assay.ConvertedXmlDoc != null)
@@ -515,10 +513,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // The bulk temporary file is deleted only in bulk mode and only when a case is set.
             if (_parsedoc != null && ProcessBulkDownload && _parsedoc.CurrentCase != null)
             {
-                string localLogFile = BulkDownloadTemporaryFile;
-                if (File.Exists(localLogFile))
+                string bulkTemporaryFile = BulkDownloadTemporaryFile;
+                if (File.Exists(bulkTemporaryFile))
                 {
-                    File.Delete(localLogFile);
+                    File.Delete(bulkTemporaryFile);
                 }
             }
 

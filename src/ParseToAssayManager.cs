@@ -180,9 +180,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="propMaxValDic"></param>
         private void GetPropertyMinMaxValue(XmlNode CutNode, ref Dictionary<string, double> propMinValDic, ref Dictionary<string, double> propMaxValDic)
         {
-            int CutsCount = CutNode.ChildNodes.Count;
+            int propertyCount = CutNode.ChildNodes.Count;
 
-            for (int i = 0; i < CutsCount; i++)
+            for (int i = 0; i < propertyCount; i++)
             {
                 string strPrperty = CutNode.ChildNodes[i].Name;
                 var Node = CutNode.ChildNodes[i];
@@ -238,9 +238,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             _logFile.AddEmptyLine();
             _logFile.AddLine("Endnotes:");
             _logFile.PushTab();
-            _logFile.AddLine(error1s);
-            _logFile.AddLine(error2s);
-            _logFile.AddLine(error3s);
+            _logFile.AddLine(calculatedNote);
+            _logFile.AddLine(ignoredNote);
+            _logFile.AddLine(unrecognizedNote);
             _logFile.PopTab();
         }
         /// <summary>
@@ -439,36 +439,36 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             XmlNode bulkNode, bool isFromRefSYS, Dictionary<string, double> propMinValDic, Dictionary<string, double> propMaxValDic)
         {
             string strPrperty = null;
-            string xmlPropertyUnit = "Value", xmlPropertyValueUnit = "Unit", xmlParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
+            string xmlPropertyValue = "Value", xmlPropertyValueUnit = "Unit", xmlParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
 
             IValvariaCutDescription wholeCut = table.Cuts.Cuts.FirstOrDefault(x => this.IsWholeCrude(x));
             if (wholeCut == null) return;
-            XmlNodeList CutNode = bulkNode.ChildNodes;
-            int CutsCount = CutNode.Count;
+            XmlNodeList propertyNodes = bulkNode.ChildNodes;
+            int propertyCount = propertyNodes.Count;
             Dictionary<string, string> newUserPropsDic = new Dictionary<string, string>();
-            if (CutsCount > 0)
+            if (propertyCount > 0)
             {
-                for (int i = 0; i < CutsCount; i++)
+                for (int i = 0; i < propertyCount; i++)
                 {
                     //get min and max value from Ranges
                     double minVal = double.MinValue;
                     double MaxVal = double.MaxValue;
-                    if (propMinValDic.ContainsKey(CutNode.Item(i).Name))
+                    if (propMinValDic.ContainsKey(propertyNodes.Item(i).Name))
                     {
-                        minVal = propMinValDic[CutNode.Item(i).Name];
+                        minVal = propMinValDic[propertyNodes.Item(i).Name];
                     }
-                    if (propMaxValDic.ContainsKey(CutNode.Item(i).Name))
+                    if (propMaxValDic.ContainsKey(propertyNodes.Item(i).Name))
                     {
-                        MaxVal = propMaxValDic[CutNode.Item(i).Name];
+                        MaxVal = propMaxValDic[propertyNodes.Item(i).Name];
                     }
 
 
-                    strPrperty = CutNode.Item(i).Name.Replace("_", " ");
+                    strPrperty = propertyNodes.Item(i).Name.Replace("_", " ");
                     strPrperty = strPrperty.Replace("NPlus", "N+");
-                    string val = CutNode.Item(i).Attributes[xmlPropertyUnit].Value;
-                    string valUnit = CutNode.Item(i).Attributes[xmlPropertyValueUnit].Value;
-                    string ParameterUnit = CutNode.Item(i).Attributes[xmlParameterUnit].Value;
-                    string ParameterValue = CutNode.Item(i).Attributes[xmlParameterValue].Value;
+                    string val = propertyNodes.Item(i).Attributes[xmlPropertyValue].Value;
+                    string valUnit = propertyNodes.Item(i).Attributes[xmlPropertyValueUnit].Value;
+                    string ParameterUnit = propertyNodes.Item(i).Attributes[xmlParameterUnit].Value;
+                    string ParameterValue = propertyNodes.Item(i).Attributes[xmlParameterValue].Value;
 
                     double dVal = getDoubleValueFromString(val);
                     double dParamiterVal = getDoubleValueFromString(ParameterValue);
@@ -493,7 +493,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             if ((srcPropDic.ElementAt(index).Value.Replace("_", " ").Replace("NPlus", "N+")).ToUpperInvariant() == strPrperty.ToUpperInvariant())
                             {
                                 SrcPropName = srcPropDic.ElementAt(index).Key;
-                                isNewUserDefinedProp = false; ;
+                                isNewUserDefinedProp = false;
                                 break;
                             }
                             else
@@ -626,11 +626,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             nonPropList.Add(strPrperty);
                             string strError;
                             if (assayAllProp.Contains(strPrperty))
-                                strError = error1;
+                                strError = calculatedMark;
                             else if (strPrperty.Equals("API Gravity"))
-                                strError = error2;
+                                strError = ignoredMark;
                             else
-                                strError = error3;
+                                strError = unrecognizedMark;
                             this._logFile.AddLine(strPrperty + " " + strError);
                         }
                     }
@@ -700,9 +700,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             string strPrperty = null;
             string propPropertyValueUnit = "Unit", propParameterUnit = "ParameterUnit", xmlParameterValue = "ParameterValue";
-            int CutsCount = CutNode.ChildNodes.Count;
+            int propertyCount = CutNode.ChildNodes.Count;
             Dictionary<string, string> newUserPropsDic = new Dictionary<string, string>();
-            for (int n = 0; n < CutsCount; n++)
+            for (int n = 0; n < propertyCount; n++)
             {
                 // clear undefine properties ranges Max and Min values for every iteration
                 
@@ -720,9 +720,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 strPrperty = CutNode.ChildNodes[n].Name.Replace("_", " ");
                 strPrperty = strPrperty.Replace("NPlus", "N+");
-                XmlNode temNode = CutNode.ChildNodes[n];
+                XmlNode propertyNode = CutNode.ChildNodes[n];
 
-                int valCount = temNode.ChildNodes.Count;
+                int valCount = propertyNode.ChildNodes.Count;
                 if (valCount == 0) continue;
 
                 string SrcPropName = strPrperty;
@@ -737,7 +737,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         if ((srcPropDic.ElementAt(index).Value.Replace("_", " ").Replace("NPlus", "N+")).ToUpperInvariant() == strPrperty.ToUpperInvariant())
                         {
                             SrcPropName = srcPropDic.ElementAt(index).Key;
-                            isNewUserDefinedProp = false; ;
+                            isNewUserDefinedProp = false;
                             break;
                         }
                         else
@@ -862,8 +862,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                     for (int j = 0; j < valCount; j++)
                     {
-                        string cutId = temNode.ChildNodes.Item(j).Name;
-                        string smplValue = temNode.ChildNodes.Item(j).InnerText;
+                        string cutId = propertyNode.ChildNodes.Item(j).Name;
+                        string smplValue = propertyNode.ChildNodes.Item(j).InnerText;
                         IValvariaCutDescription Cuti = cutListName[cutId];
                         IValvariaPropertyValue v = table.CreateAt(Cuti, propInstance);
                         double dblVal = getPropertyValueFromsValue(smplValue);
@@ -906,8 +906,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string valUnit = CutNode.ChildNodes[n].Attributes[propPropertyValueUnit].Value;
                         for (int j = 0; j < valCount; j++)
                         {
-                            string cutId = temNode.ChildNodes.Item(j).Name;
-                            string smplValue = temNode.ChildNodes.Item(j).InnerText;
+                            string cutId = propertyNode.ChildNodes.Item(j).Name;
+                            string smplValue = propertyNode.ChildNodes.Item(j).InnerText;
 
                             double dblVal = getPropertyValueFromsValue(smplValue);
                             PureCompInProp Prop = new PureCompInProp();
@@ -927,11 +927,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             nonPropList.Add(strPrperty);
                             string strError;
                             if (assayAllProp.Contains(strPrperty))
-                                strError = error1;
+                                strError = calculatedMark;
                             else if (strPrperty.Equals("API Gravity"))
-                                strError = error2;
+                                strError = ignoredMark;
                             else
-                                strError = error3;
+                                strError = unrecognizedMark;
                             this._logFile.AddLine(strPrperty + " " + strError);
                         }
                     }
@@ -950,7 +950,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int gcLength = BulkLightNode.ChildNodes.Count;
             XmlNode tempNode = null;
             double ibp, fbp;
-            string tempBp;
+            string tempUnitName;
             IValvariaUnitValue tempUnit = null;
             IValvariaPropertiesForCutsTable table = assay.ComponentData;
             if (!isFromRefSYS)
@@ -958,17 +958,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 for (int i = 0; i < gcLength; i++)
                 {
                     tempNode = BulkLightNode.ChildNodes[i];
-                    tempBp = tempNode.Attributes["TempUnit"].Value;
-                    ibp = getPropertyValueFromsValue(tempNode.Attributes["IBP"].Value, tempBp);
+                    tempUnitName = tempNode.Attributes["TempUnit"].Value;
+                    ibp = getPropertyValueFromsValue(tempNode.Attributes["IBP"].Value, tempUnitName);
                     if (tempNode.Attributes["FBP"] != null)
-                        fbp = getPropertyValueFromsValue(tempNode.Attributes["FBP"].Value, tempBp);
+                        fbp = getPropertyValueFromsValue(tempNode.Attributes["FBP"].Value, tempUnitName);
                     else if (tempNode.Attributes["EBP"] != null)
                     {
-                        fbp = getPropertyValueFromsValue(tempNode.Attributes["EBP"].Value, tempBp);
+                        fbp = getPropertyValueFromsValue(tempNode.Attributes["EBP"].Value, tempUnitName);
                     }
                     else
                         fbp = VALVARIAPreDefineValue.FBP;
-                    tempUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempBp);
+                    tempUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempUnitName);
                     IValvariaCutDescription tmpCut = FindCut(table, ibp, fbp, tempUnit);
                     if (tmpCut == null)
                     {
@@ -1024,7 +1024,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             string CompBasis = BulkLightNode.Attributes["CompBasis"].Value;
             string strUnit = "%";
-            bool isWtVOl = false;
+            bool isMoleBasis = false;
 
             if (isFromRefSYS)
             {
@@ -1043,7 +1043,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    isWtVOl = true;
+                    isMoleBasis = true;
                     MassComposition = "MoleComposition";
                     VolumeComposition = "MassComposition";
                     MoleComposition = "VolumeComposition";
@@ -1065,7 +1065,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 else
                 {
-                    isWtVOl = true;
+                    isMoleBasis = true;
                     MassComposition = "MoleComposition";
                     VolumeComposition = "MassComposition";
                     MoleComposition = "VolumeComposition";
@@ -1084,7 +1084,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             
             double percentLightEnd = 1.0;
       
-            if (isFromRefSYS && isWtVOl) 
+            if (isFromRefSYS && isMoleBasis) 
             {   
                 IValvariaUnitValue tempUnit = this.UnitTable.FindDimension("Temperature").FindValue("C");
                 double maxBPTemperature = -1000;
@@ -1392,16 +1392,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="bulkList"></param>
         private void CreateSetDistillation(IValvariaAssay assay, XmlNode bulkList)
         {
-            IValvariaUnitValue tempUnitVi = null;
-            IValvariaUnitValue tempUnitV = null;
+            IValvariaUnitValue temperatureUnit = null;
+            IValvariaUnitValue yieldUnit = null;
             int cutCount = bulkList.ChildNodes.Count;
-            XmlNode eleDit = null;
+            XmlNode distCutNode = null;
             string disName = null;
             string comBaseStr = null;
             string IBPStr = null;
             string FBPStr = null;
             string methodStr = null;
-            string tempbp = null;
+            string tempUnitName = null;
             string valUnit = null;
             string cutYieldStr = null;
             string cutValueStr = null;
@@ -1422,19 +1422,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
 
                 disRecord.Clear();
-                eleDit = bulkList.ChildNodes.Item(i);
-                disName = eleDit.Attributes["Name"].Value;
-                comBaseStr = eleDit.Attributes["CompBasis"].Value;
-                IBPStr = eleDit.Attributes["IBP"].Value;
-                FBPStr = eleDit.Attributes["FBP"].Value;
-                methodStr = eleDit.Attributes["Method"].Value;
-                tempbp = eleDit.Attributes["TempUnit"].Value;
-                valUnit = eleDit.Attributes["Unit"].Value;
-                tempUnitVi = this.UnitTable.FindDimension("Temperature").FindValue(tempbp);
-                tempUnitV = this.UnitTable.FindDimension("Percent").FindValue(valUnit);
+                distCutNode = bulkList.ChildNodes.Item(i);
+                disName = distCutNode.Attributes["Name"].Value;
+                comBaseStr = distCutNode.Attributes["CompBasis"].Value;
+                IBPStr = distCutNode.Attributes["IBP"].Value;
+                FBPStr = distCutNode.Attributes["FBP"].Value;
+                methodStr = distCutNode.Attributes["Method"].Value;
+                tempUnitName = distCutNode.Attributes["TempUnit"].Value;
+                valUnit = distCutNode.Attributes["Unit"].Value;
+                temperatureUnit = this.UnitTable.FindDimension("Temperature").FindValue(tempUnitName);
+                yieldUnit = this.UnitTable.FindDimension("Percent").FindValue(valUnit);
 
 
-                tmpCut = CreateCutInTable(table, IBPStr, FBPStr, tempUnitVi, ref isExist);
+                tmpCut = CreateCutInTable(table, IBPStr, FBPStr, temperatureUnit, ref isExist);
 
                 if (isExist)
                 {
@@ -1444,25 +1444,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     else
                     {
-                        for (int removeInt = table.Properties.Length - 1; removeInt >= 0; removeInt--)
+                        for (int propertyIndex = table.Properties.Length - 1; propertyIndex >= 0; propertyIndex--)
                         {
-                            table.Properties.RemovePropertyInstanceAt(removeInt);
+                            table.Properties.RemovePropertyInstanceAt(propertyIndex);
                         }
                     }
                 }
 
                 tmpCut.Name = disName;
 
-                int valueCount = eleDit.ChildNodes.Count;//eliminate redundent value (same percentage and different values)
+                int valueCount = distCutNode.ChildNodes.Count;//eliminate redundent value (same percentage and different values)
                 for (int j = 0; j < valueCount; j++)//loop for all volume
                 {
-                    cutValueStr = eleDit.ChildNodes.Item(j).Attributes["Value"].Value;
-                    cutYieldStr = eleDit.ChildNodes.Item(j).Attributes["Yield"].Value;
-                    double dblVal1 = getPropertyValueFromsValue(cutValueStr, tempbp);
-                    double dblVal2 = getPropertyValueFromsValue(cutYieldStr);
-                    if (!dblVal1.Equals(VALVARIAPreDefineValue.FEMPTY) && !dblVal2.Equals(VALVARIAPreDefineValue.FEMPTY) && (!disRecord.Contains(dblVal2)))
+                    cutValueStr = distCutNode.ChildNodes.Item(j).Attributes["Value"].Value;
+                    cutYieldStr = distCutNode.ChildNodes.Item(j).Attributes["Yield"].Value;
+                    double pointTemperature = getPropertyValueFromsValue(cutValueStr, tempUnitName);
+                    double pointYield = getPropertyValueFromsValue(cutYieldStr);
+                    if (!pointTemperature.Equals(VALVARIAPreDefineValue.FEMPTY) && !pointYield.Equals(VALVARIAPreDefineValue.FEMPTY) && (!disRecord.Contains(pointYield)))
                     {
-                        disRecord.Add(dblVal2);
+                        disRecord.Add(pointYield);
 
                         massInstance = table.Properties.PropertyInstancesForProperty("Distillation Mass @ X Pct");
                         volInstance = table.Properties.PropertyInstancesForProperty("Distillation Vol @ X Pct");
@@ -1509,22 +1509,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             voldis.Method = methodStr;
                             massdis.Parameter.VType = ValvariaValueType.Double; //fix SR#451733
                             voldis.Parameter.VType = ValvariaValueType.Double;
-                            massdis.Parameter.SetValueInUnits(dblVal2, tempUnitV);
-                            voldis.Parameter.SetValueInUnits(dblVal2, tempUnitV);
+                            massdis.Parameter.SetValueInUnits(pointYield, yieldUnit);
+                            voldis.Parameter.SetValueInUnits(pointYield, yieldUnit);
 
                         }
 
                         if (comBaseStr.Equals("wt %"))
                         {
-                            IValvariaPropertyValue temp_obj = table.CreateAt(tmpCut, massdis);
+                            IValvariaPropertyValue pointValue = table.CreateAt(tmpCut, massdis);
                             table[tmpCut, voldis] = null;
-                            temp_obj.SetValueInUnits(dblVal1, tempUnitVi);
+                            pointValue.SetValueInUnits(pointTemperature, temperatureUnit);
                         }
                         else
                         {
-                            IValvariaPropertyValue temp_obj = table.CreateAt(tmpCut, voldis);
+                            IValvariaPropertyValue pointValue = table.CreateAt(tmpCut, voldis);
                             table[tmpCut, massdis] = null;
-                            temp_obj.SetValueInUnits(dblVal1, tempUnitVi);
+                            pointValue.SetValueInUnits(pointTemperature, temperatureUnit);
                         }
                     }
                 }
@@ -1630,7 +1630,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (table.Cuts[i].LowerTemperature != null && table.Cuts[i].LowerTemperature.VType != ValvariaValueType.Empty &&
                     table.Cuts[i].UpperTemperature != null && table.Cuts[i].UpperTemperature.VType != ValvariaValueType.Empty)
                 {
-                    if (table.Cuts[i].LowerTemperature.ValueSI == -12345 && table.Cuts[i].UpperTemperature.ValueSI == 12345)
+                    if (table.Cuts[i].LowerTemperature.ValueSI == VALVARIAPreDefineValue.IBP && table.Cuts[i].UpperTemperature.ValueSI == VALVARIAPreDefineValue.FBP)
                     {
                         wholeCrude = table.Cuts[i];
                         break;
@@ -1946,19 +1946,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <summary>
         /// * list
         /// </summary>
-        private string error1 = "*";
+        private string calculatedMark = "*";
         /// <summary>
         /// ** list
         /// </summary>
-        private string error2 = "**";
+        private string ignoredMark = "**";
         /// <summary>
         /// † list 
         /// </summary>
-        private string error3 = "†";
+        private string unrecognizedMark = "†";
 
-        private string error1s = "* the property is always calculated in the Assay Manager, therefore cannot be read as input property.";
-        private string error2s = "** the property is ignored because StandardLiquidDensity is already imported.";
-        private string error3s = "† the property is not recognized in assay manager.";
+        private string calculatedNote = "* the property is always calculated in the Assay Manager, therefore cannot be read as input property.";
+        private string ignoredNote = "** the property is ignored because StandardLiquidDensity is already imported.";
+        private string unrecognizedNote = "† the property is not recognized in assay manager.";
 
         IValvariaCase _CurrentCase;
         public IValvariaCase CurrentCase
