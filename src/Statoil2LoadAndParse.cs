@@ -463,7 +463,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void LoadCuts(List<int> keyPosBreaks, XmlDocument doc, XmlElement root)
         {
             int n; // temperary
-            string strTmp, cellValue;
+            string strTmp;
             int idx1, idx2, idx3, intIndex;
             int cutCount = 0;
 
@@ -703,7 +703,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                 // gives 7 - 3 + 2 - 2, which is P4.
                                                 cutInfo[cutProperty].Add("P" + (lstFBP.Count - cutCount + i - 2), strTmp);
                                             }
-                                            catch (ArgumentException ex)
+                                            catch (ArgumentException)
                                             {
                                             }
                                         }

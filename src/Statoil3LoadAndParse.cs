@@ -330,7 +330,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void LoadBulkProperty(List<int> lstKeyPos, Dictionary<BulkProperty, string> dicBulkProperty)
         {
             string tmpStr = "";
-            int cFrom, cTo, pFrom, pTo;
+            int cFrom, cTo, pFrom;
             BulkProperty bulkProperty;
             for (int k = 1; k < lstKeyPos.Count; k += 2)
             {
@@ -385,7 +385,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 }
                                 continue;
                             }
-                            cFrom = cTo = pFrom = pTo = -1;
+                            cFrom = cTo = pFrom = -1;
                             cFrom = tmpStr.IndexOf("at ");
                             if (cFrom > -1)
                             {

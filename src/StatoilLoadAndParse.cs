@@ -47,7 +47,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 xf.ActiveSheet = 1;
 
             }
-            catch (System.Runtime.InteropServices.COMException e)
+            catch (System.Runtime.InteropServices.COMException)
             {
                 retryn = 0;
 
