@@ -316,9 +316,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     column_name = column_name.Replace('°', ' ');
 
                     String unitName = "";
-                    String bsname = column_name;
-                    String testMethodValue = "";
-                    String testMethodUnit = "";
+                    String propertyName = column_name;
+                    String parameterValue = "";
+                    String parameterUnit = "";
                     int startIndex = column_name.IndexOf('(');
                     int endIndex = column_name.IndexOf(')');
                     int atIndex = column_name.IndexOf('@');
@@ -330,18 +330,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     if (startIndex >= 0 && endIndex >= 0)
                     {
                         unitName = column_name.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
-                        bsname = column_name.Substring(0, startIndex).Trim();
+                        propertyName = column_name.Substring(0, startIndex).Trim();
                         if (atIndex >= 0)
                         {
-                            bsname = column_name.Substring(0, atIndex).Trim();
+                            propertyName = column_name.Substring(0, atIndex).Trim();
                             for (int i = atIndex + 1; i < startIndex; i++)
                             {
                                 if (column_name[i] < '0' || column_name[i] > '9')
                                 {
                                     if (column_name[i] != ' ')
                                     {
-                                        testMethodValue = column_name.Substring(atIndex + 1, i - atIndex - 1).Trim();
-                                        testMethodUnit = column_name.Substring(i, startIndex - i).Trim();
+                                        parameterValue = column_name.Substring(atIndex + 1, i - atIndex - 1).Trim();
+                                        parameterUnit = column_name.Substring(i, startIndex - i).Trim();
                                         break;
                                     }
 
@@ -352,8 +352,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     // The cleaned label becomes an element name, so it must be a valid XML name
                     // once spaces become underscores. CreateNode throws XmlException otherwise.
-                    bsname = bsname.Replace(' ', '_');
-                    XmlNode CrudePropertyNode = doc.CreateNode(XmlNodeType.Element, bsname, "");
+                    propertyName = propertyName.Replace(' ', '_');
+                    XmlNode CrudePropertyNode = doc.CreateNode(XmlNodeType.Element, propertyName, "");
                     XmlAttribute coreAttribute = doc.CreateAttribute("Value");
                     coreAttribute.Value = column_content;
                     CrudePropertyNode.Attributes.Append(coreAttribute);
@@ -362,10 +362,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     CrudePropertyNode.Attributes.Append(coreAttribute);
                     //corrected v 5.2
                     coreAttribute = doc.CreateAttribute("ParameterValue");
-                    coreAttribute.Value = testMethodValue;
+                    coreAttribute.Value = parameterValue;
                     CrudePropertyNode.Attributes.Append(coreAttribute);
                     coreAttribute = doc.CreateAttribute("ParameterUnit");
-                    coreAttribute.Value = testMethodUnit;
+                    coreAttribute.Value = parameterUnit;
                     CrudePropertyNode.Attributes.Append(coreAttribute);
                     // Properties that differ only in the '@' condition become sibling elements
                     // with the same name. They are told apart by ParameterValue.
@@ -391,8 +391,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int cutRow = 0; //row with the start temperatures (IBP) of the cuts
             int cutEndRow = 0; //row with the end temperatures (FBP) of the cuts
             XmlNode TempCutPropertyNode = null;
-            string cuttemp = "";
-            string cutendtemp = "";
+            string cutStartUnit = "";
+            string cutEndUnit = "";
 
             // The cut table is found by a label/value pair in the general-information column.
             // "Start…" must sit next to "IBP", and "End…" next to "FBP". The temperature unit is
@@ -413,14 +413,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         cutRow = r;
                         int startIndex = column_name.IndexOf('(');
                         int endIndex = column_name.IndexOf(')');
-                        cuttemp = column_name.Substring(startIndex + 1, endIndex - startIndex - 1);
+                        cutStartUnit = column_name.Substring(startIndex + 1, endIndex - startIndex - 1);
                     }
                     if (column_name.Contains("End") && column_content.Contains("FBP"))
                     {
                         cutEndRow = r;
                         int startIndex = column_name.IndexOf('(');
                         int endIndex = column_name.IndexOf(')');
-                        cutendtemp = column_name.Substring(startIndex + 1, endIndex - startIndex - 1);
+                        cutEndUnit = column_name.Substring(startIndex + 1, endIndex - startIndex - 1);
                     }
                 }
                 // This block runs on the row where the second of the two header rows is found. The
@@ -432,7 +432,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     XmlNode CutPseudoPureNode = doc.CreateNode(XmlNodeType.Element, "IBP", "");
                     XmlNode CutPseudoPureEndNode = doc.CreateNode(XmlNodeType.Element, "FBP", "");
                     XmlAttribute coreAttribute = doc.CreateAttribute("Unit");
-                    coreAttribute.Value = cuttemp.Replace('°', ' ').Trim();
+                    coreAttribute.Value = cutStartUnit.Replace('°', ' ').Trim();
                     CutPseudoPureNode.Attributes.Append(coreAttribute);
                     //corrected v 5.2
                     coreAttribute = doc.CreateAttribute("ParameterUnit");
@@ -443,7 +443,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     CutPseudoPureNode.Attributes.Append(coreAttribute);
 
                     coreAttribute = doc.CreateAttribute("Unit");
-                    coreAttribute.Value = cutendtemp.Replace('°', ' ').Trim();
+                    coreAttribute.Value = cutEndUnit.Replace('°', ' ').Trim();
                     CutPseudoPureEndNode.Attributes.Append(coreAttribute);
                     //corrected v 5.2
                     coreAttribute = doc.CreateAttribute("ParameterUnit");
@@ -460,16 +460,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                     //start to parse the cut
                     int nCol = 0;
-                    // Cut columns start two columns right of the label column. c1 counts
+                    // Cut columns start two columns right of the label column. nBlankCol counts
                     // consecutive empty columns, is reset to zero by any filled cell, and ends the
                     // scan after a short run of gaps.
-                    for (int c1 = 0, cx = GenInfoCol + 2; cx < 25 && c1 <= 3; cx++, c1++)
+                    for (int nBlankCol = 0, cx = GenInfoCol + 2; cx < 25 && nBlankCol <= 3; cx++, nBlankCol++)
                     {
                         column_name = "";
                         column_content = "";
                         if (xf.GetCellValue(cutRow, cx) != null)
                         {
-                            c1 = 0;
+                            nBlankCol = 0;
                             column_name = xf.GetCellValue(cutRow, cx).ToString().Trim();
                             if (column_name != "")
                             {
@@ -480,7 +480,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         if (xf.GetCellValue(cutEndRow, cx) != null)
                         {
-                            c1 = 0;
+                            nBlankCol = 0;
                             column_content = xf.GetCellValue(cutEndRow, cx).ToString().Trim();
                             if (column_content != "")
                             {
@@ -491,18 +491,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         if (column_name == "" && column_content == "")
                         {
-                            c1++;
+                            nBlankCol++;
 
                         }
                         else
                         {
                             //add p1 attribute to the cut elements
-                            XmlAttribute coreAttribute1 = doc.CreateAttribute("P" + Convert.ToString(nCol));
+                            XmlAttribute cutNameAttribute = doc.CreateAttribute("P" + Convert.ToString(nCol));
                             // Each filled column adds an attribute on Cut mapping its index to a
                             // display name. The first column gives P0="Cut1", the second
                             // P1="Cut2", and so on.
-                            coreAttribute1.Value = "Cut" + Convert.ToString(nCol+1);
-                            TempCutPropertyNode.Attributes.Append(coreAttribute1);
+                            cutNameAttribute.Value = "Cut" + Convert.ToString(nCol+1);
+                            TempCutPropertyNode.Attributes.Append(cutNameAttribute);
                             nCol++;
                         }
 
@@ -529,14 +529,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 String column_name = "";
                 String column_content = "";
-                String column_cutstartString = "";
-                // testStr keeps the raw label when there are no brackets, so such rows get an
+                String unitName = "";
+                // propertyName keeps the raw label when there are no brackets, so such rows get an
                 // empty Unit.
-                String testStr = column_name;
-                String testMethodValue = "";
-                String testMethodUnit = "";
+                String propertyName = column_name;
+                String parameterValue = "";
+                String parameterUnit = "";
 
-                XmlNode testNode = null;
+                XmlNode propertyNode = null;
 
                 if (xf.GetCellValue(r, c) != null)
                 {
@@ -554,52 +554,52 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     // The label is parsed with the same "Name @ condition (unit)" rule as the
                     // whole-crude properties. The same element names let the lookup below match
                     // them.
-                    testStr = column_name;
+                    propertyName = column_name;
                     int startIndex = column_name.IndexOf('(');
                     int endIndex = column_name.IndexOf(')');
                     int atIndex = column_name.IndexOf('@');
                     if (startIndex >= 0 && endIndex >= 0)
                     {
-                        column_cutstartString = column_name.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
-                        testStr = column_name.Substring(0, startIndex).Trim();
+                        unitName = column_name.Substring(startIndex + 1, endIndex - startIndex - 1).Trim();
+                        propertyName = column_name.Substring(0, startIndex).Trim();
                         if (atIndex >= 0)
                         {
-                            testStr = column_name.Substring(0, atIndex).Trim();
+                            propertyName = column_name.Substring(0, atIndex).Trim();
                             for (int i = atIndex + 1; i < startIndex; i++)
                             {
                                 if (column_name[i] < '0' || column_name[i] > '9')
                                 {
                                     if (column_name[i] != ' ')
                                     {
-                                        testMethodValue = column_name.Substring(atIndex + 1, i - atIndex - 1).Trim();
-                                        testMethodUnit = column_name.Substring(i, startIndex - i).Trim();
+                                        parameterValue = column_name.Substring(atIndex + 1, i - atIndex - 1).Trim();
+                                        parameterUnit = column_name.Substring(i, startIndex - i).Trim();
                                         break;
                                     }
                                 }
                             }
                         }
                     }
-                    testStr = testStr.Replace(' ', '_');
+                    propertyName = propertyName.Replace(' ', '_');
 
-                    if (testStr.ToLowerInvariant().Contains("disclaimer"))
+                    if (propertyName.ToLowerInvariant().Contains("disclaimer"))
                     {
                         break;
 
                     }
-                    testNode = doc.CreateNode(XmlNodeType.Element, testStr, "");
+                    propertyNode = doc.CreateNode(XmlNodeType.Element, propertyName, "");
                     XmlAttribute coreAttribute = doc.CreateAttribute("Unit");
-                    coreAttribute.Value = column_cutstartString.Replace('°', ' ').Trim();
-                    testNode.Attributes.Append(coreAttribute);
+                    coreAttribute.Value = unitName.Replace('°', ' ').Trim();
+                    propertyNode.Attributes.Append(coreAttribute);
                     //corrected v 5.2
                     coreAttribute = doc.CreateAttribute("ParameterUnit");
-                    coreAttribute.Value = testMethodUnit;
-                    testNode.Attributes.Append(coreAttribute);
+                    coreAttribute.Value = parameterUnit;
+                    propertyNode.Attributes.Append(coreAttribute);
                     coreAttribute = doc.CreateAttribute("ParameterValue");
-                    coreAttribute.Value = testMethodValue;
-                    testNode.Attributes.Append(coreAttribute);
+                    coreAttribute.Value = parameterValue;
+                    propertyNode.Attributes.Append(coreAttribute);
                     // The property element is added to the Cut before its values are read, so a
                     // row with a label but no values still appears.
-                    TempCutPropertyNode.AppendChild(testNode);
+                    TempCutPropertyNode.AppendChild(propertyNode);
                 }
                 else
                 {
@@ -622,9 +622,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     // element with an empty Value is added.
                     if (column_content != "")
                     {
-                        foreach (XmlNode e in BulkProperty.SelectNodes(testStr))
+                        foreach (XmlNode e in BulkProperty.SelectNodes(propertyName))
                         {
-                            if (e != null && e.Attributes["ParameterValue"].Value == testMethodValue)
+                            if (e != null && e.Attributes["ParameterValue"].Value == parameterValue)
                             {
                                 foundNode = e;
                                 break;
@@ -634,19 +634,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                     if (foundNode == null)
                     {
-                        XmlNode CrudePropertyNode = doc.CreateNode(XmlNodeType.Element, testStr, "");
+                        XmlNode CrudePropertyNode = doc.CreateNode(XmlNodeType.Element, propertyName, "");
                         XmlAttribute coreAttribute = doc.CreateAttribute("Value");
                         coreAttribute.Value = column_content;
                         CrudePropertyNode.Attributes.Append(coreAttribute);
                         coreAttribute = doc.CreateAttribute("Unit");
-                        coreAttribute.Value = column_cutstartString;
+                        coreAttribute.Value = unitName;
                         CrudePropertyNode.Attributes.Append(coreAttribute);
                         //corrected v 5.2
                         coreAttribute = doc.CreateAttribute("ParameterValue");
-                        coreAttribute.Value = testMethodValue;
+                        coreAttribute.Value = parameterValue;
                         CrudePropertyNode.Attributes.Append(coreAttribute);
                         coreAttribute = doc.CreateAttribute("ParameterUnit");
-                        coreAttribute.Value = testMethodUnit;
+                        coreAttribute.Value = parameterUnit;
                         CrudePropertyNode.Attributes.Append(coreAttribute);
                         BulkProperty.AppendChild(CrudePropertyNode);
                     }
@@ -670,7 +670,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         {
                             XmlNode CutPropertyNode = doc.CreateNode(XmlNodeType.Element, "P" + Convert.ToString(nCol), "");
                             CutPropertyNode.InnerText = cutValue;
-                            testNode.AppendChild(CutPropertyNode);
+                            propertyNode.AppendChild(CutPropertyNode);
                         }
                     }
                     nCol++;
@@ -690,35 +690,35 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // need to set active sheet manully to the second one
             xf.ActiveSheet = 2;
 
-            // Despite its name, bptRow holds the column of the boiling-point data. distRow is the
+            // bptCol holds the column of the boiling-point data, and distRow is the
             // header row below which curve points start.
             int distRow = 0; //row with Wgt/Weight Fraction boiling point titile
-            int bptRow = 0; //colume of the boiling point data
+            int bptCol = 0; //colume of the boiling point data
             int distaCol = 0; //colume for the distillations weight fraction 
             int distaVCol = 0; //colume for the distillation (volume)
-            XmlNode pp = Crude.SelectSingleNode("DistillationInput");
+            XmlNode distillationInput = Crude.SelectSingleNode("DistillationInput");
 
             // Distillation labels are searched only in rows 1 to 99 and columns 1 to 4 of the
             // second sheet.
-            for (int r = 1; r < 100 && (distRow <= 0 || bptRow <= 0 || distaCol <= 0 || distaVCol <= 0); r++)
+            for (int r = 1; r < 100 && (distRow <= 0 || bptCol <= 0 || distaCol <= 0 || distaVCol <= 0); r++)
             {
-                for (int c = 1; c < 5 && (distRow <= 0 || bptRow <= 0 || distaCol <= 0 || distaVCol <= 0); c++)
+                for (int c = 1; c < 5 && (distRow <= 0 || bptCol <= 0 || distaCol <= 0 || distaVCol <= 0); c++)
                 {
-                    String abcd;
+                    String cellText;
                     if (xf.GetCellValue(r, c) != null)
                     {
-                        abcd = xf.GetCellValue(r, c).ToString();
-                        if (abcd.Contains("Boiling Point"))
+                        cellText = xf.GetCellValue(r, c).ToString();
+                        if (cellText.Contains("Boiling Point"))
                         {
                             distRow = r;
-                            bptRow = c;
+                            bptCol = c;
                         }
-                        if (abcd.Contains("Wgt"))
+                        if (cellText.Contains("Wgt"))
                         {
                             distaCol = c;
                         }
 
-                        if (abcd.Contains("Vol"))
+                        if (cellText.Contains("Vol"))
                         {
                             distaVCol = c;
                         }
@@ -728,7 +728,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
             // Each curve is written only if its column label was found. Both curves share the
             // boiling-point column and start row.
-            if (distRow > 0 && bptRow > 0)
+            if (distRow > 0 && bptCol > 0)
             {
                 if (distaCol > 0)
                 {
@@ -757,26 +757,26 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     cutAttribute.Value = "TBP";
                     DistPropertyNode.Attributes.Append(cutAttribute);
 
-                    pp.AppendChild(DistPropertyNode);
+                    distillationInput.AppendChild(DistPropertyNode);
 
                     nBlankRow = 0;
                     // A point is written only when both the temperature and the yield cell are
                     // filled. Reading stops after four consecutive incomplete rows or at row 249.
                     for (int r = distRow + 1; r < 250 && nBlankRow <= 3; r++)
                     {
-                        String temp1;
-                        String temp2;
-                        if (xf.GetCellValue(r, bptRow) != null && xf.GetCellValue(r, distaCol) != null)
+                        String boilingPoint;
+                        String yieldValue;
+                        if (xf.GetCellValue(r, bptCol) != null && xf.GetCellValue(r, distaCol) != null)
                         {
-                            temp1 = xf.GetCellValue(r, bptRow).ToString();
-                            temp2 = xf.GetCellValue(r, distaCol).ToString();
+                            boilingPoint = xf.GetCellValue(r, bptCol).ToString();
+                            yieldValue = xf.GetCellValue(r, distaCol).ToString();
 
                             XmlNode CutNode = doc.CreateNode(XmlNodeType.Element, "DistPoint", "");
                             XmlAttribute coreAttribute = doc.CreateAttribute("Value");
-                            coreAttribute.Value = temp1;
+                            coreAttribute.Value = boilingPoint;
                             CutNode.Attributes.Append(coreAttribute);
                             coreAttribute = doc.CreateAttribute("Yield");
-                            coreAttribute.Value = temp2;
+                            coreAttribute.Value = yieldValue;
                             CutNode.Attributes.Append(coreAttribute);
                             DistPropertyNode.AppendChild(CutNode);
                             nBlankRow = 0;
@@ -817,24 +817,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     cutAttribute.Value = "TBP";
                     DistPropertyNode.Attributes.Append(cutAttribute);
 
-                    pp.AppendChild(DistPropertyNode);
+                    distillationInput.AppendChild(DistPropertyNode);
 
                     nBlankRow = 0;
                     for (int r = distRow + 1; r < 250 && nBlankRow <= 3; r++)
                     {
-                        String temp1;
-                        String temp2;
-                        if (xf.GetCellValue(r, bptRow) != null && xf.GetCellValue(r, distaVCol) != null)
+                        String boilingPoint;
+                        String yieldValue;
+                        if (xf.GetCellValue(r, bptCol) != null && xf.GetCellValue(r, distaVCol) != null)
                         {
-                            temp1 = xf.GetCellValue(r, bptRow).ToString();
-                            temp2 = xf.GetCellValue(r, distaVCol).ToString();
+                            boilingPoint = xf.GetCellValue(r, bptCol).ToString();
+                            yieldValue = xf.GetCellValue(r, distaVCol).ToString();
 
                             XmlNode CutNode = doc.CreateNode(XmlNodeType.Element, "DistPoint", "");
                             XmlAttribute coreAttribute = doc.CreateAttribute("Value");
-                            coreAttribute.Value = temp1;
+                            coreAttribute.Value = boilingPoint;
                             CutNode.Attributes.Append(coreAttribute);
                             coreAttribute = doc.CreateAttribute("Yield");
-                            coreAttribute.Value = temp2;
+                            coreAttribute.Value = yieldValue;
                             CutNode.Attributes.Append(coreAttribute);
                             DistPropertyNode.AppendChild(CutNode);
                             nBlankRow = 0;
