@@ -40,7 +40,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // A COMException on the first open starts a retry loop. It yields the thread
                 // between attempts and gives up on the fifth failure in the loop, after showing
                 // the message and rethrowing.
-                int j = 0;
+                int failedRetries = 0;
                 bool retry = true;
                 while (retry)
                 {
@@ -54,10 +54,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     catch (COMException ex_sub)
                     {
                         retry = true;
-                        j++;
-                        // j counts failed retries only. The first failure, outside this loop, is
+                        failedRetries++;
+                        // Only failed retries count. The first failure, outside this loop, is
                         // not counted, so the file is opened at most six times in all.
-                        if (j > 3)
+                        if (failedRetries > 3)
                         {
                             BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(ex_sub.Message);
                             throw new COMException(ex_sub.Message);
@@ -127,11 +127,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 if (xls.GetCellValue(i, 1) != null)
                 {
-                    XmlAttributeCollection nodelist = root.SelectSingleNode("Crude").Attributes;
+                    XmlAttributeCollection crudeAttributes = root.SelectSingleNode("Crude").Attributes;
                     // Name and TradedName both use the name with 'Å' and 'ø' swapped for ASCII
                     // letters.
-                    nodelist["Name"].Value = xls.GetCellValue(i, 1).ToString().Replace('Å', 'A').Replace('ø','o');
-                    nodelist["TradedName"].Value = getTradedName(xls.GetCellValue(i, 1).ToString().Replace('Å', 'A').Replace('ø', 'o'));
+                    crudeAttributes["Name"].Value = xls.GetCellValue(i, 1).ToString().Replace('Å', 'A').Replace('ø','o');
+                    crudeAttributes["TradedName"].Value = getTradedName(xls.GetCellValue(i, 1).ToString().Replace('Å', 'A').Replace('ø', 'o'));
                     i = i + 1;
                     endPos = i;
                     break;
@@ -143,7 +143,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             // Load bulk properties
             restartPos = 0;
-            int endPos1 = 0;
+            int sectionEndPos = 0;
             Dictionary<BulkProperty, string> dicBulkProperty = new Dictionary<BulkProperty, string>();
             // when to stop reading this file and parser other area
             for (i = endPos; i < xls.RowCount; i++)
@@ -164,7 +164,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (cellValue.ToString().ToUpperInvariant().Contains("ND") && cellValue.ToString().ToUpperInvariant().Contains("DETECTABLE"))
                     {
-                        endPos1 = endPos = i;
+                        sectionEndPos = endPos = i;
                         break;
                     }
                 }
@@ -172,9 +172,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             // Both markers must be found, and restartPos must be a row after row 0. Otherwise the
             // document is emptied and no later section is read.
-            if (restartPos > 0 && endPos1 > 0)
+            if (restartPos > 0 && sectionEndPos > 0)
             {
-                LoadBulkProperty(restartPos, endPos1, dicBulkProperty);
+                LoadBulkProperty(restartPos, sectionEndPos, dicBulkProperty);
             }
             else
             {
@@ -186,7 +186,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             
             restartPos = 0;
-            endPos1 = 0;
+            sectionEndPos = 0;
             bool bTableFound = false;
             bool bHeadFound = false;
 
@@ -301,7 +301,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             // Load light ends
             restartPos = 0;
-            endPos1 = 0;
+            sectionEndPos = 0;
             // The light-end block runs from the "COMPOSITIONAL ANALYSIS" row to the first row
             // containing "TOTAL". The total row is excluded from the components.
             for (i = endPos; i < xls.RowCount; i++)
@@ -316,15 +316,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (cellValue.Contains("TOTAL"))
                     {
-                        endPos1 = endPos = i;
+                        sectionEndPos = endPos = i;
                         break;
                     }
                 }
             }
 
-            if (restartPos > 0 && endPos1 > 0)
+            if (restartPos > 0 && sectionEndPos > 0)
             {
-                LoadBulkLightEndInfo(restartPos, endPos1, XMLdoc, root);
+                LoadBulkLightEndInfo(restartPos, sectionEndPos, XMLdoc, root);
             }
             else
             {
@@ -462,9 +462,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         private void LoadCuts(List<int> keyPosBreaks, XmlDocument doc, XmlElement root)
         {
-            int n; // temperary
-            string strTmp;
-            int idx1, idx2, idx3, intIndex;
+            int row;
+            string cellText;
+            int atIndex, degreeIndex, operatorIndex, separatorIndex;
             int cutCount = 0;
 
             Dictionary<BulkProperty, Dictionary<string, string>> cutInfo = new Dictionary<BulkProperty, Dictionary<string, string>>();
@@ -480,8 +480,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // holds the property name and column 2 the unit.
                 for (int colIndex = 3; ; colIndex++)
                 {
-                    strTmp = xls.GetCellValue(keyPosBreaks[j], colIndex) == null ? null : xls.GetCellValue(keyPosBreaks[j], colIndex).ToString();
-                    if (strTmp == null || strTmp.Trim().Equals(""))
+                    cellText = xls.GetCellValue(keyPosBreaks[j], colIndex) == null ? null : xls.GetCellValue(keyPosBreaks[j], colIndex).ToString();
+                    if (cellText == null || cellText.Trim().Equals(""))
                     {
                         break;
                     }
@@ -489,125 +489,125 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     // "53.9 - 82.2" gives IBP "53.9 " and FBP " 82.2", kept as text with their
                     // spaces. A header with neither '-' nor '+' still counts as a cut but adds no
                     // IBP or FBP. That shifts the P index of the cuts after it.
-                    if (strTmp.Contains('-')) // 53.9 - 82.2
+                    if (cellText.Contains('-')) // 53.9 - 82.2
                     {
-                        intIndex = strTmp.IndexOf('-');
-                        lstIBP.Add(strTmp.Substring(0, intIndex));
-                        lstFBP.Add(strTmp.Substring(intIndex + 1, strTmp.Length - intIndex - 1));
+                        separatorIndex = cellText.IndexOf('-');
+                        lstIBP.Add(cellText.Substring(0, separatorIndex));
+                        lstFBP.Add(cellText.Substring(separatorIndex + 1, cellText.Length - separatorIndex - 1));
                         continue;
                     }
-                    if (strTmp.Contains('+')) // 771.1+
+                    if (cellText.Contains('+')) // 771.1+
                     {
-                        intIndex = strTmp.IndexOf('+');
+                        separatorIndex = cellText.IndexOf('+');
                         // An open-ended cut such as "771.1+" gets "771.1" as its IBP and the
                         // literal "FBP" as its FBP.
-                        lstIBP.Add(strTmp.Substring(0, intIndex));
+                        lstIBP.Add(cellText.Substring(0, separatorIndex));
                         lstFBP.Add("FBP");
                         continue;
                     }
                 }
                 //First row key position is headline in excel,next is the real data position.
-                for (n = keyPosBreaks[j] + 1; n < keyPosBreaks[j + 1]; n++)
+                for (row = keyPosBreaks[j] + 1; row < keyPosBreaks[j + 1]; row++)
                 {
-                    List<object> list = new List<object>();
-                    // The row is read from column 1 up to the last cut column. list[0] is the
-                    // name, list[1] the unit and list[2..] the cut values.
+                    List<object> rowCells = new List<object>();
+                    // The row is read from column 1 up to the last cut column. rowCells[0] is
+                    // the name, rowCells[1] the unit and rowCells[2..] the cut values.
                     for (int i = 1; i < cutCount + 3; i++)
                     {
-                        list.Add(xls.GetCellValue(n, i));
+                        rowCells.Add(xls.GetCellValue(row, i));
                     }
 
-                    if (isValidProperty(list))
+                    if (isValidProperty(rowCells))
                     {
-                        strTmp = list[0].ToString().Trim(); // get property name
+                        cellText = rowCells[0].ToString().Trim(); // get property name
                         // Dont get the the  cut Density info
-                        if (strTmp.Contains("D445")) continue;
+                        if (cellText.Contains("D445")) continue;
   
                         BulkProperty cutProperty = new BulkProperty();
-                        idx1 = -1;
-                        idx2 = -1;
-                        idx3 = -1;
+                        atIndex = -1;
+                        degreeIndex = -1;
+                        operatorIndex = -1;
                         // In "Density at 15 °C" the text between "at " and '°' becomes
                         // ParameterValue ("15 ") and the one character after '°' becomes
                         // ParameterUnit ("C"). The name ends one character before "at ", and that
                         // character is assumed to be the separating space.
-                        idx1 = strTmp.IndexOf("at ");
+                        atIndex = cellText.IndexOf("at ");
                         // exist parameter
-                        if (idx1 > -1)
+                        if (atIndex > -1)
                         {
-                            idx2 = strTmp.IndexOf("°");
-                            if (idx2 > -1)
+                            degreeIndex = cellText.IndexOf("°");
+                            if (degreeIndex > -1)
                             {
                                 // UPM-12164 Not read "Iodine Number/ Penetration" xml correctly
-                                if (strTmp.Contains("Penetration") == false)
+                                if (cellText.Contains("Penetration") == false)
                                 {
-                                    cutProperty.ParameterValue = strTmp.Substring(idx1 + 3, idx2 - idx1 - 3);
-                                    cutProperty.ParameterUnit = strTmp.Substring(idx2 + 1, 1);
+                                    cutProperty.ParameterValue = cellText.Substring(atIndex + 3, degreeIndex - atIndex - 3);
+                                    cutProperty.ParameterUnit = cellText.Substring(degreeIndex + 1, 1);
                                 }
                             }
 
-                            cutProperty.Name = strTmp.Substring(0, idx1 - 1).Trim();
+                            cutProperty.Name = cellText.Substring(0, atIndex - 1).Trim();
                         }
                         else
                         {
                             // Trailing markers become name suffixes: "**" adds "_NewMethod" and
                             // "*" adds "_EN228". A marker at index 0 is not treated this way.
-                            if (strTmp.IndexOf("**") > 0)
+                            if (cellText.IndexOf("**") > 0)
                             {
-                                strTmp = strTmp.Replace("**", "").Trim();
-                                strTmp += "_NewMethod";
+                                cellText = cellText.Replace("**", "").Trim();
+                                cellText += "_NewMethod";
                             }
-                            else if (strTmp.IndexOf("*") > 0)
+                            else if (cellText.IndexOf("*") > 0)
                             {
-                                strTmp = strTmp.Replace("*", "").Trim();
-                                strTmp += "_EN228";
+                                cellText = cellText.Replace("*", "").Trim();
+                                cellText += "_EN228";
                             }
-                            if (strTmp.Contains("mass%"))
+                            if (cellText.Contains("mass%"))
                             {
-                                int unitIndex = strTmp.IndexOf("mass%");
+                                int unitIndex = cellText.IndexOf("mass%");
                                 cutProperty.Unit = "wt %";
-                                string temp = strTmp.Substring(0, unitIndex - 1);
+                                string temp = cellText.Substring(0, unitIndex - 1);
                             }
-                            if (strTmp.Contains("volume%"))
+                            if (cellText.Contains("volume%"))
                             {
-                                int unitIndex = strTmp.IndexOf("volume%");
+                                int unitIndex = cellText.IndexOf("volume%");
                                 cutProperty.Unit = "vol %";
-                                string temp = strTmp.Substring(0, unitIndex - 1);
+                                string temp = cellText.Substring(0, unitIndex - 1);
                             }
                             // Commas are removed from the name because it later becomes an XML
                             // element name.
-                            cutProperty.Name = strTmp.Replace(",","").Trim();
+                            cutProperty.Name = cellText.Replace(",","").Trim();
                         }
 
                         // convert 2nd column - unit
-                        double dVal = 1;
-                        if (list[1] != null)
+                        double unitFactor = 1;
+                        if (rowCells[1] != null)
                         {
-                            if (list[1].ToString().Contains("µg/kg"))
+                            if (rowCells[1].ToString().Contains("µg/kg"))
                             {
                                 cutProperty.Unit = "wt %";
-                                dVal = Math.Pow(10, -7);
+                                unitFactor = Math.Pow(10, -7);
                             }
-                            else if (list[1].ToString().Contains("0.1mm") || list[1].ToString().Contains("0,1mm"))
+                            else if (rowCells[1].ToString().Contains("0.1mm") || rowCells[1].ToString().Contains("0,1mm"))
                             {
                                 cutProperty.Unit = "mm";
-                                dVal = Math.Pow(10, -1);
+                                unitFactor = Math.Pow(10, -1);
                             }
                            else
-                                cutProperty.Unit = list[1].ToString().Trim();
+                                cutProperty.Unit = rowCells[1].ToString().Trim();
                         }
                         
                         // write info in the correct array position
                         for (int i = 2; i < cutCount + 2; i++)
                         {
-                            if (list[i] != null)
+                            if (rowCells[i] != null)
                             {
-                                strTmp = list[i].ToString();
+                                cellText = rowCells[i].ToString();
                                 // Blank cells and the markers "1)", "(1)", "NES" and "SD" produce
                                 // no value for that cut.
-                                if (!strTmp.Trim().Equals("") && !strTmp.Trim().Equals("1)") && !strTmp.Trim().Equals("(1)") && !strTmp.Trim().Equals("NES") && !strTmp.Trim().Equals("SD")) // not logged
+                                if (!cellText.Trim().Equals("") && !cellText.Trim().Equals("1)") && !cellText.Trim().Equals("(1)") && !cellText.Trim().Equals("NES") && !cellText.Trim().Equals("SD")) // not logged
                                 {
-                                    strTmp = strTmp.Replace("*", "");
+                                    cellText = cellText.Replace("*", "");
                                     NumberFormatInfo f = CultureInfo.CurrentCulture.NumberFormat;
                                     // Both '.' and ',' are mapped to the current culture's decimal
                                     // separator, because Double.Parse below uses the current
@@ -615,80 +615,80 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     // that has thousands separators would be changed by this.
                                     if (f.NumberDecimalSeparator == ".")
                                     {
-                                        strTmp = strTmp.Replace(",", ".");
+                                        cellText = cellText.Replace(",", ".");
                                     }
                                     else if (f.NumberDecimalSeparator == ",")
                                     {
-                                        strTmp = strTmp.Replace(".", ",");
+                                        cellText = cellText.Replace(".", ",");
                                     }
                                     // Remove the mass fraction of UOP K in the value
-                                    if (strTmp.Contains("("))
+                                    if (cellText.Contains("("))
                                     {
                                         // Anything from '(' onward is dropped. For "11.8 (0.5)"
                                         // only "11.8 " is parsed.
-                                        strTmp = strTmp.Substring(0, strTmp.IndexOf("("));
+                                        cellText = cellText.Substring(0, cellText.IndexOf("("));
                                     }
                                     // The "<=" and ">=" checks come before '<' and '>'. With the
                                     // order reversed, the two-character operators would be parsed
                                     // as '<' followed by "=5".
-                                    if(strTmp.Contains("<="))
+                                    if(cellText.Contains("<="))
                                     {
-                                        idx3 = strTmp.IndexOf("<=");
+                                        operatorIndex = cellText.IndexOf("<=");
                                         // Dont convert the value if unit is °F
-                                        if (dVal == 1)
-                                            strTmp = Double.Parse(strTmp.Substring(idx3+2, strTmp.Length - idx3 - 2)).ToString();
+                                        if (unitFactor == 1)
+                                            cellText = Double.Parse(cellText.Substring(operatorIndex+2, cellText.Length - operatorIndex - 2)).ToString();
                                         else
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 2, strTmp.Length - idx3 - 2)) * dVal).ToString();
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 2, cellText.Length - operatorIndex - 2)) * unitFactor).ToString();
                                     }
-                                    else if (strTmp.Contains(">="))
+                                    else if (cellText.Contains(">="))
                                     {
-                                        idx3 = strTmp.IndexOf(">=");
+                                        operatorIndex = cellText.IndexOf(">=");
                                         // Dont convert the value if unit is °F
-                                        if (dVal == 1)
-                                            strTmp = Double.Parse(strTmp.Substring(idx3 + 2, strTmp.Length - idx3 - 2)).ToString();
+                                        if (unitFactor == 1)
+                                            cellText = Double.Parse(cellText.Substring(operatorIndex + 2, cellText.Length - operatorIndex - 2)).ToString();
                                         else
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 2, strTmp.Length - idx3 - 2)) * dVal).ToString();
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 2, cellText.Length - operatorIndex - 2)) * unitFactor).ToString();
                                     }
-                                    else if (strTmp.Contains("<"))
+                                    else if (cellText.Contains("<"))
                                     {
-                                        idx3 = strTmp.IndexOf("<");
-                                        if (dVal == 1)
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 1, strTmp.Length - idx3 - 1)) * 0.99).ToString();
+                                        operatorIndex = cellText.IndexOf("<");
+                                        if (unitFactor == 1)
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 1, cellText.Length - operatorIndex - 1)) * 0.99).ToString();
                                         else
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 1, strTmp.Length - idx3 - 1)) * 0.99 * dVal).ToString();
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 1, cellText.Length - operatorIndex - 1)) * 0.99 * unitFactor).ToString();
                                     }
-                                    else if (strTmp.Contains(">"))
+                                    else if (cellText.Contains(">"))
                                     {
-                                        idx3 = strTmp.IndexOf(">");
-                                        if (dVal == 1)
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 1, strTmp.Length - idx3 - 1)) * 1.01).ToString();
+                                        operatorIndex = cellText.IndexOf(">");
+                                        if (unitFactor == 1)
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 1, cellText.Length - operatorIndex - 1)) * 1.01).ToString();
                                         else
-                                            strTmp = (Double.Parse(strTmp.Substring(idx3 + 1, strTmp.Length - idx3 - 1)) * 1.01 * dVal).ToString();
+                                            cellText = (Double.Parse(cellText.Substring(operatorIndex + 1, cellText.Length - operatorIndex - 1)) * 1.01 * unitFactor).ToString();
                                     }
-                                    else if (strTmp.Replace(" ", "").Equals("N.A.") || strTmp.Replace(" ", "").Equals("ND") || strTmp.Replace(" ", "").Equals("N.E.S."))
+                                    else if (cellText.Replace(" ", "").Equals("N.A.") || cellText.Replace(" ", "").Equals("ND") || cellText.Replace(" ", "").Equals("N.E.S."))
                                     {
-                                        strTmp = "";
+                                        cellText = "";
                                     }
-                                    else if (!strTmp.Equals("") && dVal != 1)
+                                    else if (!cellText.Equals("") && unitFactor != 1)
                                     {
                                         // A plain number is rescaled only when the unit needs it.
                                         // With no conversion it stays as the original text.
-                                        strTmp = (Double.Parse(strTmp.Substring(0, strTmp.Length)) * dVal).ToString(); // cut yield
+                                        cellText = (Double.Parse(cellText.Substring(0, cellText.Length)) * unitFactor).ToString(); // cut yield
                                     }
 
                                     // Value range. A number written with an exponent, such as
                                     // "5E-06", is not a range.
-                                    if (strTmp.IndexOf("-") > 0 && !strTmp.Contains("E-"))
+                                    if (cellText.IndexOf("-") > 0 && !cellText.Contains("E-"))
                                     {
-                                        int intTmp = strTmp.IndexOf("-");
+                                        int dashIndex = cellText.IndexOf("-");
 
-                                        if (dVal == 1)
-                                            strTmp = (Double.Parse(strTmp.Substring(intTmp + 1, strTmp.Length - intTmp - 1)) - Double.Parse(strTmp.Substring(0, intTmp))).ToString();
+                                        if (unitFactor == 1)
+                                            cellText = (Double.Parse(cellText.Substring(dashIndex + 1, cellText.Length - dashIndex - 1)) - Double.Parse(cellText.Substring(0, dashIndex))).ToString();
                                         else
-                                            strTmp = ((Double.Parse(strTmp.Substring(intTmp + 1, strTmp.Length - intTmp - 1)) - Double.Parse(strTmp.Substring(0, intTmp))) * dVal).ToString();
+                                            cellText = ((Double.Parse(cellText.Substring(dashIndex + 1, cellText.Length - dashIndex - 1)) - Double.Parse(cellText.Substring(0, dashIndex))) * unitFactor).ToString();
                                     }
 
-                                    if (!strTmp.Equals(""))
+                                    if (!cellText.Equals(""))
                                     {
                                         // write into XML
                                         if (cutInfo.ContainsKey(cutProperty))
@@ -701,7 +701,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                 // cut. With 4 cuts in the first table and 3 in the
                                                 // second, the second table's first value (i = 2)
                                                 // gives 7 - 3 + 2 - 2, which is P4.
-                                                cutInfo[cutProperty].Add("P" + (lstFBP.Count - cutCount + i - 2), strTmp);
+                                                cutInfo[cutProperty].Add("P" + (lstFBP.Count - cutCount + i - 2), cellText);
                                             }
                                             catch (ArgumentException)
                                             {
@@ -710,7 +710,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         else
                                         {
                                             Dictionary<string, string> dicProValue = new Dictionary<string, string>();
-                                            dicProValue.Add("P" + (lstFBP.Count - cutCount + i - 2), strTmp);
+                                            dicProValue.Add("P" + (lstFBP.Count - cutCount + i - 2), cellText);
                                             cutInfo.Add(cutProperty, dicProValue);
                                         }
 
@@ -780,13 +780,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 cutParentNode.Attributes.Append(cutName);
 
-                XmlNode pNode = doc.CreateNode(XmlNodeType.Element, "P" + (i - 1), "");
-                pNode.InnerText = IBP[i - 1];
-                IBPNode.AppendChild(pNode);
+                XmlNode ibpValueNode = doc.CreateNode(XmlNodeType.Element, "P" + (i - 1), "");
+                ibpValueNode.InnerText = IBP[i - 1];
+                IBPNode.AppendChild(ibpValueNode);
 
-                XmlNode pNode1 = doc.CreateNode(XmlNodeType.Element, "P" + (i - 1), "");
-                pNode1.InnerText = FBP[i - 1];
-                FBPNode.AppendChild(pNode1);
+                XmlNode fbpValueNode = doc.CreateNode(XmlNodeType.Element, "P" + (i - 1), "");
+                fbpValueNode.InnerText = FBP[i - 1];
+                FBPNode.AppendChild(fbpValueNode);
             }
 
             oilminerNode.AppendChild(cutParentNode);
@@ -854,7 +854,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // row up to the next break.
             for (int i = 1; i < keyPos.Count; i = i+2)
             {
-                DistCut objCut = new DistCut();
+                DistCut distCut = new DistCut();
                 // Dist Basis & basis unit
                 for (int j = keyPos[i]; j < keyPos[i + 1]; j++)
                 {
@@ -864,15 +864,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         tempPos = j;
                         if (cell.ToString().Contains('%'))
                         {
-                            objCut.Unit = "Percentage";
+                            distCut.Unit = "Percentage";
                             if (cell.ToString().ToLowerInvariant().Contains("mass"))
                             {
-                                objCut.CompBasis = "mass%";
+                                distCut.CompBasis = "mass%";
                                 break;
                             }
                             else if (cell.ToString().ToLowerInvariant().Contains("vol"))
                             {
-                                objCut.CompBasis = "vol%";
+                                distCut.CompBasis = "vol%";
                                 break;
                             }
                             break;
@@ -891,12 +891,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             tempPos = j+1;
                             if (Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains("Celsius") || Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains("C"))
                             {
-                                objCut.TempUnit = "C";
+                                distCut.TempUnit = "C";
                                 break;
                             }
                             else if (Convert.ToString(xls.GetCellValue(tempPos, 6)).Contains('F'))
                             {
-                                objCut.TempUnit = "F";
+                                distCut.TempUnit = "F";
                                 break;
                             }
                             break;
@@ -917,24 +917,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Each row gives a point with its temperature from column 6 and its yield from
                 // column 5. A row with '+' in column 6 is skipped. The points end at a blank row
                 // or at the next break.
-                lstDistCut.Add(objCut);
+                lstDistCut.Add(distCut);
                 for (int j = tempPos; j < keyPos[i + 1]; j++)
                 {
-                    object cell1 = xls.GetCellValue(j, 6);
-                    object cell2 = xls.GetCellValue(j, 5);
-                    if (cell1 != null || cell2 != null)
+                    object temperatureCell = xls.GetCellValue(j, 6);
+                    object yieldCell = xls.GetCellValue(j, 5);
+                    if (temperatureCell != null || yieldCell != null)
                     {
-                        if (cell1 == null)
-                            cell1 = "";
-                        if (cell2 == null)
-                            cell2 = "";
+                        if (temperatureCell == null)
+                            temperatureCell = "";
+                        if (yieldCell == null)
+                            yieldCell = "";
 
-                        DistPoint tempDis = new DistPoint();
-                        if (!cell1.ToString().Contains('+'))
+                        DistPoint distPoint = new DistPoint();
+                        if (!temperatureCell.ToString().Contains('+'))
                         {
-                            tempDis.Value = cell1.ToString();
-                            tempDis.Yield = cell2.ToString();
-                            objCut.lstOfDistPoint.Add(tempDis);
+                            distPoint.Value = temperatureCell.ToString();
+                            distPoint.Yield = yieldCell.ToString();
+                            distCut.lstOfDistPoint.Add(distPoint);
                         }
                     }
                     else
@@ -1047,8 +1047,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 //some wrongly values at last three lines
                 if (xls.GetCellValue(startIndex, 4) != null)
                 {
-                    string tmp = xls.GetCellValue(startIndex, 1) == null ? "" : xls.GetCellValue(startIndex, 1).ToString();
-                    if (!tmp.ToUpperInvariant().Contains("SUM ") && !tmp.Contains("Table ") && !tmp.TrimEnd().Equals(""))
+                    string rowLabel = xls.GetCellValue(startIndex, 1) == null ? "" : xls.GetCellValue(startIndex, 1).ToString();
+                    if (!rowLabel.ToUpperInvariant().Contains("SUM ") && !rowLabel.Contains("Table ") && !rowLabel.TrimEnd().Equals(""))
                     {
                         Component component = new Component();
                         string name = xls.GetCellValue(startIndex, 1).ToString().Trim();
@@ -1222,83 +1222,83 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             while (true)
             {
                 int idxOfat = -1;
-                int idxOfSlash = -1;
+                int idxOfDegree = -1;
                 int idxOfLess = -1;
                 int idxOfGreat = -1;
                 int idx = -1;
 
-                string temp, resultTmp = null;
+                string label, resultTmp = null;
                 if (xls.GetCellValue(startIndex, 1) != null)
                 {
-                    resultTmp = temp = xls.GetCellValue(startIndex, 1).ToString();
+                    resultTmp = label = xls.GetCellValue(startIndex, 1).ToString();
                 }
                 else
                 {
-                    temp = null;
+                    label = null;
                     resultTmp = null;
                 }
 
                 // Rows mentioning "New method" are notes and produce no property, and so do rows
                 // with no value in column 3.
-                if (temp != null && !resultTmp.Trim().Equals("") && !temp.Contains("New method") && xls.GetCellValue(startIndex, 3) != null)
+                if (label != null && !resultTmp.Trim().Equals("") && !label.Contains("New method") && xls.GetCellValue(startIndex, 3) != null)
                 {
                     // write result to BulkProperty class
                     BulkProperty bp = new BulkProperty();
 
-                    idxOfat = temp.IndexOf("at ");
+                    idxOfat = label.IndexOf("at ");
                     if (idxOfat > -1) // this one exist parameter
                     {
                         // "oil density" is capitalised so the name matches the property when it
                         // appears again in the test-method table.
-                        string name = temp.Substring(0, idxOfat - 1);
+                        string name = label.Substring(0, idxOfat - 1);
                         if (name.Contains("oil density"))
                         {
                             name = name.Replace("oil density", "Oil Density");
                         }
 
                         bp.Name = name.Trim();
-                        idxOfSlash = temp.IndexOf("°");
-                        if (idxOfSlash > -1)
+                        idxOfDegree = label.IndexOf("°");
+                        if (idxOfDegree > -1)
                         {
-                            bp.ParameterValue = temp.Substring(idxOfat + 3, idxOfSlash - idxOfat - 3).Trim();
-                            bp.ParameterUnit = temp.Substring(idxOfSlash + 1, 1).Trim();
+                            bp.ParameterValue = label.Substring(idxOfat + 3, idxOfDegree - idxOfat - 3).Trim();
+                            bp.ParameterUnit = label.Substring(idxOfDegree + 1, 1).Trim();
                         }
                     }
                     else
                     {
                         // A '*' anywhere after the first character gives the "_NewMethod" suffix
                         // here. In cut names a single '*' gives "_EN228".
-                        if (temp.IndexOf("*") > 0)
+                        if (label.IndexOf("*") > 0)
                         {
-                            temp = temp.Replace("*", "").Trim();
-                            temp = temp + "_NewMethod";
-                            bp.Name = temp;
+                            label = label.Replace("*", "").Trim();
+                            label = label + "_NewMethod";
+                            bp.Name = label;
                         }
                         else
                         {
                             // Only the exact label "Mercaptan S" is renamed, to "Mercaptan
                             // sulphur".
-                            if (temp.Equals("Mercaptan S"))
+                            if (label.Equals("Mercaptan S"))
                             {
-                                temp = temp.Replace("S", "sulphur");
+                                label = label.Replace("S", "sulphur");
                             }
-                            bp.Name = temp.Trim();
+                            bp.Name = label.Trim();
                         }
                     }
 
                     // convert 2nd column - unit
-                    double dVal = 1;
+                    double unitFactor = 1;
                     if (xls.GetCellValue(startIndex, 2) != null)
                     {
                         if (xls.GetCellValue(startIndex, 2).ToString().Contains("µg/kg"))
                         {
                             bp.Unit = "wt %";
-                            dVal = Math.Pow(10, -7);
+                            unitFactor = Math.Pow(10, -7);
                         }
                         else if (xls.GetCellValue(startIndex, 2).ToString().Contains("0.1mm") || xls.GetCellValue(startIndex, 2).ToString().Contains("0,1mm"))
                         {
                             bp.Unit = "mm";
-                            dVal = Math.Pow(10, -1);
+                            unitFactor = Math.Pow(10, -1);
                         }
                         else
                             bp.Unit = xls.GetCellValue(startIndex, 2).ToString().Replace("°", "").Replace(" ","").Trim();
@@ -1320,48 +1320,48 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     {
                         idx = strValue.IndexOf("<=");
                         // Dont convert the value if unit is °F
-                        if (dVal == 1)
+                        if (unitFactor == 1)
                             bp.Value = Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)).ToString();
                         else
-                            bp.Value = (Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)) * dVal).ToString();
+                            bp.Value = (Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)) * unitFactor).ToString();
                     }
                     else if (strValue.Contains(">="))
                     {
                         idx = strValue.IndexOf(">=");
                         // Dont convert the value if unit is °F
-                        if (dVal == 1)
+                        if (unitFactor == 1)
                             bp.Value = Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)).ToString();
                         else
-                            bp.Value = (Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)) * dVal).ToString();
+                            bp.Value = (Double.Parse(strValue.Substring(idx + 2, strValue.Length - idx - 2)) * unitFactor).ToString();
                     }
                     else if (strValue.Contains("≤"))
                     {
                         idxOfLess = strValue.IndexOf("≤");
                         // Dont convert the value if unit is °F
-                        if (dVal == 1)
+                        if (unitFactor == 1)
                             bp.Value = Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)).ToString();
                         else
-                            bp.Value = (Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)) * dVal).ToString();
+                            bp.Value = (Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)) * unitFactor).ToString();
                     }
                     else if (strValue.Contains("<"))
                     {
                         idxOfLess = strValue.IndexOf("<");
-                        if (dVal == 1)
+                        if (unitFactor == 1)
                             bp.Value = (Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)) * 0.99).ToString();
                         else
-                            bp.Value = (Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)) * 0.99 * dVal).ToString();
+                            bp.Value = (Double.Parse(strValue.Substring(idxOfLess + 1, strValue.Length - idxOfLess - 1)) * 0.99 * unitFactor).ToString();
 
                     }
 
                     else if (strValue.Contains(">"))
                     {
                         idxOfGreat = strValue.IndexOf(">");
-                        if (dVal == 1)
+                        if (unitFactor == 1)
                             bp.Value = (Double.Parse(strValue.Substring(idxOfGreat + 1, strValue.Length - idxOfGreat - 1)) * 1.01).ToString();
                         else
-                            bp.Value = (Double.Parse(strValue.Substring(idxOfGreat + 1, strValue.Length - idxOfGreat - 1)) * 1.01 * dVal).ToString();
+                            bp.Value = (Double.Parse(strValue.Substring(idxOfGreat + 1, strValue.Length - idxOfGreat - 1)) * 1.01 * unitFactor).ToString();
                     }
-                    else if (dVal == 1)
+                    else if (unitFactor == 1)
                     {
                         // With no conversion the text is kept as it is and is not parsed. Values
                         // that are not numbers pass through unchanged.
@@ -1369,7 +1369,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     else
                     {
-                        bp.Value = (Double.Parse(strValue) * dVal).ToString();
+                        bp.Value = (Double.Parse(strValue) * unitFactor).ToString();
                     }
 
                     // The dictionary value holds the test method, which is filled in later. Add
@@ -1394,33 +1394,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void LoadAnalyticalMethod(List<int> keyPosBreaks, Dictionary<BulkProperty, string> dicBulkProperty, XmlDocument doc, XmlElement root)
         {
             int idxOfat = -1;
-            int idxOfSlash = -1;
-            int temPos = 0;
+            int idxOfDegree = -1;
+            int row = 0;
             for (int j = 1; j < keyPosBreaks.Count; j = j + 2)
             {
                 // Rows between a "TEST" row and its closing break each name a property, with its
                 // unit in column 2 and its method in column 4.
-                for (temPos = keyPosBreaks[j] + 1; temPos < keyPosBreaks[j + 1]; temPos++)
+                for (row = keyPosBreaks[j] + 1; row < keyPosBreaks[j + 1]; row++)
                 {
-                    string cellVal = xls.GetCellValue(temPos, 1) == null ? null : xls.GetCellValue(temPos, 1).ToString();
+                    string cellVal = xls.GetCellValue(row, 1) == null ? null : xls.GetCellValue(row, 1).ToString();
 
                     if (cellVal != null && !cellVal.Trim().Equals(""))
                     {
                         BulkProperty bp = new BulkProperty();
 
                         idxOfat = -1;
-                        idxOfSlash = -1;
+                        idxOfDegree = -1;
                         idxOfat = cellVal.IndexOf("at ");
                         // The name and parameter are split the same way as in LoadBulkProperty, so
                         // an equal key finds the whole-crude entry.
                         if (idxOfat > -1) // this one exist parameter
                         {
                             bp.Name = cellVal.Substring(0, idxOfat - 1).Trim();
-                            idxOfSlash = cellVal.IndexOf("°");
-                            if (idxOfSlash > -1)
+                            idxOfDegree = cellVal.IndexOf("°");
+                            if (idxOfDegree > -1)
                             {
-                                bp.ParameterValue = cellVal.Substring(idxOfat + 3, idxOfSlash - idxOfat - 3).Trim();
-                                bp.ParameterUnit = cellVal.Substring(idxOfSlash + 1, 1).Trim();
+                                bp.ParameterValue = cellVal.Substring(idxOfat + 3, idxOfDegree - idxOfat - 3).Trim();
+                                bp.ParameterUnit = cellVal.Substring(idxOfDegree + 1, 1).Trim();
                             }
                         }
                         else
@@ -1435,26 +1435,26 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             bp.Name = cellVal.Trim();
                         }
 
-                        if (xls.GetCellValue(temPos, 2) != null)
+                        if (xls.GetCellValue(row, 2) != null)
                         {
-                            if (xls.GetCellValue(temPos, 2).ToString().Contains("µg/kg"))
+                            if (xls.GetCellValue(row, 2).ToString().Contains("µg/kg"))
                             {
                                 bp.Unit = "wt %";
                             }
-                            bp.Unit = xls.GetCellValue(temPos, 2).ToString().Replace("°", "").Replace(" ", "").Trim();
+                            bp.Unit = xls.GetCellValue(row, 2).ToString().Replace("°", "").Replace(" ", "").Trim();
                         }
 
-                        if (xls.GetCellValue(temPos, 4) != null)
+                        if (xls.GetCellValue(row, 4) != null)
                         {
                             // A matching property only gets its method set. A method row with no
                             // whole-crude match is added as a new entry that has no value.
                             if (dicBulkProperty.ContainsKey(bp))
                             {
-                                dicBulkProperty[bp] = xls.GetCellValue(temPos, 4).ToString();
+                                dicBulkProperty[bp] = xls.GetCellValue(row, 4).ToString();
                             }
                             else
                             {
-                                dicBulkProperty.Add(bp, xls.GetCellValue(temPos, 4).ToString());
+                                dicBulkProperty.Add(bp, xls.GetCellValue(row, 4).ToString());
                             }
                         }
                     }
