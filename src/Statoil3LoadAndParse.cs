@@ -44,7 +44,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // the thread first. The first attempt plus four retries makes five tries in all.
                 // After the fourth failed retry the user sees the message and the exception is
                 // thrown again.
-                int readxlsCompleteCount = 0;
+                int failedRetries = 0;
                 bool retry = true;
                 while (retry)
                 {
@@ -58,8 +58,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     catch (COMException ex)
                     {
                         retry = true;
-                        readxlsCompleteCount++;
-                        if (readxlsCompleteCount > 3)
+                        failedRetries++;
+                        if (failedRetries > 3)
                         {
                             BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(ex.Message);
                             throw new COMException(ex.Message);
@@ -139,10 +139,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (currentValue.Contains("TEST"))
                     {
-                        string tmpStr = xls.GetCellValue(i, 6) == null ? null : xls.GetCellValue(i, 6).ToString();
-                        if (tmpStr != null)
+                        string sampleHeader = xls.GetCellValue(i, 6) == null ? null : xls.GetCellValue(i, 6).ToString();
+                        if (sampleHeader != null)
                         {
-                            if (tmpStr.Contains("CRUDE"))
+                            if (sampleHeader.Contains("CRUDE"))
                             {
                                 if (firstTimeFindCRUDElineFlag == false)
                                 {
@@ -329,8 +329,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="dicBulkProperty">the Dictionary this function is writing the properties into</param>
         private void LoadBulkProperty(List<int> lstKeyPos, Dictionary<BulkProperty, string> dicBulkProperty)
         {
-            string tmpStr = "";
-            int cFrom, cTo, pFrom;
+            string label = "";
+            int atIndex, lessIndex, degreeIndex;
             BulkProperty bulkProperty;
             for (int k = 1; k < lstKeyPos.Count; k += 2)
             {
@@ -338,14 +338,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     if (xls.GetCellValue(i, 1) != null)
                     {
-                        tmpStr = xls.GetCellValue(i, 1).ToString();
-                        if (!tmpStr.Contains("Actual temperature"))
+                        label = xls.GetCellValue(i, 1).ToString();
+                        if (!label.Contains("Actual temperature"))
                         {
-                            if (tmpStr.Contains("Simulated distillation"))
+                            if (label.Contains("Simulated distillation"))
                             {
                                 break;
                             }
-                            if (tmpStr.Contains("Composition"))
+                            if (label.Contains("Composition"))
                             {
                                 int beginPos;
                                 string curLineText;
@@ -357,13 +357,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     beginPos = i = i + 1;
                                     if (xls.GetCellValue(beginPos, 1) != null)
                                     {
-                                        tmpStr = curLineText = xls.GetCellValue(beginPos, 1).ToString();
+                                        label = curLineText = xls.GetCellValue(beginPos, 1).ToString();
                                     }
                                     else
                                     {
-                                        tmpStr = curLineText = null;
+                                        label = curLineText = null;
                                     }
-                                } while (tmpStr != null && !(tmpStr.TrimStart().Equals(curLineText)));
+                                } while (label != null && !(label.TrimStart().Equals(curLineText)));
                                 i--;
                                 continue;
                             }
@@ -372,9 +372,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // Density rows are taken only when they give the actual temperature.
                             // The unit and value come from this row, the temperature from the next
                             // row. Other Density rows are ignored here.
-                            if (tmpStr.Contains("Density"))
+                            if (label.Contains("Density"))
                             {
-                                if (tmpStr.Contains("actual temperature"))
+                                if (label.Contains("actual temperature"))
                                 {
                                     bulkProperty.Name = "Density";
                                     bulkProperty.Unit = xls.GetCellValue(i, 5).ToString();
@@ -385,25 +385,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 }
                                 continue;
                             }
-                            cFrom = cTo = pFrom = -1;
-                            cFrom = tmpStr.IndexOf("at ");
-                            if (cFrom > -1)
+                            atIndex = lessIndex = degreeIndex = -1;
+                            atIndex = label.IndexOf("at ");
+                            if (atIndex > -1)
                             {
                                 // The name is the text before " at ". The parameter is the text
                                 // between "at " and "°", and its unit is the one character after
                                 // "°".
-                                string tmpBPStr = tmpStr.Substring(0, cFrom - 1);
+                                string tmpBPStr = label.Substring(0, atIndex - 1);
                                 bulkProperty.Name = tmpBPStr.Trim();
-                                pFrom = tmpStr.IndexOf("°");
-                                if (pFrom > -1)
+                                degreeIndex = label.IndexOf("°");
+                                if (degreeIndex > -1)
                                 {
-                                    bulkProperty.ParameterValue = tmpStr.Substring(cFrom + 3, pFrom - cFrom - 3).Trim();
-                                    bulkProperty.ParameterUnit = tmpStr.Substring(pFrom + 1, 1).Trim();
+                                    bulkProperty.ParameterValue = label.Substring(atIndex + 3, degreeIndex - atIndex - 3).Trim();
+                                    bulkProperty.ParameterUnit = label.Substring(degreeIndex + 1, 1).Trim();
                                 }
                             }
                             else
                             {
-                                bulkProperty.Name = tmpStr.Trim();
+                                bulkProperty.Name = label.Trim();
                             }
                             if (xls.GetCellValue(i, 5) != null)
                             {
@@ -422,10 +422,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 }
                                 else if (bpValueStr.Contains("<"))
                                 {
-                                    cTo = bpValueStr.IndexOf("<");
+                                    lessIndex = bpValueStr.IndexOf("<");
                                     // A value such as "<0.1" is stored as 0.1 * 0.99 = 0.099, so
                                     // it stays a number just under the reported limit.
-                                    bulkProperty.Value = (double.Parse(bpValueStr.Substring(cTo + 1, bpValueStr.Length - cTo - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
+                                    bulkProperty.Value = (double.Parse(bpValueStr.Substring(lessIndex + 1, bpValueStr.Length - lessIndex - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
                                 }
                                 else
                                 {
@@ -504,31 +504,31 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void AddCurrentLineIntoCutsLibrary(List<object> curLineValues, int startCol, int numberOfCuts, int numberOfAllCuts, 
                                                    BulkProperty currentBulkProperty, Dictionary<BulkProperty, Dictionary<string, string>> propertyOfCuts)
         {
-            int cFrom, cTo;
-            string tmpStr;
+            int lessIndex, greaterIndex;
+            string cellText;
             for (int j = startCol - 1; j < numberOfCuts + startCol - 1; j++)
             {
                 if (curLineValues[j] != null)
                 {
-                    tmpStr = curLineValues[j].ToString();
-                    if (tmpStr.Trim().Equals(""))
+                    cellText = curLineValues[j].ToString();
+                    if (cellText.Trim().Equals(""))
                     {
                         continue;
                     }
-                    cFrom = tmpStr.IndexOf("<");
-                    cTo = tmpStr.IndexOf(">");
-                    if (cFrom > -1)
+                    lessIndex = cellText.IndexOf("<");
+                    greaterIndex = cellText.IndexOf(">");
+                    if (lessIndex > -1)
                     {
                         // A "below detection" value such as "<0.5" is stored as 1% under the
                         // limit: 0.5 * 0.99 = 0.495. A value such as ">300" is stored as 1% over:
                         // 300 * 1.01 = 303. The sheet writes the limit with a dot; the result is
                         // written in the current culture like the other cell values, which the
                         // processor then makes culture independent.
-                        tmpStr = (double.Parse(tmpStr.Substring(cFrom + 1, tmpStr.Length - cFrom - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
+                        cellText = (double.Parse(cellText.Substring(lessIndex + 1, cellText.Length - lessIndex - 1), CultureInfo.InvariantCulture) * 0.99).ToString();
                     }
-                    if (cTo > -1)
+                    if (greaterIndex > -1)
                     {
-                        tmpStr = (double.Parse(tmpStr.Substring(cTo + 1, tmpStr.Length - cTo - 1), CultureInfo.InvariantCulture) * 1.01).ToString();
+                        cellText = (double.Parse(cellText.Substring(greaterIndex + 1, cellText.Length - greaterIndex - 1), CultureInfo.InvariantCulture) * 1.01).ToString();
                     }
                     if (propertyOfCuts.ContainsKey(currentBulkProperty))
                     {
@@ -542,11 +542,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 // known, 4 of them on this page and startCol 6, column 6 (j = 5)
                                 // becomes "P6"; with startCol 7, column 7 (j = 6) also becomes
                                 // "P6".
-                                propertyOfCuts[currentBulkProperty].Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6 + 1)), tmpStr);
+                                propertyOfCuts[currentBulkProperty].Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6 + 1)), cellText);
                             }
                             else
                             {
-                                propertyOfCuts[currentBulkProperty].Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6)), tmpStr);
+                                propertyOfCuts[currentBulkProperty].Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6)), cellText);
                             }
                         }
                         catch (ArgumentException)
@@ -554,16 +554,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     else
                     {
-                        Dictionary<string, string> tmpDic = new Dictionary<string, string>();
+                        Dictionary<string, string> cutValues = new Dictionary<string, string>();
                         if (startCol == 6)
                         {
-                            tmpDic.Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6 + 1)), tmpStr);
+                            cutValues.Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6 + 1)), cellText);
                         }
                         else
                         {
-                            tmpDic.Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6)), tmpStr);
+                            cutValues.Add("P" + (numberOfAllCuts - numberOfCuts + (j - 6)), cellText);
                         }
-                        propertyOfCuts.Add(currentBulkProperty, tmpDic);
+                        propertyOfCuts.Add(currentBulkProperty, cutValues);
                     }
                 }
             }
@@ -585,7 +585,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             Dictionary<BulkProperty, Dictionary<string, string>> propertyOfCuts = new Dictionary<BulkProperty, Dictionary<string, string>>();
             bool startCountingFromSix = true;
             BulkProperty bulkProperty;
-            int cFrom, pTo;
+            int atIndex, degreeIndex;
             for (int k = 1; k < lstKeyPos.Count; k += 2)
             {
                 numberOfCuts = 0;
@@ -694,33 +694,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         else
                         {
                             bulkProperty = new BulkProperty();
-                            string tmpStr = properties[0].ToString().Trim();
-                            if (tmpStr.Contains("PNA") || tmpStr.Contains("Aromatics"))
+                            string label = properties[0].ToString().Trim();
+                            if (label.Contains("PNA") || label.Contains("Aromatics"))
                             {
                                 // The whole-crude value is taken from the PNA/Aromatics header
                                 // row. It is stored against each sub-row name only if that key is
                                 // not present yet.
-                                string propertyValueTmpStr = properties[3].ToString().Trim();
+                                string wholeCrudeValue = properties[3].ToString().Trim();
                                 while (true)
                                 {
                                     bulkProperty = new BulkProperty();
-                                    string tmpStr1 = (xls.GetCellValue(i, 2) == null ? null : xls.GetCellValue(i, 2).ToString());
-                                    if (tmpStr1 == null)
+                                    string subRowName = (xls.GetCellValue(i, 2) == null ? null : xls.GetCellValue(i, 2).ToString());
+                                    if (subRowName == null)
                                     {
                                         break;
                                     }
-                                    else if (tmpStr1.Contains("Poly") || tmpStr1.Contains("200") || tmpStr1.Contains("250"))
+                                    else if (subRowName.Contains("Poly") || subRowName.Contains("200") || subRowName.Contains("250"))
                                     {
                                         i++;
                                         continue;
                                     }
-                                    bulkProperty.Name = tmpStr1.Trim();
+                                    bulkProperty.Name = subRowName.Trim();
                                     bulkProperty.Unit = xls.GetCellValue(i, 5).ToString();
                                     if (!bulkPropertyBelow.ContainsKey(bulkProperty))
                                     {
                                         try
                                         {
-                                            bulkPropertyBelow.Add(bulkProperty, propertyValueTmpStr);
+                                            bulkPropertyBelow.Add(bulkProperty, wholeCrudeValue);
                                         }
                                         catch (Exception)
                                         { }
@@ -741,11 +741,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             //other cut properties
                             else
                             {
-                                string _tmpStr = properties[0].ToString();
+                                string rawLabel = properties[0].ToString();
                                 // Density at actual temperature takes its unit from column 5 of
                                 // this row. Its temperature unit comes from the next row, along
                                 // with the value in the first cut column that is not empty.
-                                if (_tmpStr.Contains("Density") && _tmpStr.Contains("actual temperature"))
+                                if (rawLabel.Contains("Density") && rawLabel.Contains("actual temperature"))
                                 {
                                     bulkProperty.Name = "Density";
                                     bulkProperty.Unit = xls.GetCellValue(i, 5).ToString();
@@ -763,7 +763,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         bulkPropertyBelow.Add(bulkProperty, xls.GetCellValue(i, 4).ToString());
                                     }
                                 }
-                                else if (_tmpStr.Contains("Density") && _tmpStr.Contains("25/25"))
+                                else if (rawLabel.Contains("Density") && rawLabel.Contains("25/25"))
                                 {
                                     bulkProperty.Name = "Density";
                                     bulkProperty.Unit = xls.GetCellValue(i, 5).ToString();
@@ -772,10 +772,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     bulkProperty.ParameterValue = "25";
                                     if (!bulkPropertyBelow.ContainsKey(bulkProperty))
                                     {
-                                        string propertyValueTmpStr = properties[3].ToString().Trim();
+                                        string wholeCrudeValue = properties[3].ToString().Trim();
                                         try
                                         {
-                                            bulkPropertyBelow.Add(bulkProperty, propertyValueTmpStr);
+                                            bulkPropertyBelow.Add(bulkProperty, wholeCrudeValue);
                                         }
                                         catch (Exception)
                                         { }
@@ -783,23 +783,23 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 }
                                 else
                                 {
-                                    cFrom = -1;
-                                    pTo = -1;
+                                    atIndex = -1;
+                                    degreeIndex = -1;
                                     // The name is split at "at " and at "°". For example,
                                     // "Viscosity at 20 °C" gives Name "Viscosity", ParameterValue
                                     // "20" and ParameterUnit "C".
-                                    cFrom = tmpStr.IndexOf("at ");
-                                    pTo = tmpStr.IndexOf("°");
-                                    if (cFrom > -1 && pTo > -1)
+                                    atIndex = label.IndexOf("at ");
+                                    degreeIndex = label.IndexOf("°");
+                                    if (atIndex > -1 && degreeIndex > -1)
                                     {
-                                        bulkProperty.ParameterValue = tmpStr.Substring(cFrom + 3, pTo - cFrom - 3).Trim();
-                                        bulkProperty.ParameterUnit = tmpStr.Substring(pTo + 1, 1);
-                                        bulkProperty.Name = tmpStr.Substring(0, cFrom - 1).Trim();
+                                        bulkProperty.ParameterValue = label.Substring(atIndex + 3, degreeIndex - atIndex - 3).Trim();
+                                        bulkProperty.ParameterUnit = label.Substring(degreeIndex + 1, 1);
+                                        bulkProperty.Name = label.Substring(0, atIndex - 1).Trim();
                                     }
-                                    else if (pTo > -1)
+                                    else if (degreeIndex > -1)
                                     {
-                                        bulkProperty.ParameterUnit = tmpStr.Substring(pTo + 1, 1);
-                                        if (tmpStr.Contains("Nd"))
+                                        bulkProperty.ParameterUnit = label.Substring(degreeIndex + 1, 1);
+                                        if (label.Contains("Nd"))
                                         {
                                             bulkProperty.Name = "Nd";
                                             // These rows carry "°" with no "at " part, so their
@@ -807,7 +807,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             // for Ash.
                                             bulkProperty.ParameterValue = "67";
                                         }
-                                        else if (tmpStr.Contains("Ash"))
+                                        else if (label.Contains("Ash"))
                                         {
                                             bulkProperty.Name = "Ash";
                                             bulkProperty.ParameterValue = "550";
@@ -815,7 +815,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                     else
                                     {
-                                        bulkProperty.Name = tmpStr.Trim();
+                                        bulkProperty.Name = label.Trim();
                                     }
                                     if (properties[4] != null)
                                     {
@@ -825,12 +825,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 if (!bulkPropertyBelow.ContainsKey(bulkProperty))
                                 {
-                                    string propertyValueTmpStr = properties[3].ToString().Trim();
+                                    string wholeCrudeValue = properties[3].ToString().Trim();
                                     try
                                     {
                                         // If the whole-crude value is already present, or the add
                                         // throws, the dictionary keeps the value it already had.
-                                        bulkPropertyBelow.Add(bulkProperty, propertyValueTmpStr);
+                                        bulkPropertyBelow.Add(bulkProperty, wholeCrudeValue);
                                     }
                                     catch (Exception)
                                     {}
@@ -896,14 +896,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            int j1 = 0;
-            // Cut j1 is read from column j1 + 5, the same column its bounds came from.
-            int j2 = 5;
-            while (j1 < FBP.Count)
+            int cutIndex = 0;
+            // Cut cutIndex is read from column cutIndex + 5, the same column its bounds came from.
+            int cutColumn = 5;
+            while (cutIndex < FBP.Count)
             {
                 GCInputCut gcInputCut = new GCInputCut();
-                gcInputCut.IBP = IBP[j1];
-                gcInputCut.FBP = FBP[j1];
+                gcInputCut.IBP = IBP[cutIndex];
+                gcInputCut.FBP = FBP[cutIndex];
                 gcInputCut.CompBasis = compBasis;
                 gcInputCut.Unit = unit;
 
@@ -913,9 +913,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     {
                         Component comp = new Component();
                         comp.Label = xls.GetCellValue(i, 1).ToString();
-                        if (!xls.GetCellValue(i, j2).ToString().Contains('-'))
+                        if (!xls.GetCellValue(i, cutColumn).ToString().Contains('-'))
                         {
-                            comp.Value = xls.GetCellValue(i, j2).ToString();
+                            comp.Value = xls.GetCellValue(i, cutColumn).ToString();
                         }
                         else
                         {
@@ -926,8 +926,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
 
                 gcInputCuts.Add(gcInputCut);
-                j1++;
-                j2++;
+                cutIndex++;
+                cutColumn++;
             }
 
         }
@@ -938,8 +938,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="lstKeyPos">the updating position of the key in the file</param>
         private void LoadDistillationInput(List<int> lstKeyPos, List<DistCut> distillationInputCuts)
         {
-            string tmpStr = "";
-            string tmpStr2 = "";
+            string label = "";
+            string valueText = "";
             for (int k = 1; k < lstKeyPos.Count; k += 2)
             {
                 DistCut distCut = new DistCut();
@@ -956,37 +956,37 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     int index = -1;
                     // Only text cells are kept. A numeric cell in column 1 gives null through "as
                     // string", so its row adds no point.
-                    tmpStr = xls.GetCellValue(i, 1) as string;
-                    if (tmpStr != null)
+                    label = xls.GetCellValue(i, 1) as string;
+                    if (label != null)
                     {
                         DistPoint distPoint = new DistPoint();
-                        if (tmpStr.Contains("Initial"))
+                        if (label.Contains("Initial"))
                         {
                             distPoint.Yield = "0";
                         }
-                        else if (tmpStr.Contains("Final"))
+                        else if (label.Contains("Final"))
                         {
                             distPoint.Yield = "100";
                         }
                         else
                         {
-                            index = tmpStr.IndexOf("%");
+                            index = label.IndexOf("%");
                             if (index > -1)
                             {
-                                distPoint.Yield = tmpStr.Substring(0, index);
+                                distPoint.Yield = label.Substring(0, index);
                             }
                         }
-                        tmpStr2 = xls.GetCellValue(i, 5).ToString();
-                        if (tmpStr2.IndexOf("<") > -1)
+                        valueText = xls.GetCellValue(i, 5).ToString();
+                        if (valueText.IndexOf("<") > -1)
                         {
                             // Only "<" is handled here, for example "<36" becomes 35.64. Any other
                             // text must parse as it stands.
-                            tmpStr2 = tmpStr2.Replace("<", "");
-                            distPoint.Value = (double.Parse(tmpStr2, CultureInfo.InvariantCulture) * 0.99).ToString();
+                            valueText = valueText.Replace("<", "");
+                            distPoint.Value = (double.Parse(valueText, CultureInfo.InvariantCulture) * 0.99).ToString();
                         }
                         else
                         {
-                            distPoint.Value = tmpStr2;
+                            distPoint.Value = valueText;
                         }
                         distCut.lstOfDistPoint.Add(distPoint);
                     }
@@ -1036,10 +1036,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="gcInputCuts">the GCInput cut properties</param>
         private void WriteGCInputIntoXML(XmlDocument doc, XmlElement root, List<GCInputCut> gcInputCuts)
         {
-            XmlNode xn = root.SelectSingleNode("Crude/GCInput");
+            XmlNode gcInputNode = root.SelectSingleNode("Crude/GCInput");
             for (int i = 0; i < gcInputCuts.Count; i++)
             {
-                XmlNode xn2 = doc.CreateNode(XmlNodeType.Element, "Cut", "");
+                XmlNode cutNode = doc.CreateNode(XmlNodeType.Element, "Cut", "");
                 XmlAttribute attrName = doc.CreateAttribute("Name");
                 // Cuts are named test1, test2 and so on, in the order of the columns.
                 attrName.Value = "test" + (i + 1).ToString();
@@ -1053,24 +1053,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 attrIBP.Value = gcInputCuts[i].IBP;
                 XmlAttribute attrTempUnit = doc.CreateAttribute("TempUnit");
                 attrTempUnit.Value = "C";
-                xn2.Attributes.Append(attrTempUnit);
-                xn2.Attributes.Append(attrName);
-                xn2.Attributes.Append(attrCompBasis);
-                xn2.Attributes.Append(attrUnit);
-                xn2.Attributes.Append(attrFBP);
-                xn2.Attributes.Append(attrIBP);
+                cutNode.Attributes.Append(attrTempUnit);
+                cutNode.Attributes.Append(attrName);
+                cutNode.Attributes.Append(attrCompBasis);
+                cutNode.Attributes.Append(attrUnit);
+                cutNode.Attributes.Append(attrFBP);
+                cutNode.Attributes.Append(attrIBP);
                 foreach (Component comp in gcInputCuts[i].lstOfComponent)
                 {
-                    XmlNode xn3 = doc.CreateNode(XmlNodeType.Element, "Component", "");
+                    XmlNode componentNode = doc.CreateNode(XmlNodeType.Element, "Component", "");
                     XmlAttribute attrValue = doc.CreateAttribute("Value");
                     attrValue.Value = comp.Value;
                     XmlAttribute attrLabel = doc.CreateAttribute("Label");
                     attrLabel.Value = comp.Label;
-                    xn3.Attributes.Append(attrValue);
-                    xn3.Attributes.Append(attrLabel);
-                    xn2.AppendChild(xn3);
+                    componentNode.Attributes.Append(attrValue);
+                    componentNode.Attributes.Append(attrLabel);
+                    cutNode.AppendChild(componentNode);
                 }
-                xn.AppendChild(xn2);
+                gcInputNode.AppendChild(cutNode);
             }
         }
 
