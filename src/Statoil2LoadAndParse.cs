@@ -1227,20 +1227,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int idxOfGreat = -1;
                 int idx = -1;
 
-                string label, resultTmp = null;
+                string label;
                 if (xls.GetCellValue(startIndex, 1) != null)
                 {
-                    resultTmp = label = xls.GetCellValue(startIndex, 1).ToString();
+                    label = xls.GetCellValue(startIndex, 1).ToString();
                 }
                 else
                 {
                     label = null;
-                    resultTmp = null;
                 }
 
                 // Rows mentioning "New method" are notes and produce no property, and so do rows
                 // with no value in column 3.
-                if (label != null && !resultTmp.Trim().Equals("") && !label.Contains("New method") && xls.GetCellValue(startIndex, 3) != null)
+                if (label != null && !label.Trim().Equals("") && !label.Contains("New method") && xls.GetCellValue(startIndex, 3) != null)
                 {
                     // write result to BulkProperty class
                     BulkProperty bp = new BulkProperty();

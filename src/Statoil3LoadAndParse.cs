@@ -392,8 +392,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 // The name is the text before " at ". The parameter is the text
                                 // between "at " and "°", and its unit is the one character after
                                 // "°".
-                                string tmpBPStr = label.Substring(0, atIndex - 1);
-                                bulkProperty.Name = tmpBPStr.Trim();
+                                bulkProperty.Name = label.Substring(0, atIndex - 1).Trim();
                                 degreeIndex = label.IndexOf("°");
                                 if (degreeIndex > -1)
                                 {
