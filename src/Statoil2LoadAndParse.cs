@@ -38,7 +38,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             catch (COMException)
             {
                 // A COMException on the first open starts a retry loop. It yields the thread
-                // between attempts and gives up on the fifth failure in the loop, after showing
+                // between attempts and gives up on the fourth failure in the loop, after showing
                 // the message and rethrowing.
                 int failedRetries = 0;
                 bool retry = true;
@@ -56,7 +56,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         retry = true;
                         failedRetries++;
                         // Only failed retries count. The first failure, outside this loop, is
-                        // not counted, so the file is opened at most six times in all.
+                        // not counted, so the file is opened at most five times in all.
                         if (failedRetries > 3)
                         {
                             BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(ex_sub.Message);
