@@ -938,17 +938,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         public void RecordDistillData(int[] arrDataIndex, TypeIndex typeindex)
         {
-            int index1;
-            string unit2;
+            int yieldIndex;
+            string compBasis;
             if (typeindex == TypeIndex.Weight)
             {
-                index1 = 2;
-                unit2 = "wt %";
+                yieldIndex = 2;
+                compBasis = "wt %";
             }
             else
             {
-                index1 = 4;
-                unit2 = "vol %";
+                yieldIndex = 4;
+                compBasis = "vol %";
             }
             var GrandParentNode = ParentNode.SelectSingleNode("DistillationInput");
             XmlNode CutYieldNode = doc.CreateNode("element", "Cut", "");
@@ -975,7 +975,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             CutYieldNode.Attributes.Append(att);
 
             att = doc.CreateAttribute("CompBasis");
-            att.Value = unit2;
+            att.Value = compBasis;
             CutYieldNode.Attributes.Append(att);
 
             att = doc.CreateAttribute("Name");
@@ -990,10 +990,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             att.Value = "IBP";
             CutYieldNode.Attributes.Append(att);
 
-            WriteDataNodes(arrDataIndex, index1, 0, CutYieldNode);
-            if (arrDataIndex[(index1 + 1)] != -1)
+            WriteDataNodes(arrDataIndex, yieldIndex, 0, CutYieldNode);
+            if (arrDataIndex[(yieldIndex + 1)] != -1)
             {
-                WriteDataNodes(arrDataIndex, index1, 1, CutYieldNode);
+                WriteDataNodes(arrDataIndex, yieldIndex, 1, CutYieldNode);
             }
         }
 
@@ -1006,7 +1006,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             XmlAttribute attr;
             XmlNode DistPointNode;
-            String wtVal, tempVal;
+            String yieldVal, tempVal;
 
             for (int i = arrDataIndex[8]; i < CutPropTitleRow; i++)
             {
@@ -1015,13 +1015,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     && !(xls.GetRowHidden(i)))
                 {
                     tempVal = (xls.GetCellValue(i, arrDataIndex[6 + offset])).ToString();
-                    wtVal = (xls.GetCellValue(i, arrDataIndex[idxNum + offset])).ToString();
+                    yieldVal = (xls.GetCellValue(i, arrDataIndex[idxNum + offset])).ToString();
 
-                    if (FixVal(ref wtVal) && FixVal(ref tempVal))
+                    if (FixVal(ref yieldVal) && FixVal(ref tempVal))
                     {
                         DistPointNode = doc.CreateNode("element", "DistPoint", "");
                         attr = doc.CreateAttribute("Yield");
-                        attr.Value = wtVal;
+                        attr.Value = yieldVal;
                         DistPointNode.Attributes.Append(attr);
                         attr = doc.CreateAttribute("Value");
                         attr.Value = tempVal;
@@ -1066,7 +1066,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // The sentinel 100 bounds the last block of data rows.
             PropTitleRows[numPropTitleRows] = 100;
 
-            int j2 = 0;
+            int numCuts = 0;
             // Rows of this table: 0 = cut number (from 1), 1 = data row, 2 = title row, 3 = unit
             // row. The second dimension limits the total to 100 cuts.
             int[,] PropUnitRows = new int[4, 100];
@@ -1075,26 +1075,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int propTitleRow = PropTitleRows[k];
                 int propUnitRow = propTitleRow + 1;
                 //cut properties
-                for (int j1 = (propUnitRow + 1); j1 < PropTitleRows[(k + 1)]; j1++)
+                for (int dataRow = (propUnitRow + 1); dataRow < PropTitleRows[(k + 1)]; dataRow++)
                 {
-                    if (((xls.GetCellValue(j1, PropCol) != null) && ((xls.GetCellValue(j1, PropCol)).ToString() != ""))
-                        && !(xls.GetRowHidden(j1)))
+                    if (((xls.GetCellValue(dataRow, PropCol) != null) && ((xls.GetCellValue(dataRow, PropCol)).ToString() != ""))
+                        && !(xls.GetRowHidden(dataRow)))
                     {
-                        int DataRow = j1;
-                        j2++;
-                        PropUnitRows[0, j2 - 1] = j2;
-                        PropUnitRows[1, j2 - 1] = DataRow;
-                        PropUnitRows[2, j2 - 1] = propTitleRow;
-                        PropUnitRows[3, j2 - 1] = propUnitRow;
+                        numCuts++;
+                        PropUnitRows[0, numCuts - 1] = numCuts;
+                        PropUnitRows[1, numCuts - 1] = dataRow;
+                        PropUnitRows[2, numCuts - 1] = propTitleRow;
+                        PropUnitRows[3, numCuts - 1] = propUnitRow;
                     }
                 }
             }
-            if (j2 != 0)
+            if (numCuts != 0)
             {
                 XmlNode CutPropNode = doc.CreateNode("element", "Cut", "");
 
                 XmlAttribute attr;
-                for (int k = 0; k < j2; k++)
+                for (int k = 0; k < numCuts; k++)
                 {
                     // Attributes P0, P1 and so on label each cut as Cut1, Cut2 and so on. Their
                     // indices match the P-child elements that putSubNode writes under each
@@ -1108,12 +1107,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Spreads the 60–100 progress range over the cuts. For example, 5 cuts gives a
                 // step of 10 and reports 60, 70, 80, 90, 100. Integer division means 4 cuts gives
                 // 13 and starts at 61.
-                int cutOffset = j2 > 1 ? 40 / (j2 - 1) : 40;
+                int progressStep = numCuts > 1 ? 40 / (numCuts - 1) : 40;
                 double topTempCalc = 0;
-                for (int i = 0; i < j2; i++)
+                for (int i = 0; i < numCuts; i++)
                 {//write cut props in
-                    bool AddCut =  GetandPutCutPropData(PropUnitRows[1, i], PropUnitRows[2, i], PropUnitRows[3, i], PropCol, PropUnitRows[0, i], j2, out topTempCalc);
-                    int progBarPerc = 100 - cutOffset * (j2 - i - 1);
+                    bool AddCut =  GetandPutCutPropData(PropUnitRows[1, i], PropUnitRows[2, i], PropUnitRows[3, i], PropCol, PropUnitRows[0, i], numCuts, out topTempCalc);
+                    int progBarPerc = 100 - progressStep * (numCuts - i - 1);
                     extAssayProc.UpdateParsingProgress(progBarPerc);
                     if (!AddCut)
                     {
@@ -1126,7 +1125,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // the final cut has a numeric end point below 200.
                 if (topTempCalc != 0)
                 {
-                    AddArbitraryCut(j2, topTempCalc);
+                    AddArbitraryCut(numCuts, topTempCalc);
                 }
             }
             else
@@ -1147,14 +1146,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             attr.Value = "Cut" + Convert.ToString(CutNum + 1);
             XmlNode node = ParentNode.SelectSingleNode("Cut");
             node.Attributes.Append(attr);
-            XmlNode xn1 = node.SelectSingleNode("IBP");
-            putSubNode(ibp, CutNum + 1, xn1);
-            xn1 = node.SelectSingleNode("FBP");
-            putSubNode(fbp, CutNum + 1, xn1);
-            xn1 = node.SelectSingleNode("CutYield[@Unit = 'wt %']");
-            putSubNode("0.001", CutNum + 1, xn1);
-            xn1 = node.SelectSingleNode("CutYield[@Unit = 'vol %']");
-            putSubNode("0.001", CutNum + 1, xn1);
+            XmlNode propNode = node.SelectSingleNode("IBP");
+            putSubNode(ibp, CutNum + 1, propNode);
+            propNode = node.SelectSingleNode("FBP");
+            putSubNode(fbp, CutNum + 1, propNode);
+            propNode = node.SelectSingleNode("CutYield[@Unit = 'wt %']");
+            putSubNode("0.001", CutNum + 1, propNode);
+            propNode = node.SelectSingleNode("CutYield[@Unit = 'vol %']");
+            putSubNode("0.001", CutNum + 1, propNode);
         }
 
         /// <summary>
@@ -1192,7 +1191,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             string temp = "";
             string tempunit = "";
             string unit = "";
-            XmlNode xn1;
+            XmlNode propNode;
             string val;
             int numParameters = 0;
             int i;
@@ -1227,8 +1226,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         if (!skipCut && FixVal(ref val))
                         {
-                            xn1 = CreateOrFindPropNodes(title, unit, temp, tempunit);
-                            putSubNode(val, CutNum, xn1);
+                            propNode = CreateOrFindPropNodes(title, unit, temp, tempunit);
+                            putSubNode(val, CutNum, propNode);
                             numParameters++;
                         }
                     }
@@ -1251,49 +1250,49 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             tempunit = "";
             TitleUnitFixUp(ref title, ref unit, ref temp, ref tempunit, ref val);
 
-            string string1, string2;
+            string ibpText, fbpText;
             // Range forms: "<80" gives IBP to 80; ">350" and "350+" give 350 to FBP; "80-150"
             // gives 80 to 150. Without any of these markers IndexOf returns -1 and Substring(0,
             // -1) throws. A negative lower bound would split at its own minus sign.
             if (val.Contains("<"))
             {
-                string1 = "IBP";
+                ibpText = "IBP";
                 i = val.IndexOf("<");
-                string2 = val.Substring((i + 1), (val.Length - i - 1));
+                fbpText = val.Substring((i + 1), (val.Length - i - 1));
             }
             else if (val.Contains(">"))
             {
-                string2 = "FBP";
+                fbpText = "FBP";
                 i = val.IndexOf(">");
-                string1 = val.Substring((i + 1), (val.Length - i - 1));
+                ibpText = val.Substring((i + 1), (val.Length - i - 1));
             }
             else if (val.Contains("+"))
             {
-                string2 = "FBP";
-                string1 = val.Replace("+", "").Trim();
+                fbpText = "FBP";
+                ibpText = val.Replace("+", "").Trim();
             }
             else
             {
-                int i1 = val.IndexOf("-");
-                string1 = val.Substring(0, i1);
-                string2 = val.Substring((i1 + 1), (val.Length - i1 - 1));
+                int dashIndex = val.IndexOf("-");
+                ibpText = val.Substring(0, dashIndex);
+                fbpText = val.Substring((dashIndex + 1), (val.Length - dashIndex - 1));
             }
-            xn1 = CreateOrFindPropNodes("IBP", unit, temp, tempunit);
-            putSubNode(string1, CutNum, xn1);
-            xn1 = CreateOrFindPropNodes("FBP", unit, temp, tempunit);
-            putSubNode(string2, CutNum, xn1);
+            propNode = CreateOrFindPropNodes("IBP", unit, temp, tempunit);
+            putSubNode(ibpText, CutNum, propNode);
+            propNode = CreateOrFindPropNodes("FBP", unit, temp, tempunit);
+            putSubNode(fbpText, CutNum, propNode);
             double num;
-            // A ">" or "+" range leaves string2 as "FBP", an open-ended residue cut that is kept;
+            // A ">" or "+" range leaves fbpText as "FBP", an open-ended residue cut that is kept;
             // any other end point must be numeric.
-            bool isDbl = string2 == "FBP" || double.TryParse(string2, out num);
+            bool isDbl = fbpText == "FBP" || double.TryParse(fbpText, out num);
             if (!isDbl)
             {
                 TopTemp = 0;
                 return false;
             }
-            if (CutNum == TotalCutNum && string2 != "FBP" && Convert.ToDouble(string2) < 200)
+            if (CutNum == TotalCutNum && fbpText != "FBP" && Convert.ToDouble(fbpText) < 200)
             {
-                TopTemp = Convert.ToDouble(string2);
+                TopTemp = Convert.ToDouble(fbpText);
             }
             else
             {
@@ -1318,52 +1317,52 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         public bool IsDuplicateCut(int CutNum)
         {
             XmlNode node = ParentNode.SelectSingleNode("Cut");
-            String a = "empty";
-            String b = "empty";
-            String c = "empty";
-            XmlNode xn = node.SelectSingleNode("CutYield[@Unit = 'wt %']");
-            // A null xn would throw here, so this method expects a CutYield node with Unit "wt %"
+            String yield = "empty";
+            String ibp = "empty";
+            String fbp = "empty";
+            XmlNode yieldNode = node.SelectSingleNode("CutYield[@Unit = 'wt %']");
+            // A null yieldNode would throw here, so this method expects a CutYield node with Unit "wt %"
             // under Cut.
-            XmlNode valNode = xn.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
-            if (valNode != null)
+            XmlNode yieldValNode = yieldNode.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
+            if (yieldValNode != null)
             {
-                a = valNode.InnerText.ToString();
+                yield = yieldValNode.InnerText.ToString();
             }
-            XmlNode xn1 = node.SelectSingleNode("IBP");
-            XmlNode valNode1 = xn1.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
-            if (valNode1 != null)
+            XmlNode ibpNode = node.SelectSingleNode("IBP");
+            XmlNode ibpValNode = ibpNode.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
+            if (ibpValNode != null)
             {
-                b = valNode1.InnerText.ToString();
+                ibp = ibpValNode.InnerText.ToString();
             }
-            XmlNode xn2 = node.SelectSingleNode("FBP");
-            XmlNode valNode2 = xn2.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
-            if (valNode2 != null)
+            XmlNode fbpNode = node.SelectSingleNode("FBP");
+            XmlNode fbpValNode = fbpNode.SelectSingleNode("P" + System.Convert.ToString(CutNum - 1));
+            if (fbpValNode != null)
             {
-                c = valNode2.InnerText.ToString();
+                fbp = fbpValNode.InnerText.ToString();
             }
-            string val1 = "";
-            string val2 = "";
-            string val3 = "";
+            string prevYield = "";
+            string prevIbp = "";
+            string prevFbp = "";
             for (int i = 0; i < CutNum - 1; i++)
             {
-                valNode = xn.SelectSingleNode("P" + System.Convert.ToString(i));
-                if (valNode != null)
+                yieldValNode = yieldNode.SelectSingleNode("P" + System.Convert.ToString(i));
+                if (yieldValNode != null)
                 {
-                    val1 = valNode.InnerText.ToString();
+                    prevYield = yieldValNode.InnerText.ToString();
                 }
-                valNode1 = xn1.SelectSingleNode("P" + System.Convert.ToString(i));
-                if (valNode1 != null)
+                ibpValNode = ibpNode.SelectSingleNode("P" + System.Convert.ToString(i));
+                if (ibpValNode != null)
                 {
-                    val2 = valNode1.InnerText.ToString();
+                    prevIbp = ibpValNode.InnerText.ToString();
                 }
-                valNode2 = xn2.SelectSingleNode("P" + System.Convert.ToString(i));
-                if (valNode2 != null)
+                fbpValNode = fbpNode.SelectSingleNode("P" + System.Convert.ToString(i));
+                if (fbpValNode != null)
                 {
-                    val3 = valNode2.InnerText.ToString();
+                    prevFbp = fbpValNode.InnerText.ToString();
                 }
-                if (val1 == a)
+                if (prevYield == yield)
                 {
-                    if (val2 == b || val3 == c)
+                    if (prevIbp == ibp || prevFbp == fbp)
                     {
                         return true;
                     }
@@ -1444,11 +1443,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (title.Contains("°"))
                 {
                     i = title.IndexOf("Den");
-                    int i1 = title.IndexOf("°");
-                    paramunit = title.Substring(i1 + 1);
+                    int degreeIndex = title.IndexOf("°");
+                    paramunit = title.Substring(degreeIndex + 1);
                     // Keeps only digits from the text between "Den" and the degree sign. A density
                     // at 15 degrees is the standard density and has its condition dropped.
-                    paramval = title.Substring(i + 3, i1 - i - 3);
+                    paramval = title.Substring(i + 3, degreeIndex - i - 3);
                     paramval = Regex.Replace(paramval, "[^0-9]", "");
                     if (paramval.Trim() == "15")
                     {
