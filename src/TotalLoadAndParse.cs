@@ -100,10 +100,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int TopethaneRow = 0, TopethaneCol = 0;
 
             int crudenameRow = 0, crudenameCol = 0;
-            int distillRow = 0, TopdistollRow = 0;
+            int distillRow = 0, distillCol = 0;
 
             //Find layout of template
-            int wtData = 0, volData = 0, lastAmmoniaCol = 0;
+            int wtData = 0, volData = 0, lastInfoLabelCol = 0;
 
             // LastCol, CutPropTitleRow and numDistNodes are reset per file because
             // CheckForDistillData and RecordDistillData change them.
@@ -162,10 +162,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         if (value.Contains("DISTILLATION"))
                         {
-                            // Despite its name, TopdistollRow holds the column of the DISTILLATION
-                            // header. distillRow holds its row. Later loops use TopdistollRow as a
+                            // distillCol holds the column of the DISTILLATION
+                            // header. distillRow holds its row. Later loops use distillCol as a
                             // column bound.
-                            TopdistollRow = cols;
+                            distillCol = cols;
                             distillRow = rows;
                         }
                         if (value.Contains("PROPERTIES "))
@@ -176,7 +176,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // label column for general info when no "Crude" label is found.
                         if (value.Contains("Country") || value.Contains("Assay"))
                         {
-                            lastAmmoniaCol = cols;
+                            lastInfoLabelCol = cols;
                         }              
                     }
                 }
@@ -193,7 +193,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 for (int rows = StartAllRow; rows < distillRow+1; rows++)
                 {
-                    for (int cols = TopDensityCol + 4; cols < TopdistollRow; cols++)
+                    for (int cols = TopDensityCol + 4; cols < distillCol; cols++)
                     {
                         String crudetitle = "";
                         if (xls.GetCellValue(rows, cols) != null)
@@ -208,13 +208,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                     }
                 }
-                crudenameCol = lastAmmoniaCol;
+                crudenameCol = lastInfoLabelCol;
             }
 
             int TopMercaptanRow = 0, TopMercaptanCol = 0, TopC1MercaptanCol = 0, TopC1MercaptanRow = 0;
 
             //search for input Mass flows, volume flows
-            for (int cols = TopethaneCol + 1; cols < TopdistollRow; cols++)
+            for (int cols = TopethaneCol + 1; cols < distillCol; cols++)
             {
                 for (int rows = crudenameRow; rows < CutPropTitleRow; rows++)
                 {
@@ -260,7 +260,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // All eight anchors are required. Without them the region loops below have no valid
             // bounds.
             if (TopDensityRow == 0 || TopDensityCol == 0 || TopethaneRow == 0 || TopethaneCol == 0 || crudenameRow == 0
-                || crudenameCol == 0 || TopdistollRow == 0 || CutPropTitleRow == 0)
+                || crudenameCol == 0 || distillCol == 0 || CutPropTitleRow == 0)
             {
                 doc.RemoveAll();
                 return;
@@ -271,26 +271,26 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // The outer variable walks columns from the label column; the inner one walks rows
             // down to two rows above Ethane. The loop ends once name, country and date have all
             // been found.
-            for (int propRow = crudenameCol; propRow < TopdistollRow && (!donedate || !doneName || !donecountry); propRow++)
+            for (int labelCol = crudenameCol; labelCol < distillCol && (!donedate || !doneName || !donecountry); labelCol++)
             {
-                for (int propCell = crudenameRow; propCell < TopethaneRow - 2 && (!donedate || !doneName || !donecountry); propCell++)
+                for (int infoRow = crudenameRow; infoRow < TopethaneRow - 2 && (!donedate || !doneName || !donecountry); infoRow++)
                 {
-                    if (xls.GetCellValue(propCell, propRow) != null && xls.GetCellValue(propCell, propRow).ToString() != "")
+                    if (xls.GetCellValue(infoRow, labelCol) != null && xls.GetCellValue(infoRow, labelCol).ToString() != "")
                     {
                         // For a label cell, every non-empty cell to its right up to the
                         // distillation column is treated as a value. This can assign the same
                         // attribute more than once.
-                        for (int valCell = propRow + 1; valCell < TopdistollRow; valCell++)
+                        for (int valueCol = labelCol + 1; valueCol < distillCol; valueCol++)
                         {
-                            if (xls.GetCellValue(propCell, valCell) != null && xls.GetCellValue(propCell, valCell).ToString() != "")
+                            if (xls.GetCellValue(infoRow, valueCol) != null && xls.GetCellValue(infoRow, valueCol).ToString() != "")
                             {
                                 String propVal = "";
                                 String val = "";
-                                propVal = xls.GetCellValue(propCell, propRow).ToString().Trim();
+                                propVal = xls.GetCellValue(infoRow, labelCol).ToString().Trim();
                                 // Spaces become underscores so an unknown label can be used as an
                                 // XML attribute name.
                                 propVal = propVal.Replace(" ", "_");
-                                val = xls.GetCellValue(propCell, valCell).ToString().Trim();
+                                val = xls.GetCellValue(infoRow, valueCol).ToString().Trim();
 
                                 if (propVal == "Crude")
                                 {
@@ -309,7 +309,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     int index = -1;
                                     // The date is read through its cell format so that it keeps
                                     // the displayed text rather than the raw serial number.
-                                    val = TFlxNumberFormat.FormatValue(xls.GetCellValue(propCell, valCell,ref index), xls.GetFormat(index).Format, xls);
+                                    val = TFlxNumberFormat.FormatValue(xls.GetCellValue(infoRow, valueCol,ref index), xls.GetFormat(index).Format, xls);
                                     ParentNode.Attributes["AssayDate"].Value = val;
                                     donedate = true;
                                 }
@@ -354,11 +354,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // Finds the first non-empty cell to the right of the Density label, between it and the
             // Ethane column. That column is the value column for every bulk property. If none is
             // found, PropValCol stays 0.
-            for (int begineRow = TopDensityCol + 1; begineRow < TopethaneCol;begineRow ++)
+            for (int valueCol = TopDensityCol + 1; valueCol < TopethaneCol;valueCol ++)
             {
-                if (xls.GetCellValue(TopDensityRow, begineRow) != null && xls.GetCellValue(TopDensityRow, begineRow).ToString() != "")
+                if (xls.GetCellValue(TopDensityRow, valueCol) != null && xls.GetCellValue(TopDensityRow, valueCol).ToString() != "")
                 {
-                    PropValCol = begineRow;
+                    PropValCol = valueCol;
                     break;
                 }
             }
@@ -383,9 +383,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // first and second vol yield columns; 6 and 7 = first and second temperature columns;
             // 8 = first data row; 9 = distillation column; 10 = header row. A value of -1 means
             // not found.
-            if (TopdistollRow > 0)
+            if (distillCol > 0)
             {
-                arrDataIndex = CheckForDistillData(distillRow, TopdistollRow);
+                arrDataIndex = CheckForDistillData(distillRow, distillCol);
             }
             //index0 = Dist data?, index1 = target row, index2 = wt yield col, index3 = wt yield calc col, index4 = vol yield col,index5 = vol yield calc col, 
             //index6 = temperature col, index7 = calc temperature col, index8 = startrow, index9 = start col, index10 = top row
@@ -454,7 +454,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             for (int propRow = PropStartRow; propRow < CutPropTitleRow; propRow++)
             {
-                String PropTitle = "", val = "", proptemp = "", string1temp="";
+                String PropTitle = "", val = "", proptemp = "", paramValue="";
 
                 if (xls.GetCellValue(propRow, ValCol) != null && xls.GetCellValue(propRow, ValCol).ToString() != "")
                 {
@@ -463,7 +463,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         PropTitle = xls.GetCellValue(propRow, PropCol).ToString();
                     }
                     val = xls.GetCellValue(propRow, ValCol).ToString();
-                    string title = "", proptempunit = "", unit1 = "";
+                    string title = "", proptempunit = "", unit = "";
                     // "Title, unit" labels are split at the first comma. A comma in position 0 is
                     // not treated as a separator.
                     int i = PropTitle.IndexOf(",");
@@ -471,7 +471,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     if (i > 0)
                     {                       
                         title = PropTitle.Substring(0, i).Trim();
-                        unit1 = PropTitle.Substring((i + 1), PropTitle.Length-i-1);
+                        unit = PropTitle.Substring((i + 1), PropTitle.Length-i-1);
                     }
                     else
                     {
@@ -492,30 +492,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                         if (i > 0)
                         {                           
-                            string1temp = proptemp.Substring(0, i).Trim();
+                            paramValue = proptemp.Substring(0, i).Trim();
                             // Only the single character after the degree sign is kept as the unit,
                             // for example "C" from "20 °C".
                             proptempunit = proptemp.Substring((i + 1), 1);                          
                         }
 
-                        if (string1temp.Contains(","))
+                        if (paramValue.Contains(","))
                         {
                             // A comma in the condition is converted to the current culture's
                             // decimal separator so that later parsing follows the user's locale.
-                            string1temp = string1temp.Replace(",", nfi.NumberDecimalSeparator);
+                            paramValue = paramValue.Replace(",", nfi.NumberDecimalSeparator);
                         }
                         // A row with a condition cell but no label is taken to be a viscosity row.
                         if (title == "")
                         {
                             title = "Viscosity";
-                            unit1 = "cSt";
+                            unit = "cSt";
                         }
                     }
 
                     // FixUnit runs before FixPropTitle, so "at …°" text in the unit is split out
                     // first. FixPropTitle may then overwrite the condition from the title.
-                    FixUnit(ref unit1, ref string1temp, ref proptempunit, ref val);
-                    FixPropTitle(ref title, ref string1temp, ref proptempunit, ref unit1, ref val);
+                    FixUnit(ref unit, ref paramValue, ref proptempunit, ref val);
+                    FixPropTitle(ref title, ref paramValue, ref proptempunit, ref unit, ref val);
 
                     if (FixVal(ref val))
                     {
@@ -524,10 +524,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         childAttr.Value = proptempunit;
                         BulkPropValNode.Attributes.Append(childAttr);
                         childAttr = doc.CreateAttribute("ParameterValue");
-                        childAttr.Value = string1temp;
+                        childAttr.Value = paramValue;
                         BulkPropValNode.Attributes.Append(childAttr);
                         childAttr = doc.CreateAttribute("Unit");
-                        childAttr.Value = unit1;
+                        childAttr.Value = unit;
                         BulkPropValNode.Attributes.Append(childAttr);
                         childAttr = doc.CreateAttribute("Value");
                         childAttr.Value = val;
@@ -554,15 +554,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 val = val.Replace("+", "");
                 i = val.IndexOf("/");
-                Double i1 = Convert.ToDouble(val.Substring(0, i));
-                Double i2 = Convert.ToDouble(val.Substring((i + 1), (val.Length - i - 1)));
-                if (i1 >= i2)
+                Double firstPour = Convert.ToDouble(val.Substring(0, i));
+                Double secondPour = Convert.ToDouble(val.Substring((i + 1), (val.Length - i - 1)));
+                if (firstPour >= secondPour)
                 {
-                    val = Convert.ToString(i1);
+                    val = Convert.ToString(firstPour);
                 }
-                else if (i2 > i1)
+                else if (secondPour > firstPour)
                 {
-                    val = Convert.ToString(i2);
+                    val = Convert.ToString(secondPour);
                 }
             }
             if (PropTitle.Contains("Mercury"))
@@ -576,9 +576,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Moves any text before "Mercury" to the end. For example, "Total Mercury" becomes
                 // "MercuryTotal " before spaces are stripped.
                 i = PropTitle.IndexOf("Mercury");
-                String r1 = PropTitle.Substring(0, i);
-                PropTitle = PropTitle.Substring(i, (PropTitle.Length - r1.Length));
-                PropTitle = PropTitle + r1;
+                String prefix = PropTitle.Substring(0, i);
+                PropTitle = PropTitle.Substring(i, (PropTitle.Length - prefix.Length));
+                PropTitle = PropTitle + prefix;
 
                 unit = unit.Replace("(", "");
                 unit = unit.Replace(")", "");
@@ -586,11 +586,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (PropTitle.Contains(" at "))
             {
                 i = PropTitle.IndexOf(" at ");
-                int i2 = PropTitle.IndexOf("°");
+                int degreeIndex = PropTitle.IndexOf("°");
                 // Expects a degree sign after " at ". Without one, IndexOf returns -1 and
                 // Substring throws.
-                proptemp = PropTitle.Substring(i + 4, i2 - i - 4).Trim();
-                proptempunit = PropTitle.Substring((i2 + 1), (PropTitle.Length - i2 - 1));
+                proptemp = PropTitle.Substring(i + 4, degreeIndex - i - 4).Trim();
+                proptempunit = PropTitle.Substring((degreeIndex + 1), (PropTitle.Length - degreeIndex - 1));
                 PropTitle = PropTitle.Substring(0, i).Trim();
             }
             if (PropTitle.Contains(" cst"))
@@ -735,9 +735,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (unit.Contains(" at ") && unit.Contains("°"))
             {
                 int i = unit.IndexOf(" at ");
-                int i1 = unit.IndexOf("°");
-                proptemp = unit.Substring(i + 4, i1 - i - 4).Trim();
-                proptempunit = unit.Substring(i1 + 1, (unit.Length - i1 - 1));
+                int degreeIndex = unit.IndexOf("°");
+                proptemp = unit.Substring(i + 4, degreeIndex - i - 4).Trim();
+                proptempunit = unit.Substring(degreeIndex + 1, (unit.Length - degreeIndex - 1));
                 unit = unit.Substring(0, i);
             }
             if (unit.Contains(" at ") && (!unit.Contains("°")))
