@@ -190,7 +190,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     {
                         xls = new XlsFile(ifName);
 
-                        ((FlexCel.Core.ExcelFile)xls).ActiveSheet = 1;
+                        xls.ActiveSheet = 1;
 
                         break;
                     }
@@ -284,7 +284,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 NOISECrudesCrude C = new NOISECrudesCrude();
                 // The crude name is taken from the file name without its extension. getTradedName
                 // derives the traded name from it.
-                C.Name = Path.GetFileNameWithoutExtension(((FlexCel.Core.ExcelFile)xls).ActiveFileName);
+                C.Name = Path.GetFileNameWithoutExtension(xls.ActiveFileName);
 
                 C.TradedName = getTradedName(C.Name);
 
@@ -292,17 +292,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 object value;
                 // Reads row 6, column 13 of the first sheet and formats it with the cell's own
                 // number format to get the assay date.
-                value = ((FlexCel.Core.ExcelFile)xls).GetCellValue(6, 13 + formatOffset, ref style);
-                C.AssayDate = TFlxNumberFormat.FormatValue(value, ((FlexCel.Core.ExcelFile)xls).GetFormat(style).Format, (FlexCel.Core.ExcelFile)xls);
+                value = xls.GetCellValue(6, 13 + formatOffset, ref style);
+                C.AssayDate = TFlxNumberFormat.FormatValue(value, xls.GetFormat(style).Format, xls);
 
                 C.BulkLightEndInfo = DoeCrudesCrudeBulkLightEndInfo.Parse();
                 C.DistillationInput = ParseCrudesCrudeDistillationInput();
 
                 // Sheets in FlexCel are 1-based, so this loop runs up to and including SheetCount.
-                for (int l = 1; l <= ((FlexCel.Core.ExcelFile)xls).SheetCount; l++)
+                for (int l = 1; l <= xls.SheetCount; l++)
                 {
-                    ((FlexCel.Core.ExcelFile)xls).ActiveSheet = l;
-                    string currentSheetName = ((FlexCel.Core.ExcelFile)xls).ActiveSheetByName.ToUpperInvariant().Replace(" ", "");
+                    xls.ActiveSheet = l;
+                    string currentSheetName = xls.ActiveSheetByName.ToUpperInvariant().Replace(" ", "");
                     if (currentSheetName.Contains("GC-MS"))
                     {
                     }
@@ -387,14 +387,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 ushort columnIndex = (ushort)(1 + formatOffset);
 
                 // Rows are scanned from row 5 up to and including the last used row, RowCount.
-                for (ushort i = 5; i <= ((FlexCel.Core.ExcelFile)xls).RowCount; i++)
+                for (ushort i = 5; i <= xls.RowCount; i++)
                 {
                     string doeName = string.Empty;
-                    if (((FlexCel.Core.ExcelFile)xls).GetCellValue(i, columnIndex) == null)
+                    if (xls.GetCellValue(i, columnIndex) == null)
                         continue;
                     // Spaces are removed before matching, so the case labels and table keys must
                     // contain no spaces.
-                    switch (doeName = ((FlexCel.Core.ExcelFile)xls).GetCellValue(i, columnIndex).ToString().Replace(" ", ""))
+                    switch (doeName = xls.GetCellValue(i, columnIndex).ToString().Replace(" ", ""))
                     {
                         case ("PrepDistillationYieldLV%"):
                         case ("PredDistillationYieldWt.%"):
@@ -444,7 +444,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 return new NOISECrudesCrudeBulkPropertyItem() 
                 { 
                     Name = name,
-                    Value = ((FlexCel.Core.ExcelFile)xls).GetCellValue(row, column + valueOffset) == null ? string.Empty : ((FlexCel.Core.ExcelFile)xls).GetCellValue(row, column + valueOffset).ToString(),
+                    Value = xls.GetCellValue(row, column + valueOffset) == null ? string.Empty : xls.GetCellValue(row, column + valueOffset).ToString(),
                     Unit = unit,
                     ParameterValue = parameterValue,
                     ParameterUnit = parameterUnit
@@ -474,15 +474,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 // Level 4 - 1
                 int wtHeaderRow = 0;
-                int rowCount = ((FlexCel.Core.ExcelFile)xls).RowCount;
-                int columnCount = ((FlexCel.Core.ExcelFile)xls).ColCount;
+                int rowCount = xls.RowCount;
+                int columnCount = xls.ColCount;
 
                 ushort row;
                 // Finds the first row whose column-1 text contains "WT". If none is found,
                 // wtHeaderRow stays 0 and the cut has empty point lists.
                 for (row = 1; row < rowCount; row++)
                 {
-                    if (((FlexCel.Core.ExcelFile)xls).GetCellValue(row, 1) != null && ((FlexCel.Core.ExcelFile)xls).GetCellValue(row, 1).ToString().ToUpperInvariant().Contains("WT"))
+                    if (xls.GetCellValue(row, 1) != null && xls.GetCellValue(row, 1).ToString().ToUpperInvariant().Contains("WT"))
                     {
                         wtHeaderRow = row;
                         break;
@@ -499,9 +499,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     {
                         // The boiling point is read two columns to the right of the weight percent
                         // column.
-                        if (((FlexCel.Core.ExcelFile)xls).GetCellValue(wtHeaderRow, column) != null && ((FlexCel.Core.ExcelFile)xls).GetCellValue(wtHeaderRow, column + 2) != null)
+                        if (xls.GetCellValue(wtHeaderRow, column) != null && xls.GetCellValue(wtHeaderRow, column + 2) != null)
                         {
-                            string columnHeaderWt = ((FlexCel.Core.ExcelFile)xls).GetCellValue(wtHeaderRow, column).ToString();
+                            string columnHeaderWt = xls.GetCellValue(wtHeaderRow, column).ToString();
 
                             // Level 4 - 3
                             if (columnHeaderWt.ToUpperInvariant().Contains("WT%"))
@@ -509,10 +509,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 // Level 4 - 4
                                 for (int r = wtHeaderRow + 1; r <= rowCount; r++)
                                 {
-                                    if (((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column) != null && ((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column + 2) != null)
+                                    if (xls.GetCellValue(r, column) != null && xls.GetCellValue(r, column + 2) != null)
                                     {
-                                        string Wt = ((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column).ToString();
-                                        string Bp = ((FlexCel.Core.ExcelFile)xls).GetCellValue(r, column + 2).ToString();
+                                        string Wt = xls.GetCellValue(r, column).ToString();
+                                        string Bp = xls.GetCellValue(r, column + 2).ToString();
                                         // A weight percent already read, in an earlier row or
                                         // WT% column, keeps its first boiling point.
                                         if (Wt.Length > 0 && Bp.Length > 0 && !wtBPDictionary.ContainsKey(Wt))
@@ -673,7 +673,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Column 9 is skipped, so index 9 reads column 10. The value is taken 3 columns
                 // right of that. An empty cell throws NullReferenceException.
                 int columnOffset = idx == 9 ? idx + 1 + formatOffset : idx + formatOffset;
-                p.V = ((FlexCel.Core.ExcelFile)xls).GetCellValue(row, columnOffset + 3).ToString().Trim();
+                p.V = xls.GetCellValue(row, columnOffset + 3).ToString().Trim();
                 return p;
             }
         }
