@@ -17,7 +17,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <summary>
         /// Internal member of parsed CRUDES schemas
         /// </summary>
-        NOISECrudes _crudes, _crudes2;
+        NOISECrudes _crudes;
 
         /// <summary>
         /// The four tables are keyed by the header text with all spaces removed, as read by
