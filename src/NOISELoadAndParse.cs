@@ -281,27 +281,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             internal static CrudesCrude Parse(XlsFile xls, int parseData)
             {
                 /// Level 1
-                NOISECrudesCrude C = new NOISECrudesCrude();
+                NOISECrudesCrude crude = new NOISECrudesCrude();
                 // The crude name is taken from the file name without its extension. getTradedName
                 // derives the traded name from it.
-                C.Name = Path.GetFileNameWithoutExtension(xls.ActiveFileName);
+                crude.Name = Path.GetFileNameWithoutExtension(xls.ActiveFileName);
 
-                C.TradedName = getTradedName(C.Name);
+                crude.TradedName = getTradedName(crude.Name);
 
                 int style = -1;
                 object value;
                 // Reads row 6, column 13 of the first sheet and formats it with the cell's own
                 // number format to get the assay date.
                 value = xls.GetCellValue(6, 13 + formatOffset, ref style);
-                C.AssayDate = TFlxNumberFormat.FormatValue(value, xls.GetFormat(style).Format, xls);
+                crude.AssayDate = TFlxNumberFormat.FormatValue(value, xls.GetFormat(style).Format, xls);
 
-                C.BulkLightEndInfo = DoeCrudesCrudeBulkLightEndInfo.Parse();
-                C.DistillationInput = ParseCrudesCrudeDistillationInput();
+                crude.BulkLightEndInfo = DoeCrudesCrudeBulkLightEndInfo.Parse();
+                crude.DistillationInput = ParseCrudesCrudeDistillationInput();
 
                 // Sheets in FlexCel are 1-based, so this loop runs up to and including SheetCount.
-                for (int l = 1; l <= xls.SheetCount; l++)
+                for (int sheet = 1; sheet <= xls.SheetCount; sheet++)
                 {
-                    xls.ActiveSheet = l;
+                    xls.ActiveSheet = sheet;
                     string currentSheetName = xls.ActiveSheetByName.ToUpperInvariant().Replace(" ", "");
                     if (currentSheetName.Contains("GC-MS"))
                     {
@@ -312,16 +312,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // match, the second cut replaces the first but the name gets two suffixes.
                         if (parseData == 2)
                         {
-                            C.Cut = NOISECrudesCrudeCut1.Parse(xls);
-                            C.Name = C.Name + " (+950 F)";
+                            crude.Cut = NOISECrudesCrudeCut1.Parse(xls);
+                            crude.Name = crude.Name + " (+950 F)";
                         }
                     }
                     else if (currentSheetName.Contains("SIMDIS"))
                     {
                         if (parseData == 1)
                         {
-                            C.Cut = NOISECrudesCrudeCut1.Parse(xls);
-                            C.Name = C.Name + " (IBP - 950 F)";
+                            crude.Cut = NOISECrudesCrudeCut1.Parse(xls);
+                            crude.Name = crude.Name + " (IBP - 950 F)";
                         }
                     }
                     else if (currentSheetName.Contains("BULKPROPERTIES"))
@@ -331,19 +331,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // Bulk property values are read 2 columns right of the name for the
                             // SimDis range and 3 columns right for the residue range.
                             ushort columnValueOffsett = 2;
-                            C.BulkProperty = ParseCrudesCrudeBulkProperty(xls, columnValueOffsett);
+                            crude.BulkProperty = ParseCrudesCrudeBulkProperty(xls, columnValueOffsett);
                         }
                         else if (parseData == 2)
                         {
                             ushort columnValueOffsett = 3;
-                            C.BulkProperty = ParseCrudesCrudeBulkProperty(xls, columnValueOffsett);
+                            crude.BulkProperty = ParseCrudesCrudeBulkProperty(xls, columnValueOffsett);
                         }
                     }
                     else if (currentSheetName.Contains("HPLC"))
                     {
                     }
                 }
-                return C;
+                return crude;
             }
             /// <summary>
             /// Example: "Crude 12 from B" becomes "Crude". A trailing A or B is removed, then
@@ -389,12 +389,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Rows are scanned from row 5 up to and including the last used row, RowCount.
                 for (ushort i = 5; i <= xls.RowCount; i++)
                 {
-                    string doeName = string.Empty;
+                    string header = string.Empty;
                     if (xls.GetCellValue(i, columnIndex) == null)
                         continue;
                     // Spaces are removed before matching, so the case labels and table keys must
                     // contain no spaces.
-                    switch (doeName = xls.GetCellValue(i, columnIndex).ToString().Replace(" ", ""))
+                    switch (header = xls.GetCellValue(i, columnIndex).ToString().Replace(" ", ""))
                     {
                         case ("PrepDistillationYieldLV%"):
                         case ("PredDistillationYieldWt.%"):
@@ -428,8 +428,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         case ("TotalNitrogen(D4629),ppmwt."):
                         case ("BasicNitrogen(UOP-269),ppmwt."):
                             // Any header not listed in the case labels is silently skipped.
-                            if (NOISELoadAndParse._VALVARIAPropertyNamesTable.ContainsKey(doeName))
-                                items.Add(NOISECrudesCrudeBulkPropertyItem.Parse(doeName, NOISELoadAndParse._VALVARIAPropertyNamesTable[doeName], i, columnIndex, columnValueOffsett, NOISELoadAndParse._VALVARIAPropertyUnitTable[doeName], NOISELoadAndParse._VALVARIAParameterValueTable[doeName], NOISELoadAndParse._VALVARIAParameterUnitTable[doeName], xls));
+                            if (NOISELoadAndParse._VALVARIAPropertyNamesTable.ContainsKey(header))
+                                items.Add(NOISECrudesCrudeBulkPropertyItem.Parse(header, NOISELoadAndParse._VALVARIAPropertyNamesTable[header], i, columnIndex, columnValueOffsett, NOISELoadAndParse._VALVARIAPropertyUnitTable[header], NOISELoadAndParse._VALVARIAParameterValueTable[header], NOISELoadAndParse._VALVARIAParameterUnitTable[header], xls));
                             break;
                     }
                 }
@@ -439,7 +439,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         class NOISECrudesCrudeBulkPropertyItem : CrudesCrudeBulkPropertyItem
         {
-            internal static NOISECrudesCrudeBulkPropertyItem Parse(string doeName, string name, ushort row, ushort column, ushort valueOffset, string unit, string parameterValue, string parameterUnit, XlsFile xls)
+            internal static NOISECrudesCrudeBulkPropertyItem Parse(string header, string name, ushort row, ushort column, ushort valueOffset, string unit, string parameterValue, string parameterUnit, XlsFile xls)
             {
                 return new NOISECrudesCrudeBulkPropertyItem() 
                 { 
@@ -547,7 +547,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             /// <summary>
             /// Builds one P series from the pairs in dictionary insertion order.
             /// </summary>
-            internal static NOISECrudesCrudeCutCutInfo ParseCutTemperature(string doeName, System.Collections.Generic.Dictionary<string, string> wtBPDictionary, string name, string unit, string parameterValue, string parameterUnit, XlsFile xls)
+            internal static NOISECrudesCrudeCutCutInfo ParseCutTemperature(string header, System.Collections.Generic.Dictionary<string, string> wtBPDictionary, string name, string unit, string parameterValue, string parameterUnit, XlsFile xls)
             {
                 NOISECrudesCrudeCutCutInfo cutInfo = new NOISECrudesCrudeCutCutInfo();
                 cutInfo.Name = name;
