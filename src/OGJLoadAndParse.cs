@@ -184,21 +184,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 string crudeName = cutNames[i];
                 string tradedName = cutNames[i];
-                int crudeRowFound = cutsEndRowArray[i];
-                int countryColumnFound = countryColumn;
+                int row = cutsEndRowArray[i];
+                int column = countryColumn;
                 string countryName = "";
                 string licensorName = "";
                 // Column 256 holds the tag written to PIMSTag. A crude whose tag cell is exactly
                 // "0" is skipped entirely and produces no output.
-                if (theWorkbook.GetCellValue(crudeRowFound, 256) != null)
+                if (theWorkbook.GetCellValue(row, 256) != null)
                 {
-                    if (theWorkbook.GetCellValue(crudeRowFound, 256).ToString().Equals("0"))
+                    if (theWorkbook.GetCellValue(row, 256).ToString().Equals("0"))
                         continue;
-                    licensorName = theWorkbook.GetCellValue(crudeRowFound, 256).ToString();
+                    licensorName = theWorkbook.GetCellValue(row, 256).ToString();
                 }
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    countryName = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString().Trim();
+                    countryName = theWorkbook.GetCellValue(row, column).ToString().Trim();
                 }
                 //Fix the country name Typo
                 if (countryName == "U.S.")
@@ -222,11 +222,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     countryName = "United Kingdom & Norway";
                 }
 
-                countryColumnFound = regionColumn;
+                column = regionColumn;
                 string regionName = "";
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    regionName = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    regionName = theWorkbook.GetCellValue(row, column).ToString();
                     // Any region text that contains "Asia-Pacific" is shortened to "Asia".
                     if (regionName.Contains("Asia-Pacific"))
                         regionName = "Asia";
@@ -254,22 +254,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     regionName = "North Africa";
                 }
 
-                countryColumnFound = sampleDateColumn;
+                column = sampleDateColumn;
                 string sampleDt = "";
                 // The sample date is read from the last row of the block. For the final crude that
                 // is propEndRow - 1, and for any other crude it is two rows above the next crude's
                 // first row, skipping the blank separator.
                 if (crudeRow - 1 == i)
                 {
-                    crudeRowFound = propEndRow - 1;
+                    row = propEndRow - 1;
                 }
                 else
                 {
-                    crudeRowFound = cutsEndRowArray[i + 1] - 2;
+                    row = cutsEndRowArray[i + 1] - 2;
                 }
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    sampleDt = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    sampleDt = theWorkbook.GetCellValue(row, column).ToString();
                     //Convert OLE Date to a short date string
                     double oleDate;
                     // Excel stores dates as OLE automation numbers. A numeric cell is turned into
@@ -327,12 +327,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 myRoot.AppendChild(crudeNode);
                 bool isWholeCrude = false;
                 //Select crude column
-                crudeRowFound = cutsEndRowArray[i];
-                countryColumnFound = cutPropHeaderColumn;
+                row = cutsEndRowArray[i];
+                column = cutPropHeaderColumn;
                 string assayNameString = "";
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    assayNameString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    assayNameString = theWorkbook.GetCellValue(row, column).ToString();
                 }
 
                 // When the first row of a block is labelled as the whole crude, that row is used
@@ -366,16 +366,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
                 bool hasFahrenheitRange = false;
                 bool hasCelsiusRange = false;
-                countryColumnFound = rangeCColumn;
-                crudeRowFound = crudeRowIndex;
+                column = rangeCColumn;
+                row = crudeRowIndex;
                 // A range column counts as present if either of the first two cut rows has a value
                 // in it. Celsius is preferred whenever both are present.
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null || theWorkbook.GetCellValue(crudeRowFound + 1, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null || theWorkbook.GetCellValue(row + 1, column) != null)
                 {
                     hasCelsiusRange = true;
                 }
-                countryColumnFound = rangeFColumn;
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null || theWorkbook.GetCellValue(crudeRowFound + 1, countryColumnFound) != null)
+                column = rangeFColumn;
+                if (theWorkbook.GetCellValue(row, column) != null || theWorkbook.GetCellValue(row + 1, column) != null)
                 {
                     hasFahrenheitRange = true;
                 }
@@ -384,13 +384,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    crudeRowFound = cutsEndRowArray[i];
+                    row = cutsEndRowArray[i];
                     // This relies on the light-end columns from methane to n-butane being
                     // contiguous on the sheet. Any non-empty cell in that span on the whole-crude
                     // row means there is bulk light-end data to write.
-                    for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                    for (column = methaneColumn; column <= nbuteneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             lightEndCount ++;
                             break;
@@ -408,12 +408,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    crudeRowFound = cutsEndRowArray[i];
+                    row = cutsEndRowArray[i];
                     // This is the same check for the second contiguous span, iso-pentane to
                     // n-pentane.
-                    for (countryColumnFound = isopenteneColumn; countryColumnFound <= starNpentaneColumn; countryColumnFound++)
+                    for (column = isopenteneColumn; column <= starNpentaneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             lightEndCount++;
                             break;
@@ -431,11 +431,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int gsCount = 0;
                 // GCInput is created only if some cut row has at least one cell in the methane to
                 // n-butane span.
-                for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
-                    for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                    for (column = methaneColumn; column <= nbuteneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             gsCount++;
                             break;
@@ -455,7 +455,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     crudeNode.AppendChild(GCInputNode);
                     // GC cuts always start one row below the block's first row, whether or not
                     // that first row is the whole crude.
-                    for (crudeRowFound = cutsEndRowArray[i] + 1; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                    for (row = cutsEndRowArray[i] + 1; row <= loCrudeRowEndIndex; row++)
                     {
                         // These flags make sure that each row gets at most one wt % Cut and one
                         // vol % Cut. Every component of that basis on the row is then attached
@@ -465,22 +465,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string cutName = "";
                         XmlNode parentNode = GCInputNode;
                         XmlNode parentNode2 = GCInputNode;
-                        for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                        for (column = methaneColumn; column <= nbuteneColumn; column++)
                         {
                             string tempString = "";
                             string parsedVal = "";
                             string name1 = "";
                             string unit1 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
                             if (tempString != "")
                             {
                                 parsedVal = tempString;
-                                if (theWorkbook.GetCellValue(propertyEndRow, countryColumnFound) != null)
+                                if (theWorkbook.GetCellValue(propertyEndRow, column) != null)
                                 {
-                                    name1 = theWorkbook.GetCellValue(propertyEndRow, countryColumnFound).ToString();
+                                    name1 = theWorkbook.GetCellValue(propertyEndRow, column).ToString();
                                 }
                                 if (name1 != "")
                                 {
@@ -488,13 +488,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         if (hasLighter == true)
                                         {
-                                            // countryColumnFound is borrowed here to read the
+                                            // The column cursor is borrowed here to read the
                                             // range column and is restored afterwards, so that the
                                             // outer column loop continues where it left off.
-                                            int countryColumnFound2 = countryColumnFound;
-                                            if (theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn) != null)
+                                            int savedColumn = column;
+                                            if (theWorkbook.GetCellValue(row, cutPropHeaderColumn) != null)
                                             {
-                                                cutName = theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn).ToString();
+                                                cutName = theWorkbook.GetCellValue(row, cutPropHeaderColumn).ToString();
                                             }
                                             else
                                             {
@@ -507,28 +507,28 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 if (hasFahrenheitRange && !hasCelsiusRange)
                                                 {
-                                                    countryColumnFound = rangeFColumn;
+                                                    column = rangeFColumn;
                                                     tempUnit = "F";
                                                 }
                                                 else
                                                 {
-                                                    countryColumnFound = rangeCColumn;
+                                                    column = rangeCColumn;
                                                     tempUnit = "C";
                                                 }
                                             }
                                             // When neither range column was detected, the Celsius
                                             // range column is read anyway and TempUnit is left
                                             // empty.
-                                            if (countryColumnFound != rangeFColumn && countryColumnFound != rangeCColumn)
+                                            if (column != rangeFColumn && column != rangeCColumn)
                                             {
-                                                countryColumnFound = rangeCColumn;
+                                                column = rangeCColumn;
                                             }
 
                                             string temp = "";
-                                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                            if (theWorkbook.GetCellValue(row, column) != null)
                                             {
                                                 //Fix up temperature
-                                                temp = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                                temp = theWorkbook.GetCellValue(row, column).ToString();
                                                 tempFixUp(temp, ref ibp, ref fbp);
                                             }
 
@@ -539,13 +539,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "wt %", tempUnit } );
                                             parentNode = GCInputNode.AppendChild(valNode);
                                             hasLighter = false;
-                                            countryColumnFound = countryColumnFound2;
+                                            column = savedColumn;
                                         }
                                         // The component label comes from the header row, and the
                                         // value is copied exactly as shown in the cell.
-                                        if (theWorkbook.GetCellValue(propertyStartRow, countryColumnFound) != null)
+                                        if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, countryColumnFound).ToString();
+                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal;
@@ -561,10 +561,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         if (hasLiter == true)
                                         {
-                                            int countryColumnFound2 = countryColumnFound;
-                                            if (theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn) != null)
+                                            int savedColumn = column;
+                                            if (theWorkbook.GetCellValue(row, cutPropHeaderColumn) != null)
                                             {
-                                                cutName = theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn).ToString();
+                                                cutName = theWorkbook.GetCellValue(row, cutPropHeaderColumn).ToString();
                                             }
                                             else
                                             {
@@ -577,27 +577,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 if (hasFahrenheitRange && !hasCelsiusRange)
                                                 {
-                                                    countryColumnFound = rangeFColumn;
+                                                    column = rangeFColumn;
                                                     tempUnit = "F";
                                                 }
                                                 else
                                                 {
-                                                    countryColumnFound = rangeCColumn;
+                                                    column = rangeCColumn;
                                                     tempUnit = "C";
                                                 }
                                             }
-                                            if (countryColumnFound != rangeFColumn && countryColumnFound != rangeCColumn)
+                                            if (column != rangeFColumn && column != rangeCColumn)
                                             {
-                                                countryColumnFound = rangeCColumn;
+                                                column = rangeCColumn;
                                                 ibp = "";
                                                 fbp = "";
                                             }
 
                                             string temp = "";
-                                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                            if (theWorkbook.GetCellValue(row, column) != null)
                                             {
                                                 //Fix up temperature
-                                                temp = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                                temp = theWorkbook.GetCellValue(row, column).ToString();
                                                 tempFixUp(temp, ref ibp, ref fbp);
                                             }
 
@@ -605,11 +605,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "vt %", tempUnit } );
                                             parentNode2 = GCInputNode.AppendChild(valNode);
                                             hasLiter = false;
-                                            countryColumnFound = countryColumnFound2;
+                                            column = savedColumn;
                                         }
-                                        if (theWorkbook.GetCellValue(propertyStartRow, countryColumnFound) != null)
+                                        if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, countryColumnFound).ToString();
+                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal;
@@ -633,29 +633,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     bool HasBulk1 = true;
                     bool HasBulk2 = true;
-                    crudeRowFound = cutsEndRowArray[i];
+                    row = cutsEndRowArray[i];
                     if (HasMethane == true)
                     {
-                        for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                        for (column = methaneColumn; column <= nbuteneColumn; column++)
                         {
-                            crudeRowFound = cutsEndRowArray[i];
+                            row = cutsEndRowArray[i];
                             string tempString1 = "";
                             string parsedVal1 = "";
                             string name2 = "";
                             string unit2 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString1 = theWorkbook.GetCellValue(row, column).ToString();
                             }
                             if (tempString1 != "")
                             {
                                 parsedVal1 = tempString1;
-                                // crudeRowFound is reused to read the unit and label rows. It is
+                                // The row cursor is reused to read the unit and label rows. It is
                                 // reset to the crude row at the top of each column iteration.
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    name2 = theWorkbook.GetCellValue(row, column).ToString();
                                 }
                                 if (name2 != "")
                                 {
@@ -671,10 +671,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         // created above with CompBasis equal to name2, which is
                                         // "wt %".
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal1;
@@ -698,10 +698,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         // This must match the "vt %" CompBasis written when the
                                         // vol % BulkLightEndInfo is created.
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='vt %']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal1;
@@ -719,25 +719,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (HasStarNpentane2 == true)
                     {
-                        crudeRowFound = cutsEndRowArray[i];
-                        for (countryColumnFound = isopenteneColumn; countryColumnFound <= starNpentaneColumn; countryColumnFound++)
+                        row = cutsEndRowArray[i];
+                        for (column = isopenteneColumn; column <= starNpentaneColumn; column++)
                         {
-                            crudeRowFound = cutsEndRowArray[i];
+                            row = cutsEndRowArray[i];
                             string tempString1 = "";
                             string parsedVal1 = "";
                             string name2 = "";
                             string unit2 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString1 = theWorkbook.GetCellValue(row, column).ToString();
                             }
                             if (tempString1 != "")
                             {
                                 parsedVal1 = tempString1;
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    name2 = theWorkbook.GetCellValue(row, column).ToString();
                                 }
                                 if (name2 != "")
                                 {
@@ -750,10 +750,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             HasBulk1 = false;
                                         }
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal1;
@@ -776,10 +776,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             HasBulk2 = false;
                                         }
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='vt %']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
                                             crudNameAttr = doc.CreateAttribute("Value");
                                             crudNameAttr.Value = parsedVal1;
@@ -803,14 +803,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Every row in the block, including a whole-crude first row, gets a TBP Cut on a
                 // vol % basis. Its range always comes from the Fahrenheit column and is labelled
                 // "F".
-                for (crudeRowFound = cutsEndRowArray[i]; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = cutsEndRowArray[i]; row <= loCrudeRowEndIndex; row++)
                 {
-                    countryColumnFound = cutPropHeaderColumn;
+                    column = cutPropHeaderColumn;
                     string cutNameString = "";
 
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        cutNameString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        cutNameString = theWorkbook.GetCellValue(row, column).ToString();
                     }
                     else
                     {
@@ -820,11 +820,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     string distFBP = "";
                     string distIBP = "";
 
-                    countryColumnFound = rangeFColumn;
+                    column = rangeFColumn;
                     string distTemperature = "";
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        distTemperature = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        distTemperature = theWorkbook.GetCellValue(row, column).ToString();
                         tempFixUp(distTemperature, ref distIBP, ref distFBP);
                     }
                     XmlNode distInputNode = crudeNode.SelectSingleNode("DistillationInput");
@@ -834,27 +834,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     cutsCount++;
                     // The ASTM columns from IBP to end point must be contiguous. Each non-empty
                     // cell becomes a DistPoint whose Yield is taken from the column header.
-                    for (countryColumnFound = distIBPColumn; countryColumnFound <= distFBPColumn; countryColumnFound++)
+                    for (column = distIBPColumn; column <= distFBPColumn; column++)
                     {
                         int thisRow = 0;
-                        thisRow = crudeRowFound;
+                        thisRow = row;
                         string name = "";
                         string unit = "";
                         string temp2 = "";
                         int firstIndex = 0;
                         int lastIndex = 0;
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            temp2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            temp2 = theWorkbook.GetCellValue(row, column).ToString();
                             // The sheet's "End" marker is written as "FBP".
                             if (temp2 == "End")
                             {
                                 temp2 = "FBP";
                             }
-                            crudeRowFound = propertyStartRow;
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            row = propertyStartRow;
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                name = theWorkbook.GetCellValue(row, column).ToString();
                                 if (name.Contains("ASTM Distillation IBP"))
                                 {
                                     // The IBP header maps to yield 0 and the end-point header to
@@ -884,9 +884,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             distNode.Attributes.Append(distVal);
                             cutProperty.AppendChild(distNode);
 
-                            // The row is restored because crudeRowFound was borrowed to read the
+                            // The cut row is restored because the cursor was borrowed to read the
                             // header row.
-                            crudeRowFound = thisRow;
+                            row = thisRow;
                         }
                     }
                     // A distillation Cut that received no DistPoint is removed, so only rows with
@@ -898,7 +898,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     //bulk properties
-                    for (countryColumnFound = countryColumn + 11; countryColumnFound < notesColumn - 12; countryColumnFound++)
+                    for (column = countryColumn + 11; column < notesColumn - 12; column++)
                     {
                         string value = "";
                         string name = "";
@@ -906,10 +906,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string temp = "";
                         string specUnit = "";
                         string unitHolder = "";
-                        crudeRowFound = cutsEndRowArray[i];
-                        if (countryColumnFound != 139 && countryColumnFound != 140 && countryColumnFound != 141 && countryColumnFound != 142 && countryColumnFound != 143 && countryColumnFound != 144 && countryColumnFound != 145 && countryColumnFound != 146 && countryColumnFound != 147 && countryColumnFound != 148 && countryColumnFound != 149 && countryColumnFound != 150 && countryColumnFound != 151 && theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        row = cutsEndRowArray[i];
+                        if (column != 139 && column != 140 && column != 141 && column != 142 && column != 143 && column != 144 && column != 145 && column != 146 && column != 147 && column != 148 && column != 149 && column != 150 && column != 151 && theWorkbook.GetCellValue(row, column) != null)
                         {
-                            value = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            value = theWorkbook.GetCellValue(row, column).ToString();
                             value = value.Trim();
                             // Dashes, "no flow" and "not analyzed" count as no value, so no
                             // element is written for them.
@@ -923,10 +923,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 int len = 0;
                                 int ind3 = 0;
                                 int ind4 = 0;
-                                crudeRowFound = propertyStartRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyStartRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    name = theWorkbook.GetCellValue(row, column).ToString();
                                     // XML element names cannot start with a digit, so the 2s in
                                     // this name are spelled out. The comma is then turned into "_"
                                     // as with other names.
@@ -946,10 +946,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     name = name.Replace("&", "_and_");
                                 }
 
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    unit = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    unit = theWorkbook.GetCellValue(row, column).ToString();
                                     unitHolder = unit;
                                     if (unit.Contains("degrees"))
                                     {
@@ -1132,15 +1132,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 crudeNode.AppendChild(cutNode);
                 //cut names
                 cutsCount = 0;
-                countryColumnFound = cutPropHeaderColumn;
+                column = cutPropHeaderColumn;
                 // Cut naming starts at crudeRowIndex, so a whole-crude first row is excluded and
                 // P0 is the first real cut.
-                for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
                     string temps = "";
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        temps = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        temps = theWorkbook.GetCellValue(row, column).ToString();
                     }
                     else
                     {
@@ -1194,21 +1194,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     int count = 0;
                     if (hasFahrenheitRange && !hasCelsiusRange)
                     {
-                        countryColumnFound = rangeFColumn;
+                        column = rangeFColumn;
                     }
                     else
                     {
-                        countryColumnFound = rangeCColumn;
+                        column = rangeCColumn;
                     }
-                    for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                    for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                     {
                         string tempResult = "";
                         string crudeRowFound1 = "";
                         string iniSpec = "";
                         string specIni = "";
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            crudeRowFound1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            crudeRowFound1 = theWorkbook.GetCellValue(row, column).ToString();
                             // The range is split into IBP and FBP, and both are written under the
                             // same P index as the cut. A row without a range still gets empty IBP
                             // and FBP entries, so that the indices stay aligned.
@@ -1229,7 +1229,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
 
                 //cut properties
-                for (countryColumnFound = countryColumn + 7; countryColumnFound < notesColumn - 12; countryColumnFound++)
+                for (column = countryColumn + 7; column < notesColumn - 12; column++)
                 {
                     string name = "";
                     string unit = "";
@@ -1240,12 +1240,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     int ind2 = 0;
                     int ind3 = 0;
                     int ind4 = 0;
-                    crudeRowFound = propertyStartRow;
-                    if (countryColumnFound != 139 && countryColumnFound != 140 && countryColumnFound != 141 && countryColumnFound != 142 && countryColumnFound != 143 && countryColumnFound != 144 && countryColumnFound != 145 && countryColumnFound != 146 && countryColumnFound != 147 && countryColumnFound != 148 && countryColumnFound != 149 && countryColumnFound != 150 && countryColumnFound != 151)
+                    row = propertyStartRow;
+                    if (column != 139 && column != 140 && column != 141 && column != 142 && column != 143 && column != 144 && column != 145 && column != 146 && column != 147 && column != 148 && column != 149 && column != 150 && column != 151)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            name = theWorkbook.GetCellValue(row, column).ToString();
                             if (name == "2,2-Dimethylpropane")
                             {
                                 name = name.Replace("2", "two");
@@ -1258,10 +1258,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             name = name.Replace(">", "lsthn");
                             name = name.Replace("&", "_and_");
                         }
-                        crudeRowFound = propertyEndRow;
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        row = propertyEndRow;
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            unit = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            unit = theWorkbook.GetCellValue(row, column).ToString();
                             unitHolder = unit;
                             if (unit.Contains("degrees"))
                             {
@@ -1314,13 +1314,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         XmlNode propertyNode = cutPropertyNode.AppendChild(GCInputNode);
                         XmlNode firstPropertyNode = propertyNode;
                         int pointCount = 0;
-                        for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                        for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                         {
                             string pointName = "";
                             string value = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                value = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                value = theWorkbook.GetCellValue(row, column).ToString();
                                 value = value.Trim();
                                 // Asterisks are stripped from the value before it is checked or
                                 // converted.
