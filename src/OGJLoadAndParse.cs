@@ -51,13 +51,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int distIBPColumn = 0;
             int distFBPColumn = 0;
             int methaneColumn = 0;
-            int nbuteneColumn = 0;
-            int isopenteneColumn = 0;
+            int nbutaneColumn = 0;
+            int isopentaneColumn = 0;
             int starNpentaneColumn = 0;
             // get property headers
-            for (int i = 1; i < 30 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbuteneColumn <= 0 || isopenteneColumn <= 0 || starNpentaneColumn <= 0); i++)
+            for (int i = 1; i < 30 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbutaneColumn <= 0 || isopentaneColumn <= 0 || starNpentaneColumn <= 0); i++)
             {
-                for (int j = 1; j < 257 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbuteneColumn <= 0 || isopenteneColumn <= 0 || starNpentaneColumn <= 0); j++)
+                for (int j = 1; j < 257 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbutaneColumn <= 0 || isopentaneColumn <= 0 || starNpentaneColumn <= 0); j++)
                 {
                     if (theWorkbook.GetCellValue(i, j) != null)
                     {
@@ -90,11 +90,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // same component are told apart.
                         if (searchVar.Contains("n-Butane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("wt %"))
                         {
-                            nbuteneColumn = j;
+                            nbutaneColumn = j;
                         }
                         if (searchVar.Contains("Iso-Pentane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("wt %"))
                         {
-                            isopenteneColumn = j;
+                            isopentaneColumn = j;
                         }
                         if (searchVar.Contains("n-Pentane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("vol %"))
                         {
@@ -149,30 +149,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // separated by one blank row. A blank row followed by a name starts a new block, and
             // two blank rows in a row end the data.
             int crudeColumn = crudeNamesColumn;
-            int crudeRow = 0;
-            int propEndRow = 0;
-            // These arrays hold at most 600 crudes. cutsEndRowArray holds the first row of each
+            int crudeCount = 0;
+            int dataEndRow = 0;
+            // These arrays hold at most 600 crudes. crudeStartRows holds the first row of each
             // block, which is the row carrying the crude name.
-            string[] cutNames = new string[600];
-            int[] cutsEndRowArray = new int[600];
+            string[] crudeNames = new string[600];
+            int[] crudeStartRows = new int[600];
             for (int i = 4; i <= 6000; i++)
             {
                 if (theWorkbook.GetCellValue(i, crudeColumn) == null )
                 {
-                    string prevCrudeName = "";
+                    string newCrudeName = "";
                     if (theWorkbook.GetCellValue(i + 1, crudeColumn) != null)
                     {
-                        prevCrudeName = theWorkbook.GetCellValue(i + 1, crudeColumn).ToString();
-                        cutNames[crudeRow] = prevCrudeName;
-                        cutsEndRowArray[crudeRow] = i + 1;
-                        crudeRow++;
+                        newCrudeName = theWorkbook.GetCellValue(i + 1, crudeColumn).ToString();
+                        crudeNames[crudeCount] = newCrudeName;
+                        crudeStartRows[crudeCount] = i + 1;
+                        crudeCount++;
                     }
                     else
                     {
-                        // propEndRow is the first of the two closing blank rows, so the last
-                        // crude's block ends at propEndRow - 1. If no such pair appears by row
-                        // 6000, propEndRow stays 0.
-                        propEndRow = i;
+                        // dataEndRow is the first of the two closing blank rows, so the last
+                        // crude's block ends at dataEndRow - 1. If no such pair appears by row
+                        // 6000, dataEndRow stays 0.
+                        dataEndRow = i;
                         break;
                     }
                 }
@@ -180,11 +180,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             
 
             //load crudes
-            for (int i = 0; i < crudeRow; i++)
+            for (int i = 0; i < crudeCount; i++)
             {
-                string crudeName = cutNames[i];
-                string tradedName = cutNames[i];
-                int row = cutsEndRowArray[i];
+                string crudeName = crudeNames[i];
+                string tradedName = crudeNames[i];
+                int row = crudeStartRows[i];
                 int column = countryColumn;
                 string countryName = "";
                 string licensorName = "";
@@ -257,15 +257,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 column = sampleDateColumn;
                 string sampleDt = "";
                 // The sample date is read from the last row of the block. For the final crude that
-                // is propEndRow - 1, and for any other crude it is two rows above the next crude's
+                // is dataEndRow - 1, and for any other crude it is two rows above the next crude's
                 // first row, skipping the blank separator.
-                if (crudeRow - 1 == i)
+                if (crudeCount - 1 == i)
                 {
-                    row = propEndRow - 1;
+                    row = dataEndRow - 1;
                 }
                 else
                 {
-                    row = cutsEndRowArray[i + 1] - 2;
+                    row = crudeStartRows[i + 1] - 2;
                 }
                 if (theWorkbook.GetCellValue(row, column) != null)
                 {
@@ -327,7 +327,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 myRoot.AppendChild(crudeNode);
                 bool isWholeCrude = false;
                 //Select crude column
-                row = cutsEndRowArray[i];
+                row = crudeStartRows[i];
                 column = cutPropHeaderColumn;
                 string assayNameString = "";
                 if (theWorkbook.GetCellValue(row, column) != null)
@@ -347,22 +347,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 // loCrudeRowEndIndex is the last row of this crude's block, inclusive, and follows
                 // the same rule as the sample-date row.
-                if (crudeRow - 1 == i)
+                if (crudeCount - 1 == i)
                 {
-                    loCrudeRowEndIndex = propEndRow - 1;
+                    loCrudeRowEndIndex = dataEndRow - 1;
                 }
                 else
                 {
-                    loCrudeRowEndIndex = cutsEndRowArray[i + 1] - 2;
+                    loCrudeRowEndIndex = crudeStartRows[i + 1] - 2;
                 }
 
                 if (isWholeCrude == true)
                 {
-                    crudeRowIndex = cutsEndRowArray[i] + 1;
+                    crudeRowIndex = crudeStartRows[i] + 1;
                 }
                 else
                 {
-                    crudeRowIndex = cutsEndRowArray[i];
+                    crudeRowIndex = crudeStartRows[i];
                 }
                 bool hasFahrenheitRange = false;
                 bool hasCelsiusRange = false;
@@ -384,11 +384,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    row = cutsEndRowArray[i];
+                    row = crudeStartRows[i];
                     // This relies on the light-end columns from methane to n-butane being
                     // contiguous on the sheet. Any non-empty cell in that span on the whole-crude
                     // row means there is bulk light-end data to write.
-                    for (column = methaneColumn; column <= nbuteneColumn; column++)
+                    for (column = methaneColumn; column <= nbutaneColumn; column++)
                     {
                         if (theWorkbook.GetCellValue(row, column) != null)
                         {
@@ -408,10 +408,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    row = cutsEndRowArray[i];
+                    row = crudeStartRows[i];
                     // This is the same check for the second contiguous span, iso-pentane to
                     // n-pentane.
-                    for (column = isopenteneColumn; column <= starNpentaneColumn; column++)
+                    for (column = isopentaneColumn; column <= starNpentaneColumn; column++)
                     {
                         if (theWorkbook.GetCellValue(row, column) != null)
                         {
@@ -433,7 +433,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // n-butane span.
                 for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
-                    for (column = methaneColumn; column <= nbuteneColumn; column++)
+                    for (column = methaneColumn; column <= nbutaneColumn; column++)
                     {
                         if (theWorkbook.GetCellValue(row, column) != null)
                         {
@@ -455,7 +455,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     crudeNode.AppendChild(GCInputNode);
                     // GC cuts always start one row below the block's first row, whether or not
                     // that first row is the whole crude.
-                    for (row = cutsEndRowArray[i] + 1; row <= loCrudeRowEndIndex; row++)
+                    for (row = crudeStartRows[i] + 1; row <= loCrudeRowEndIndex; row++)
                     {
                         // These flags make sure that each row gets at most one wt % Cut and one
                         // vol % Cut. Every component of that basis on the row is then attached
@@ -465,7 +465,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string cutName = "";
                         XmlNode parentNode = GCInputNode;
                         XmlNode parentNode2 = GCInputNode;
-                        for (column = methaneColumn; column <= nbuteneColumn; column++)
+                        for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
                             string tempString = "";
                             string parsedVal = "";
@@ -633,12 +633,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     bool HasBulk1 = true;
                     bool HasBulk2 = true;
-                    row = cutsEndRowArray[i];
+                    row = crudeStartRows[i];
                     if (HasMethane == true)
                     {
-                        for (column = methaneColumn; column <= nbuteneColumn; column++)
+                        for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
-                            row = cutsEndRowArray[i];
+                            row = crudeStartRows[i];
                             string tempString1 = "";
                             string parsedVal1 = "";
                             string name2 = "";
@@ -719,10 +719,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (HasStarNpentane2 == true)
                     {
-                        row = cutsEndRowArray[i];
-                        for (column = isopenteneColumn; column <= starNpentaneColumn; column++)
+                        row = crudeStartRows[i];
+                        for (column = isopentaneColumn; column <= starNpentaneColumn; column++)
                         {
-                            row = cutsEndRowArray[i];
+                            row = crudeStartRows[i];
                             string tempString1 = "";
                             string parsedVal1 = "";
                             string name2 = "";
@@ -803,7 +803,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Every row in the block, including a whole-crude first row, gets a TBP Cut on a
                 // vol % basis. Its range always comes from the Fahrenheit column and is labelled
                 // "F".
-                for (row = cutsEndRowArray[i]; row <= loCrudeRowEndIndex; row++)
+                for (row = crudeStartRows[i]; row <= loCrudeRowEndIndex; row++)
                 {
                     column = cutPropHeaderColumn;
                     string cutNameString = "";
@@ -906,7 +906,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string temp = "";
                         string specUnit = "";
                         string unitHolder = "";
-                        row = cutsEndRowArray[i];
+                        row = crudeStartRows[i];
                         if (column != 139 && column != 140 && column != 141 && column != 142 && column != 143 && column != 144 && column != 145 && column != 146 && column != 147 && column != 148 && column != 149 && column != 150 && column != 151 && theWorkbook.GetCellValue(row, column) != null)
                         {
                             value = theWorkbook.GetCellValue(row, column).ToString();
