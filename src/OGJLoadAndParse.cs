@@ -300,28 +300,28 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 myRoot.AppendChild(crudeNode);
 
                 // Set node Name as an attribute
-                XmlAttribute crudNameAttr = doc.CreateAttribute("Name");
-                crudNameAttr.Value = crudeName;
-                crudeNode.Attributes.Append(crudNameAttr);
-                crudNameAttr = doc.CreateAttribute("TradedName");
-                crudNameAttr.Value = getTradedNameFromCrudeName(tradedName);
-                crudeNode.Attributes.Append(crudNameAttr);
+                XmlAttribute attr = doc.CreateAttribute("Name");
+                attr.Value = crudeName;
+                crudeNode.Attributes.Append(attr);
+                attr = doc.CreateAttribute("TradedName");
+                attr.Value = getTradedNameFromCrudeName(tradedName);
+                crudeNode.Attributes.Append(attr);
                 // Set country value as an attribute
-                crudNameAttr = doc.CreateAttribute("Country");
-                crudNameAttr.Value = countryName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("Country");
+                attr.Value = countryName;
+                crudeNode.Attributes.Append(attr);
                 // Set Region value as an attribute
-                crudNameAttr = doc.CreateAttribute("Region");
-                crudNameAttr.Value = regionName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("Region");
+                attr.Value = regionName;
+                crudeNode.Attributes.Append(attr);
                 // Set sample date as an attribute
-                crudNameAttr = doc.CreateAttribute("SampleDate");
-                crudNameAttr.Value = sampleDt;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("SampleDate");
+                attr.Value = sampleDt;
+                crudeNode.Attributes.Append(attr);
                 // Set licensorName as an attribute
-                crudNameAttr = doc.CreateAttribute("PIMSTag");
-                crudNameAttr.Value = licensorName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("PIMSTag");
+                attr.Value = licensorName;
+                crudeNode.Attributes.Append(attr);
 
 
                 myRoot.AppendChild(crudeNode);
@@ -460,17 +460,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // These flags make sure that each row gets at most one wt % Cut and one
                         // vol % Cut. Every component of that basis on the row is then attached
                         // under its Cut.
-                        bool hasLighter = true;
-                        bool hasLiter = true;
+                        bool needWtCut = true;
+                        bool needVolCut = true;
                         string cutName = "";
-                        XmlNode parentNode = GCInputNode;
-                        XmlNode parentNode2 = GCInputNode;
+                        XmlNode wtCutNode = GCInputNode;
+                        XmlNode volCutNode = GCInputNode;
                         for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
                             string tempString = "";
                             string parsedVal = "";
-                            string name1 = "";
-                            string unit1 = "";
+                            string basis = "";
+                            string label = "";
                             if (theWorkbook.GetCellValue(row, column) != null)
                             {
                                 tempString = theWorkbook.GetCellValue(row, column).ToString();
@@ -480,13 +480,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 parsedVal = tempString;
                                 if (theWorkbook.GetCellValue(propertyEndRow, column) != null)
                                 {
-                                    name1 = theWorkbook.GetCellValue(propertyEndRow, column).ToString();
+                                    basis = theWorkbook.GetCellValue(propertyEndRow, column).ToString();
                                 }
-                                if (name1 != "")
+                                if (basis != "")
                                 {
-                                    if (name1 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (hasLighter == true)
+                                        if (needWtCut == true)
                                         {
                                             // The column cursor is borrowed here to read the
                                             // range column and is restored afterwards, so that the
@@ -537,29 +537,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             // below is written as "vt %", and the BulkLightEndInfo
                                             // lookup relies on that same "vt %" spelling.
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "wt %", tempUnit } );
-                                            parentNode = GCInputNode.AppendChild(valNode);
-                                            hasLighter = false;
+                                            wtCutNode = GCInputNode.AppendChild(valNode);
+                                            needWtCut = false;
                                             column = savedColumn;
                                         }
                                         // The component label comes from the header row, and the
                                         // value is copied exactly as shown in the cell.
                                         if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
+                                            label = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            parentNode.AppendChild(GCInputNode);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
+                                            wtCutNode.AppendChild(GCInputNode);
 
                                         }
                                     }
-                                    if (name1 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (hasLiter == true)
+                                        if (needVolCut == true)
                                         {
                                             int savedColumn = column;
                                             if (theWorkbook.GetCellValue(row, cutPropHeaderColumn) != null)
@@ -603,21 +603,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                             GCInputNode = crudeNode.SelectSingleNode("GCInput");
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "vt %", tempUnit } );
-                                            parentNode2 = GCInputNode.AppendChild(valNode);
-                                            hasLiter = false;
+                                            volCutNode = GCInputNode.AppendChild(valNode);
+                                            needVolCut = false;
                                             column = savedColumn;
                                         }
                                         if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
+                                            label = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            parentNode2.AppendChild(GCInputNode);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
+                                            volCutNode.AppendChild(GCInputNode);
 
                                         }
                                     }
@@ -631,69 +631,69 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 //BulkLightEndInfo part1
                 if (HasMethane == true || HasStarNpentane2 == true)
                 {
-                    bool HasBulk1 = true;
-                    bool HasBulk2 = true;
+                    bool needWtBulk = true;
+                    bool needVolBulk = true;
                     row = crudeStartRows[i];
                     if (HasMethane == true)
                     {
                         for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
                             row = crudeStartRows[i];
-                            string tempString1 = "";
-                            string parsedVal1 = "";
-                            string name2 = "";
-                            string unit2 = "";
+                            string tempString = "";
+                            string parsedVal = "";
+                            string basis = "";
+                            string label = "";
                             if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(row, column).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
-                            if (tempString1 != "")
+                            if (tempString != "")
                             {
-                                parsedVal1 = tempString1;
+                                parsedVal = tempString;
                                 // The row cursor is reused to read the unit and label rows. It is
                                 // reset to the crude row at the top of each column iteration.
                                 row = propertyEndRow;
                                 if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(row, column).ToString();
+                                    basis = theWorkbook.GetCellValue(row, column).ToString();
                                 }
-                                if (name2 != "")
+                                if (basis != "")
                                 {
-                                    if (name2 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (HasBulk1 == true)
+                                        if (needWtBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "wt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk1 = false;
+                                            needWtBulk = false;
                                         }
                                         // This lookup only finds a node because the element was
-                                        // created above with CompBasis equal to name2, which is
+                                        // created above with CompBasis equal to basis, which is
                                         // "wt %".
-                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
+                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + basis + "']");
                                         row = propertyStartRow;
                                         if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
 
                                     }
-                                    if (name2 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (HasBulk2 == true)
+                                        if (needVolBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "vt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk2 = false;
+                                            needVolBulk = false;
                                         }
                                         // This must match the "vt %" CompBasis written when the
                                         // vol % BulkLightEndInfo is created.
@@ -701,14 +701,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         row = propertyStartRow;
                                         if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
@@ -723,70 +723,70 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         for (column = isopentaneColumn; column <= starNpentaneColumn; column++)
                         {
                             row = crudeStartRows[i];
-                            string tempString1 = "";
-                            string parsedVal1 = "";
-                            string name2 = "";
-                            string unit2 = "";
+                            string tempString = "";
+                            string parsedVal = "";
+                            string basis = "";
+                            string label = "";
                             if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(row, column).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
-                            if (tempString1 != "")
+                            if (tempString != "")
                             {
-                                parsedVal1 = tempString1;
+                                parsedVal = tempString;
                                 row = propertyEndRow;
                                 if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(row, column).ToString();
+                                    basis = theWorkbook.GetCellValue(row, column).ToString();
                                 }
-                                if (name2 != "")
+                                if (basis != "")
                                 {
-                                    if (name2 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (HasBulk1 == true)
+                                        if (needWtBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "wt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk1 = false;
+                                            needWtBulk = false;
                                         }
-                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
+                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + basis + "']");
                                         row = propertyStartRow;
                                         if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
 
 
                                     }
-                                    if (name2 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (HasBulk2 == true)
+                                        if (needVolBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "vt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk2 = false;
+                                            needVolBulk = false;
                                         }
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='vt %']");
                                         row = propertyStartRow;
                                         if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(row, column).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
