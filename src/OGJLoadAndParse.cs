@@ -839,17 +839,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         int thisRow = 0;
                         thisRow = row;
                         string name = "";
-                        string unit = "";
-                        string temp2 = "";
+                        string yield = "";
+                        string distTemp = "";
                         int firstIndex = 0;
                         int lastIndex = 0;
                         if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            temp2 = theWorkbook.GetCellValue(row, column).ToString();
+                            distTemp = theWorkbook.GetCellValue(row, column).ToString();
                             // The sheet's "End" marker is written as "FBP".
-                            if (temp2 == "End")
+                            if (distTemp == "End")
                             {
-                                temp2 = "FBP";
+                                distTemp = "FBP";
                             }
                             row = propertyStartRow;
                             if (theWorkbook.GetCellValue(row, column) != null)
@@ -859,11 +859,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 {
                                     // The IBP header maps to yield 0 and the end-point header to
                                     // yield 100.
-                                    unit = "0";
+                                    yield = "0";
                                 }
                                 if (name.Contains("ASTM Distillation End point"))
                                 {
-                                    unit = "100";
+                                    yield = "100";
                                 }
                                 // For other points the yield is the text between the "n" of
                                 // "Distillation" and two characters before "%". For example "ASTM
@@ -872,15 +872,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 {
                                     firstIndex = name.IndexOf("n");
                                     lastIndex = name.IndexOf("%");
-                                    unit = name.Substring(firstIndex + 1, lastIndex - firstIndex - 2);
+                                    yield = name.Substring(firstIndex + 1, lastIndex - firstIndex - 2);
                                 }
                             }
                             XmlNode distNode = doc.CreateNode("element", "DistPoint", "");
                             XmlAttribute distVal = doc.CreateAttribute("Value");
-                            distVal.Value = temp2;
+                            distVal.Value = distTemp;
                             distNode.Attributes.Append(distVal);
                             distVal = doc.CreateAttribute("Yield");
-                            distVal.Value = unit;
+                            distVal.Value = yield;
                             distNode.Attributes.Append(distVal);
                             cutProperty.AppendChild(distNode);
 
@@ -891,9 +891,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     // A distillation Cut that received no DistPoint is removed, so only rows with
                     // distillation data remain.
-                    XmlNode emptyNode1 = cutProperty;
-                    if (emptyNode1.HasChildNodes == false)
-                        distInputNode.RemoveChild(emptyNode1);
+                    if (cutProperty.HasChildNodes == false)
+                        distInputNode.RemoveChild(cutProperty);
                 }
                 if (isWholeCrude == true)
                 {
@@ -1001,8 +1000,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 string[] stringSeparators = new string[] { "deg. F", "deg. C", "°C",  "°F" };
                                 string[] spaceSeparators = new string[] { " " };
-                                string[] var1 = null;
-                                string[] var2 = null;
+                                string[] conditionWords = null;
+                                string[] valueWords = null;
                                 value = value.Trim();
                                 //Viscosity Handle
                                 if (name == "Viscosity")
@@ -1012,32 +1011,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         unit = "cSt";
                                         if (value.Contains("deg. F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "F";
                                         }
                                         if (value.Contains("deg. C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "C";
                                         }
                                         if (value.Contains("°C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             value = value.Replace("cSt", "");
 
                                             temp = "C";
                                         }
                                         if (value.Contains("°F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             value = value.Replace("cSt", "");
                                             temp = "F";
                                         }
@@ -1051,16 +1050,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         if (value.Contains("deg. F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "F";
                                         }
                                         if (value.Contains("deg. C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "C";
                                         }
                                     }
@@ -1137,24 +1136,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // P0 is the first real cut.
                 for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
-                    string temps = "";
+                    string cutLabel = "";
                     if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        temps = theWorkbook.GetCellValue(row, column).ToString();
+                        cutLabel = theWorkbook.GetCellValue(row, column).ToString();
                     }
                     else
                     {
-                        temps = "Cut" + (cutsCount + 1);
+                        cutLabel = "Cut" + (cutsCount + 1);
                     }
                     cutNode = crudeNode.SelectSingleNode("Cut");
                     XmlAttribute crudeCutAttribute = doc.CreateAttribute("P" + cutsCount);
-                    crudeCutAttribute.Value = temps;
+                    crudeCutAttribute.Value = cutLabel;
                     cutNode.Attributes.Append(crudeCutAttribute);
                     cutsCount++;
                 }
                 //cut IBP and FBP
-                XmlNode ibpNode1 = crudeNode.SelectSingleNode("Cut");
-                XmlNode ibpNode2 = doc.CreateNode("element", "IBP", "");
+                XmlNode ibpCutNode = crudeNode.SelectSingleNode("Cut");
+                XmlNode ibpNode = doc.CreateNode("element", "IBP", "");
                 XmlAttribute ibpNodeAttribute = doc.CreateAttribute("Unit");
                 // The Unit is "C" whenever Celsius ranges exist or no range exists at all, and "F"
                 // only when Fahrenheit ranges are the only ones present.
@@ -1166,14 +1165,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     ibpNodeAttribute.Value = "F";
                 }
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
+                ibpNode.Attributes.Append(ibpNodeAttribute);
                 ibpNodeAttribute = doc.CreateAttribute("ParameterValue");
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
+                ibpNode.Attributes.Append(ibpNodeAttribute);
                 ibpNodeAttribute = doc.CreateAttribute("ParameterUnit");
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
-                ibpNode1.AppendChild(ibpNode2);
-                XmlNode fbpNode1 = crudeNode.SelectSingleNode("Cut");
-                XmlNode fbpNode2 = doc.CreateNode("element", "FBP", "");
+                ibpNode.Attributes.Append(ibpNodeAttribute);
+                ibpCutNode.AppendChild(ibpNode);
+                XmlNode fbpCutNode = crudeNode.SelectSingleNode("Cut");
+                XmlNode fbpNode = doc.CreateNode("element", "FBP", "");
                 XmlAttribute fbpNodeAttribute = doc.CreateAttribute("Unit");
                 if (hasCelsiusRange || (hasCelsiusRange && hasFahrenheitRange) || (hasCelsiusRange == false && hasFahrenheitRange == false))
                 {
@@ -1183,12 +1182,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     fbpNodeAttribute.Value = "F";
                 }
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
                 fbpNodeAttribute = doc.CreateAttribute("ParameterValue");
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
                 fbpNodeAttribute = doc.CreateAttribute("ParameterUnit");
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
-                fbpNode1.AppendChild(fbpNode2);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
+                fbpCutNode.AppendChild(fbpNode);
                 if (hasCelsiusRange || hasFahrenheitRange)
                 {
                     int count = 0;
@@ -1202,28 +1201,28 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                     {
-                        string tempResult = "";
-                        string crudeRowFound1 = "";
-                        string iniSpec = "";
-                        string specIni = "";
+                        string fbpText = "";
+                        string rangeText = "";
+                        string pointName = "";
+                        string ibpText = "";
                         if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            crudeRowFound1 = theWorkbook.GetCellValue(row, column).ToString();
+                            rangeText = theWorkbook.GetCellValue(row, column).ToString();
                             // The range is split into IBP and FBP, and both are written under the
                             // same P index as the cut. A row without a range still gets empty IBP
                             // and FBP entries, so that the indices stay aligned.
-                            tempFixUp(crudeRowFound1, ref specIni, ref tempResult);
+                            tempFixUp(rangeText, ref ibpText, ref fbpText);
                         }
-                        iniSpec = "P" + count;
+                        pointName = "P" + count;
                         XmlNode fbpNodeNew = crudeNode.SelectSingleNode("Cut").SelectSingleNode("FBP");
-                        XmlNode fbpNodeTemp = doc.CreateNode("element", iniSpec, "");
+                        XmlNode fbpNodeTemp = doc.CreateNode("element", pointName, "");
                         fbpNodeNew.AppendChild(fbpNodeTemp);
-                        fbpNodeNew.SelectSingleNode(iniSpec).InnerText = tempResult;
+                        fbpNodeNew.SelectSingleNode(pointName).InnerText = fbpText;
 
                         XmlNode ibpNodeNew = crudeNode.SelectSingleNode("Cut").SelectSingleNode("IBP");
-                        XmlNode ibpNodeTemp = doc.CreateNode("element", iniSpec, "");
+                        XmlNode ibpNodeTemp = doc.CreateNode("element", pointName, "");
                         ibpNodeNew.AppendChild(ibpNodeTemp);
-                        ibpNodeNew.SelectSingleNode(iniSpec).InnerText = specIni;
+                        ibpNodeNew.SelectSingleNode(pointName).InnerText = ibpText;
                         count++;
                     }
                 }
@@ -1340,9 +1339,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     string[] stringSeparators = new string[] { "deg. F", "deg. C", "°C", "°F" };
                                     string[] spaceSeparators = new string[] { " " };
                                     string[] parts = null;
-                                    string[] var1 = null;
-                                    string[] var2 = null;
-                                    string resultResult = "";
+                                    string[] conditionWords = null;
+                                    string[] valueWords = null;
+                                    string rating = "";
                                     XmlNode pointNode;
 
                                     //Viscosity Handle
@@ -1353,32 +1352,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             unit = "cSt";
                                             if (value.Contains("deg. F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "F";
                                             }
                                             if (value.Contains("deg. C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "C";
                                             }
                                             if (value.Contains("°C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 value = value.Replace("cSt", "");
 
                                                 temp = "C";
                                             }
                                             if (value.Contains("°F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 value = value.Replace("cSt", "");
                                                 temp = "F";
                                             }
@@ -1420,16 +1419,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         {
                                             if (value.Contains("deg. F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "F";
                                             }
                                             if (value.Contains("deg. C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "C";
                                             }
                                             bool found = false;
@@ -1602,7 +1601,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 parts = value.Split(stringSeparators, StringSplitOptions.None);
                                                 string spaceCheck = parts.Length > 2 ? parts[1].Trim() : "";
-                                                resultResult = parts[parts.Length - 1].Trim();
+                                                rating = parts[parts.Length - 1].Trim();
                                                 ind1 = Math.Max(spaceCheck.IndexOf(' '), 0);
                                                 temp = spaceCheck.Substring(ind1).Trim();
                                                 // The first word of the middle part is the dose, for
@@ -1611,7 +1610,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                 // 0.436676316 ≈ 0.3435. A dose with an unrecognised
                                                 // unit is kept unchanged.
                                                 specUnit = spaceCheck.Substring(0, ind1).Trim();
-                                                value = resultResult;
+                                                value = rating;
                                                 if (temp.Contains("g Pb/l") || temp.Contains("g Pb/l Pb"))
                                                 {
                                                     if (temp.Contains("TEL"))
@@ -1818,21 +1817,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="value"></param>
         /// <param name="stringSeparators"></param>
         /// <param name="spaceSeparators"></param>
-        /// <param name="result1"></param>
-        /// <param name="result2"></param>
-        public void valueFixUp(String value, string[] stringSeparators, string[] spaceSeparators, out string[] result1, out string[] result2)
+        /// <param name="conditionWords"></param>
+        /// <param name="valueWords"></param>
+        public void valueFixUp(String value, string[] stringSeparators, string[] spaceSeparators, out string[] conditionWords, out string[] valueWords)
         {
             string tempResult = "";
             string temp = "";
             // Only the text on either side of the first matching unit separator is used. The last
             // word before it becomes the condition and the last word after it becomes the value.
-            // For example "at 40 deg. C 5.3" gives result1 ending in "40" and result2 ending in
+            // For example "at 40 deg. C 5.3" gives conditionWords ending in "40" and valueWords ending in
             // "5.3". The value must contain one of the separators, otherwise p[1] does not exist.
             string[] p = value.Split(stringSeparators, StringSplitOptions.None);
             tempResult = p[0].Trim();
             temp = p[1].Trim();
-            result1 = tempResult.Split(spaceSeparators, StringSplitOptions.None);
-            result2 = temp.Split(spaceSeparators, StringSplitOptions.None);
+            conditionWords = tempResult.Split(spaceSeparators, StringSplitOptions.None);
+            valueWords = temp.Split(spaceSeparators, StringSplitOptions.None);
         }
 
 
