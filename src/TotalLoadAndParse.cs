@@ -652,9 +652,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 unit = "wt %";
                 if (FixVal(ref val))
                 {
-                    Double val1 = Convert.ToDouble(val);
-                    val1 = val1 / 1000000000;
-                    val = Convert.ToString(val1);
+                    Double number = Convert.ToDouble(val);
+                    number = number / 1000000000;
+                    val = Convert.ToString(number);
                 }
             }
 
@@ -708,17 +708,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 int i = val.IndexOf("<");
                 val = val.Substring(i + 1, val.Length - i - 1);
-                Double val1 = Convert.ToDouble(val);
-                val1 = val1 - val1 / 100;
-                val = val1.ToString();
+                Double number = Convert.ToDouble(val);
+                number = number - number / 100;
+                val = number.ToString();
             }
             if (val.Contains(">"))
             {
                 int i = val.IndexOf(">");
                 val = val.Substring(i + 1, val.Length - i - 1);
-                Double val1 = Convert.ToDouble(val);
-                val1 = val1 + val1 / 100;
-                val = val1.ToString();
+                Double number = Convert.ToDouble(val);
+                number = number + number / 100;
+                val = number.ToString();
             }
             val = val.Replace("+", "");
             if (val == "" || val == "trace" || val == "ND" || val == "nil" || val == "Nil" || val == "-")
@@ -750,9 +750,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 unit = "mg/kg";
                 if (val != "-" && val != "ND" && val != "nil" && val != "Nil" && FixVal(ref val))
                 {
-                    Double val1 = Convert.ToDouble(val);
-                    val1 = val1 / 1000;
-                    val = Convert.ToString(val1);
+                    Double number = Convert.ToDouble(val);
+                    number = number / 1000;
+                    val = Convert.ToString(number);
                 }
             }
             unit = unit.Trim();
