@@ -51,13 +51,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int distIBPColumn = 0;
             int distFBPColumn = 0;
             int methaneColumn = 0;
-            int nbuteneColumn = 0;
-            int isopenteneColumn = 0;
+            int nbutaneColumn = 0;
+            int isopentaneColumn = 0;
             int starNpentaneColumn = 0;
             // get property headers
-            for (int i = 1; i < 30 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbuteneColumn <= 0 || isopenteneColumn <= 0 || starNpentaneColumn <= 0); i++)
+            for (int i = 1; i < 30 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbutaneColumn <= 0 || isopentaneColumn <= 0 || starNpentaneColumn <= 0); i++)
             {
-                for (int j = 1; j < 257 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbuteneColumn <= 0 || isopenteneColumn <= 0 || starNpentaneColumn <= 0); j++)
+                for (int j = 1; j < 257 && (propertyStartRow <= 0 || propertyEndRow <= 0 || regionColumn <= 0 || crudeNamesColumn <= 0 || cutPropHeaderColumn <= 0 || countryColumn <= 0 || rangeFColumn <= 0 || rangeCColumn <= 0 || sampleDateColumn <= 0 || notesColumn <= 0 || distIBPColumn <= 0 || distFBPColumn <= 0 || methaneColumn <= 0 || nbutaneColumn <= 0 || isopentaneColumn <= 0 || starNpentaneColumn <= 0); j++)
                 {
                     if (theWorkbook.GetCellValue(i, j) != null)
                     {
@@ -90,11 +90,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // same component are told apart.
                         if (searchVar.Contains("n-Butane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("wt %"))
                         {
-                            nbuteneColumn = j;
+                            nbutaneColumn = j;
                         }
                         if (searchVar.Contains("Iso-Pentane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("wt %"))
                         {
-                            isopenteneColumn = j;
+                            isopentaneColumn = j;
                         }
                         if (searchVar.Contains("n-Pentane") && theWorkbook.GetCellValue(i + 1, j) != null && theWorkbook.GetCellValue(i + 1, j).ToString().Contains("vol %"))
                         {
@@ -149,30 +149,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             // separated by one blank row. A blank row followed by a name starts a new block, and
             // two blank rows in a row end the data.
             int crudeColumn = crudeNamesColumn;
-            int crudeRow = 0;
-            int propEndRow = 0;
-            // These arrays hold at most 600 crudes. cutsEndRowArray holds the first row of each
+            int crudeCount = 0;
+            int dataEndRow = 0;
+            // These arrays hold at most 600 crudes. crudeStartRows holds the first row of each
             // block, which is the row carrying the crude name.
-            string[] cutNames = new string[600];
-            int[] cutsEndRowArray = new int[600];
+            string[] crudeNames = new string[600];
+            int[] crudeStartRows = new int[600];
             for (int i = 4; i <= 6000; i++)
             {
                 if (theWorkbook.GetCellValue(i, crudeColumn) == null )
                 {
-                    string prevCrudeName = "";
+                    string newCrudeName = "";
                     if (theWorkbook.GetCellValue(i + 1, crudeColumn) != null)
                     {
-                        prevCrudeName = theWorkbook.GetCellValue(i + 1, crudeColumn).ToString();
-                        cutNames[crudeRow] = prevCrudeName;
-                        cutsEndRowArray[crudeRow] = i + 1;
-                        crudeRow++;
+                        newCrudeName = theWorkbook.GetCellValue(i + 1, crudeColumn).ToString();
+                        crudeNames[crudeCount] = newCrudeName;
+                        crudeStartRows[crudeCount] = i + 1;
+                        crudeCount++;
                     }
                     else
                     {
-                        // propEndRow is the first of the two closing blank rows, so the last
-                        // crude's block ends at propEndRow - 1. If no such pair appears by row
-                        // 6000, propEndRow stays 0.
-                        propEndRow = i;
+                        // dataEndRow is the first of the two closing blank rows, so the last
+                        // crude's block ends at dataEndRow - 1. If no such pair appears by row
+                        // 6000, dataEndRow stays 0.
+                        dataEndRow = i;
                         break;
                     }
                 }
@@ -180,25 +180,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             
 
             //load crudes
-            for (int i = 0; i < crudeRow; i++)
+            for (int i = 0; i < crudeCount; i++)
             {
-                string crudeName = cutNames[i];
-                string tradedName = cutNames[i];
-                int crudeRowFound = cutsEndRowArray[i];
-                int countryColumnFound = countryColumn;
+                string crudeName = crudeNames[i];
+                string tradedName = crudeNames[i];
+                int row = crudeStartRows[i];
+                int column = countryColumn;
                 string countryName = "";
                 string licensorName = "";
                 // Column 256 holds the tag written to PIMSTag. A crude whose tag cell is exactly
                 // "0" is skipped entirely and produces no output.
-                if (theWorkbook.GetCellValue(crudeRowFound, 256) != null)
+                if (theWorkbook.GetCellValue(row, 256) != null)
                 {
-                    if (theWorkbook.GetCellValue(crudeRowFound, 256).ToString().Equals("0"))
+                    if (theWorkbook.GetCellValue(row, 256).ToString().Equals("0"))
                         continue;
-                    licensorName = theWorkbook.GetCellValue(crudeRowFound, 256).ToString();
+                    licensorName = theWorkbook.GetCellValue(row, 256).ToString();
                 }
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    countryName = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString().Trim();
+                    countryName = theWorkbook.GetCellValue(row, column).ToString().Trim();
                 }
                 //Fix the country name Typo
                 if (countryName == "U.S.")
@@ -222,11 +222,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     countryName = "United Kingdom & Norway";
                 }
 
-                countryColumnFound = regionColumn;
+                column = regionColumn;
                 string regionName = "";
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    regionName = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    regionName = theWorkbook.GetCellValue(row, column).ToString();
                     // Any region text that contains "Asia-Pacific" is shortened to "Asia".
                     if (regionName.Contains("Asia-Pacific"))
                         regionName = "Asia";
@@ -254,22 +254,22 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     regionName = "North Africa";
                 }
 
-                countryColumnFound = sampleDateColumn;
+                column = sampleDateColumn;
                 string sampleDt = "";
                 // The sample date is read from the last row of the block. For the final crude that
-                // is propEndRow - 1, and for any other crude it is two rows above the next crude's
+                // is dataEndRow - 1, and for any other crude it is two rows above the next crude's
                 // first row, skipping the blank separator.
-                if (crudeRow - 1 == i)
+                if (crudeCount - 1 == i)
                 {
-                    crudeRowFound = propEndRow - 1;
+                    row = dataEndRow - 1;
                 }
                 else
                 {
-                    crudeRowFound = cutsEndRowArray[i + 1] - 2;
+                    row = crudeStartRows[i + 1] - 2;
                 }
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    sampleDt = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    sampleDt = theWorkbook.GetCellValue(row, column).ToString();
                     //Convert OLE Date to a short date string
                     double oleDate;
                     // Excel stores dates as OLE automation numbers. A numeric cell is turned into
@@ -300,39 +300,39 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 myRoot.AppendChild(crudeNode);
 
                 // Set node Name as an attribute
-                XmlAttribute crudNameAttr = doc.CreateAttribute("Name");
-                crudNameAttr.Value = crudeName;
-                crudeNode.Attributes.Append(crudNameAttr);
-                crudNameAttr = doc.CreateAttribute("TradedName");
-                crudNameAttr.Value = getTradedNameFromCrudeName(tradedName);
-                crudeNode.Attributes.Append(crudNameAttr);
+                XmlAttribute attr = doc.CreateAttribute("Name");
+                attr.Value = crudeName;
+                crudeNode.Attributes.Append(attr);
+                attr = doc.CreateAttribute("TradedName");
+                attr.Value = getTradedNameFromCrudeName(tradedName);
+                crudeNode.Attributes.Append(attr);
                 // Set country value as an attribute
-                crudNameAttr = doc.CreateAttribute("Country");
-                crudNameAttr.Value = countryName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("Country");
+                attr.Value = countryName;
+                crudeNode.Attributes.Append(attr);
                 // Set Region value as an attribute
-                crudNameAttr = doc.CreateAttribute("Region");
-                crudNameAttr.Value = regionName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("Region");
+                attr.Value = regionName;
+                crudeNode.Attributes.Append(attr);
                 // Set sample date as an attribute
-                crudNameAttr = doc.CreateAttribute("SampleDate");
-                crudNameAttr.Value = sampleDt;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("SampleDate");
+                attr.Value = sampleDt;
+                crudeNode.Attributes.Append(attr);
                 // Set licensorName as an attribute
-                crudNameAttr = doc.CreateAttribute("PIMSTag");
-                crudNameAttr.Value = licensorName;
-                crudeNode.Attributes.Append(crudNameAttr);
+                attr = doc.CreateAttribute("PIMSTag");
+                attr.Value = licensorName;
+                crudeNode.Attributes.Append(attr);
 
 
                 myRoot.AppendChild(crudeNode);
                 bool isWholeCrude = false;
                 //Select crude column
-                crudeRowFound = cutsEndRowArray[i];
-                countryColumnFound = cutPropHeaderColumn;
+                row = crudeStartRows[i];
+                column = cutPropHeaderColumn;
                 string assayNameString = "";
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null)
                 {
-                    assayNameString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                    assayNameString = theWorkbook.GetCellValue(row, column).ToString();
                 }
 
                 // When the first row of a block is labelled as the whole crude, that row is used
@@ -347,35 +347,35 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                 // loCrudeRowEndIndex is the last row of this crude's block, inclusive, and follows
                 // the same rule as the sample-date row.
-                if (crudeRow - 1 == i)
+                if (crudeCount - 1 == i)
                 {
-                    loCrudeRowEndIndex = propEndRow - 1;
+                    loCrudeRowEndIndex = dataEndRow - 1;
                 }
                 else
                 {
-                    loCrudeRowEndIndex = cutsEndRowArray[i + 1] - 2;
+                    loCrudeRowEndIndex = crudeStartRows[i + 1] - 2;
                 }
 
                 if (isWholeCrude == true)
                 {
-                    crudeRowIndex = cutsEndRowArray[i] + 1;
+                    crudeRowIndex = crudeStartRows[i] + 1;
                 }
                 else
                 {
-                    crudeRowIndex = cutsEndRowArray[i];
+                    crudeRowIndex = crudeStartRows[i];
                 }
                 bool hasFahrenheitRange = false;
                 bool hasCelsiusRange = false;
-                countryColumnFound = rangeCColumn;
-                crudeRowFound = crudeRowIndex;
+                column = rangeCColumn;
+                row = crudeRowIndex;
                 // A range column counts as present if either of the first two cut rows has a value
                 // in it. Celsius is preferred whenever both are present.
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null || theWorkbook.GetCellValue(crudeRowFound + 1, countryColumnFound) != null)
+                if (theWorkbook.GetCellValue(row, column) != null || theWorkbook.GetCellValue(row + 1, column) != null)
                 {
                     hasCelsiusRange = true;
                 }
-                countryColumnFound = rangeFColumn;
-                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null || theWorkbook.GetCellValue(crudeRowFound + 1, countryColumnFound) != null)
+                column = rangeFColumn;
+                if (theWorkbook.GetCellValue(row, column) != null || theWorkbook.GetCellValue(row + 1, column) != null)
                 {
                     hasFahrenheitRange = true;
                 }
@@ -384,13 +384,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    crudeRowFound = cutsEndRowArray[i];
+                    row = crudeStartRows[i];
                     // This relies on the light-end columns from methane to n-butane being
                     // contiguous on the sheet. Any non-empty cell in that span on the whole-crude
                     // row means there is bulk light-end data to write.
-                    for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                    for (column = methaneColumn; column <= nbutaneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             lightEndCount ++;
                             break;
@@ -408,12 +408,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (isWholeCrude == true)
                 {
                     int lightEndCount = 0;
-                    crudeRowFound = cutsEndRowArray[i];
+                    row = crudeStartRows[i];
                     // This is the same check for the second contiguous span, iso-pentane to
                     // n-pentane.
-                    for (countryColumnFound = isopenteneColumn; countryColumnFound <= starNpentaneColumn; countryColumnFound++)
+                    for (column = isopentaneColumn; column <= starNpentaneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             lightEndCount++;
                             break;
@@ -431,11 +431,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int gsCount = 0;
                 // GCInput is created only if some cut row has at least one cell in the methane to
                 // n-butane span.
-                for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
-                    for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                    for (column = methaneColumn; column <= nbutaneColumn; column++)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
                             gsCount++;
                             break;
@@ -455,46 +455,46 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     crudeNode.AppendChild(GCInputNode);
                     // GC cuts always start one row below the block's first row, whether or not
                     // that first row is the whole crude.
-                    for (crudeRowFound = cutsEndRowArray[i] + 1; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                    for (row = crudeStartRows[i] + 1; row <= loCrudeRowEndIndex; row++)
                     {
                         // These flags make sure that each row gets at most one wt % Cut and one
                         // vol % Cut. Every component of that basis on the row is then attached
                         // under its Cut.
-                        bool hasLighter = true;
-                        bool hasLiter = true;
+                        bool needWtCut = true;
+                        bool needVolCut = true;
                         string cutName = "";
-                        XmlNode parentNode = GCInputNode;
-                        XmlNode parentNode2 = GCInputNode;
-                        for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                        XmlNode wtCutNode = GCInputNode;
+                        XmlNode volCutNode = GCInputNode;
+                        for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
                             string tempString = "";
                             string parsedVal = "";
-                            string name1 = "";
-                            string unit1 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            string basis = "";
+                            string label = "";
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
                             if (tempString != "")
                             {
                                 parsedVal = tempString;
-                                if (theWorkbook.GetCellValue(propertyEndRow, countryColumnFound) != null)
+                                if (theWorkbook.GetCellValue(propertyEndRow, column) != null)
                                 {
-                                    name1 = theWorkbook.GetCellValue(propertyEndRow, countryColumnFound).ToString();
+                                    basis = theWorkbook.GetCellValue(propertyEndRow, column).ToString();
                                 }
-                                if (name1 != "")
+                                if (basis != "")
                                 {
-                                    if (name1 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (hasLighter == true)
+                                        if (needWtCut == true)
                                         {
-                                            // countryColumnFound is borrowed here to read the
+                                            // The column cursor is borrowed here to read the
                                             // range column and is restored afterwards, so that the
                                             // outer column loop continues where it left off.
-                                            int countryColumnFound2 = countryColumnFound;
-                                            if (theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn) != null)
+                                            int savedColumn = column;
+                                            if (theWorkbook.GetCellValue(row, cutPropHeaderColumn) != null)
                                             {
-                                                cutName = theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn).ToString();
+                                                cutName = theWorkbook.GetCellValue(row, cutPropHeaderColumn).ToString();
                                             }
                                             else
                                             {
@@ -507,28 +507,28 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 if (hasFahrenheitRange && !hasCelsiusRange)
                                                 {
-                                                    countryColumnFound = rangeFColumn;
+                                                    column = rangeFColumn;
                                                     tempUnit = "F";
                                                 }
                                                 else
                                                 {
-                                                    countryColumnFound = rangeCColumn;
+                                                    column = rangeCColumn;
                                                     tempUnit = "C";
                                                 }
                                             }
                                             // When neither range column was detected, the Celsius
                                             // range column is read anyway and TempUnit is left
                                             // empty.
-                                            if (countryColumnFound != rangeFColumn && countryColumnFound != rangeCColumn)
+                                            if (column != rangeFColumn && column != rangeCColumn)
                                             {
-                                                countryColumnFound = rangeCColumn;
+                                                column = rangeCColumn;
                                             }
 
                                             string temp = "";
-                                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                            if (theWorkbook.GetCellValue(row, column) != null)
                                             {
                                                 //Fix up temperature
-                                                temp = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                                temp = theWorkbook.GetCellValue(row, column).ToString();
                                                 tempFixUp(temp, ref ibp, ref fbp);
                                             }
 
@@ -537,34 +537,34 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             // below is written as "vt %", and the BulkLightEndInfo
                                             // lookup relies on that same "vt %" spelling.
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "wt %", tempUnit } );
-                                            parentNode = GCInputNode.AppendChild(valNode);
-                                            hasLighter = false;
-                                            countryColumnFound = countryColumnFound2;
+                                            wtCutNode = GCInputNode.AppendChild(valNode);
+                                            needWtCut = false;
+                                            column = savedColumn;
                                         }
                                         // The component label comes from the header row, and the
                                         // value is copied exactly as shown in the cell.
-                                        if (theWorkbook.GetCellValue(propertyStartRow, countryColumnFound) != null)
+                                        if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            parentNode.AppendChild(GCInputNode);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
+                                            wtCutNode.AppendChild(GCInputNode);
 
                                         }
                                     }
-                                    if (name1 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (hasLiter == true)
+                                        if (needVolCut == true)
                                         {
-                                            int countryColumnFound2 = countryColumnFound;
-                                            if (theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn) != null)
+                                            int savedColumn = column;
+                                            if (theWorkbook.GetCellValue(row, cutPropHeaderColumn) != null)
                                             {
-                                                cutName = theWorkbook.GetCellValue(crudeRowFound, cutPropHeaderColumn).ToString();
+                                                cutName = theWorkbook.GetCellValue(row, cutPropHeaderColumn).ToString();
                                             }
                                             else
                                             {
@@ -577,47 +577,47 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 if (hasFahrenheitRange && !hasCelsiusRange)
                                                 {
-                                                    countryColumnFound = rangeFColumn;
+                                                    column = rangeFColumn;
                                                     tempUnit = "F";
                                                 }
                                                 else
                                                 {
-                                                    countryColumnFound = rangeCColumn;
+                                                    column = rangeCColumn;
                                                     tempUnit = "C";
                                                 }
                                             }
-                                            if (countryColumnFound != rangeFColumn && countryColumnFound != rangeCColumn)
+                                            if (column != rangeFColumn && column != rangeCColumn)
                                             {
-                                                countryColumnFound = rangeCColumn;
+                                                column = rangeCColumn;
                                                 ibp = "";
                                                 fbp = "";
                                             }
 
                                             string temp = "";
-                                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                            if (theWorkbook.GetCellValue(row, column) != null)
                                             {
                                                 //Fix up temperature
-                                                temp = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                                temp = theWorkbook.GetCellValue(row, column).ToString();
                                                 tempFixUp(temp, ref ibp, ref fbp);
                                             }
 
                                             GCInputNode = crudeNode.SelectSingleNode("GCInput");
                                             XmlNode valNode = AppendAttr("Cut", new string[] { "Name", "IBP", "FBP", "CompBasis", "TempUnit" }, new string[] { cutName, ibp, fbp, "vt %", tempUnit } );
-                                            parentNode2 = GCInputNode.AppendChild(valNode);
-                                            hasLiter = false;
-                                            countryColumnFound = countryColumnFound2;
+                                            volCutNode = GCInputNode.AppendChild(valNode);
+                                            needVolCut = false;
+                                            column = savedColumn;
                                         }
-                                        if (theWorkbook.GetCellValue(propertyStartRow, countryColumnFound) != null)
+                                        if (theWorkbook.GetCellValue(propertyStartRow, column) != null)
                                         {
-                                            unit1 = theWorkbook.GetCellValue(propertyStartRow, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(propertyStartRow, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            parentNode2.AppendChild(GCInputNode);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
+                                            volCutNode.AppendChild(GCInputNode);
 
                                         }
                                     }
@@ -631,84 +631,84 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 //BulkLightEndInfo part1
                 if (HasMethane == true || HasStarNpentane2 == true)
                 {
-                    bool HasBulk1 = true;
-                    bool HasBulk2 = true;
-                    crudeRowFound = cutsEndRowArray[i];
+                    bool needWtBulk = true;
+                    bool needVolBulk = true;
+                    row = crudeStartRows[i];
                     if (HasMethane == true)
                     {
-                        for (countryColumnFound = methaneColumn; countryColumnFound <= nbuteneColumn; countryColumnFound++)
+                        for (column = methaneColumn; column <= nbutaneColumn; column++)
                         {
-                            crudeRowFound = cutsEndRowArray[i];
-                            string tempString1 = "";
-                            string parsedVal1 = "";
-                            string name2 = "";
-                            string unit2 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            row = crudeStartRows[i];
+                            string tempString = "";
+                            string parsedVal = "";
+                            string basis = "";
+                            string label = "";
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
-                            if (tempString1 != "")
+                            if (tempString != "")
                             {
-                                parsedVal1 = tempString1;
-                                // crudeRowFound is reused to read the unit and label rows. It is
+                                parsedVal = tempString;
+                                // The row cursor is reused to read the unit and label rows. It is
                                 // reset to the crude row at the top of each column iteration.
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    basis = theWorkbook.GetCellValue(row, column).ToString();
                                 }
-                                if (name2 != "")
+                                if (basis != "")
                                 {
-                                    if (name2 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (HasBulk1 == true)
+                                        if (needWtBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "wt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk1 = false;
+                                            needWtBulk = false;
                                         }
                                         // This lookup only finds a node because the element was
-                                        // created above with CompBasis equal to name2, which is
+                                        // created above with CompBasis equal to basis, which is
                                         // "wt %".
-                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + basis + "']");
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
 
                                     }
-                                    if (name2 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (HasBulk2 == true)
+                                        if (needVolBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "vt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk2 = false;
+                                            needVolBulk = false;
                                         }
                                         // This must match the "vt %" CompBasis written when the
                                         // vol % BulkLightEndInfo is created.
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='vt %']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
@@ -719,74 +719,74 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     }
                     if (HasStarNpentane2 == true)
                     {
-                        crudeRowFound = cutsEndRowArray[i];
-                        for (countryColumnFound = isopenteneColumn; countryColumnFound <= starNpentaneColumn; countryColumnFound++)
+                        row = crudeStartRows[i];
+                        for (column = isopentaneColumn; column <= starNpentaneColumn; column++)
                         {
-                            crudeRowFound = cutsEndRowArray[i];
-                            string tempString1 = "";
-                            string parsedVal1 = "";
-                            string name2 = "";
-                            string unit2 = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            row = crudeStartRows[i];
+                            string tempString = "";
+                            string parsedVal = "";
+                            string basis = "";
+                            string label = "";
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                tempString1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                tempString = theWorkbook.GetCellValue(row, column).ToString();
                             }
-                            if (tempString1 != "")
+                            if (tempString != "")
                             {
-                                parsedVal1 = tempString1;
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                parsedVal = tempString;
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    basis = theWorkbook.GetCellValue(row, column).ToString();
                                 }
-                                if (name2 != "")
+                                if (basis != "")
                                 {
-                                    if (name2 == "wt %")
+                                    if (basis == "wt %")
                                     {
-                                        if (HasBulk1 == true)
+                                        if (needWtBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "wt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk1 = false;
+                                            needWtBulk = false;
                                         }
-                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + name2 + "']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='" + basis + "']");
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
 
 
                                     }
-                                    if (name2 == "vol %")
+                                    if (basis == "vol %")
                                     {
-                                        if (HasBulk2 == true)
+                                        if (needVolBulk == true)
                                         {
                                             GCInputNode = AppendAttr("BulkLightEndInfo", new string[] { "CompBasis", "InputLightEnds", "LightEndPercentage" }, new string[] { "vt %", true.ToString( CultureInfo.InvariantCulture.NumberFormat), "" });
                                             crudeNode.AppendChild(GCInputNode);
-                                            HasBulk2 = false;
+                                            needVolBulk = false;
                                         }
                                         XmlNode NodeCheck = crudeNode.SelectSingleNode("descendant::BulkLightEndInfo[@CompBasis='vt %']");
-                                        crudeRowFound = propertyStartRow;
-                                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                        row = propertyStartRow;
+                                        if (theWorkbook.GetCellValue(row, column) != null)
                                         {
-                                            unit2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                            label = theWorkbook.GetCellValue(row, column).ToString();
                                             GCInputNode = doc.CreateNode("element", "Component", "");
-                                            crudNameAttr = doc.CreateAttribute("Value");
-                                            crudNameAttr.Value = parsedVal1;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
-                                            crudNameAttr = doc.CreateAttribute("Label");
-                                            crudNameAttr.Value = unit2;
-                                            GCInputNode.Attributes.Append(crudNameAttr);
+                                            attr = doc.CreateAttribute("Value");
+                                            attr.Value = parsedVal;
+                                            GCInputNode.Attributes.Append(attr);
+                                            attr = doc.CreateAttribute("Label");
+                                            attr.Value = label;
+                                            GCInputNode.Attributes.Append(attr);
                                             NodeCheck.AppendChild(GCInputNode);
 
                                         }
@@ -803,14 +803,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // Every row in the block, including a whole-crude first row, gets a TBP Cut on a
                 // vol % basis. Its range always comes from the Fahrenheit column and is labelled
                 // "F".
-                for (crudeRowFound = cutsEndRowArray[i]; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = crudeStartRows[i]; row <= loCrudeRowEndIndex; row++)
                 {
-                    countryColumnFound = cutPropHeaderColumn;
+                    column = cutPropHeaderColumn;
                     string cutNameString = "";
 
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        cutNameString = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        cutNameString = theWorkbook.GetCellValue(row, column).ToString();
                     }
                     else
                     {
@@ -820,11 +820,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     string distFBP = "";
                     string distIBP = "";
 
-                    countryColumnFound = rangeFColumn;
+                    column = rangeFColumn;
                     string distTemperature = "";
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        distTemperature = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        distTemperature = theWorkbook.GetCellValue(row, column).ToString();
                         tempFixUp(distTemperature, ref distIBP, ref distFBP);
                     }
                     XmlNode distInputNode = crudeNode.SelectSingleNode("DistillationInput");
@@ -834,36 +834,36 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     cutsCount++;
                     // The ASTM columns from IBP to end point must be contiguous. Each non-empty
                     // cell becomes a DistPoint whose Yield is taken from the column header.
-                    for (countryColumnFound = distIBPColumn; countryColumnFound <= distFBPColumn; countryColumnFound++)
+                    for (column = distIBPColumn; column <= distFBPColumn; column++)
                     {
                         int thisRow = 0;
-                        thisRow = crudeRowFound;
+                        thisRow = row;
                         string name = "";
-                        string unit = "";
-                        string temp2 = "";
+                        string yield = "";
+                        string distTemp = "";
                         int firstIndex = 0;
                         int lastIndex = 0;
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            temp2 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            distTemp = theWorkbook.GetCellValue(row, column).ToString();
                             // The sheet's "End" marker is written as "FBP".
-                            if (temp2 == "End")
+                            if (distTemp == "End")
                             {
-                                temp2 = "FBP";
+                                distTemp = "FBP";
                             }
-                            crudeRowFound = propertyStartRow;
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            row = propertyStartRow;
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                name = theWorkbook.GetCellValue(row, column).ToString();
                                 if (name.Contains("ASTM Distillation IBP"))
                                 {
                                     // The IBP header maps to yield 0 and the end-point header to
                                     // yield 100.
-                                    unit = "0";
+                                    yield = "0";
                                 }
                                 if (name.Contains("ASTM Distillation End point"))
                                 {
-                                    unit = "100";
+                                    yield = "100";
                                 }
                                 // For other points the yield is the text between the "n" of
                                 // "Distillation" and two characters before "%". For example "ASTM
@@ -872,33 +872,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 {
                                     firstIndex = name.IndexOf("n");
                                     lastIndex = name.IndexOf("%");
-                                    unit = name.Substring(firstIndex + 1, lastIndex - firstIndex - 2);
+                                    yield = name.Substring(firstIndex + 1, lastIndex - firstIndex - 2);
                                 }
                             }
                             XmlNode distNode = doc.CreateNode("element", "DistPoint", "");
                             XmlAttribute distVal = doc.CreateAttribute("Value");
-                            distVal.Value = temp2;
+                            distVal.Value = distTemp;
                             distNode.Attributes.Append(distVal);
                             distVal = doc.CreateAttribute("Yield");
-                            distVal.Value = unit;
+                            distVal.Value = yield;
                             distNode.Attributes.Append(distVal);
                             cutProperty.AppendChild(distNode);
 
-                            // The row is restored because crudeRowFound was borrowed to read the
+                            // The cut row is restored because the cursor was borrowed to read the
                             // header row.
-                            crudeRowFound = thisRow;
+                            row = thisRow;
                         }
                     }
                     // A distillation Cut that received no DistPoint is removed, so only rows with
                     // distillation data remain.
-                    XmlNode emptyNode1 = cutProperty;
-                    if (emptyNode1.HasChildNodes == false)
-                        distInputNode.RemoveChild(emptyNode1);
+                    if (cutProperty.HasChildNodes == false)
+                        distInputNode.RemoveChild(cutProperty);
                 }
                 if (isWholeCrude == true)
                 {
                     //bulk properties
-                    for (countryColumnFound = countryColumn + 11; countryColumnFound < notesColumn - 12; countryColumnFound++)
+                    for (column = countryColumn + 11; column < notesColumn - 12; column++)
                     {
                         string value = "";
                         string name = "";
@@ -906,10 +905,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string temp = "";
                         string specUnit = "";
                         string unitHolder = "";
-                        crudeRowFound = cutsEndRowArray[i];
-                        if (countryColumnFound != 139 && countryColumnFound != 140 && countryColumnFound != 141 && countryColumnFound != 142 && countryColumnFound != 143 && countryColumnFound != 144 && countryColumnFound != 145 && countryColumnFound != 146 && countryColumnFound != 147 && countryColumnFound != 148 && countryColumnFound != 149 && countryColumnFound != 150 && countryColumnFound != 151 && theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        row = crudeStartRows[i];
+                        if (column != 139 && column != 140 && column != 141 && column != 142 && column != 143 && column != 144 && column != 145 && column != 146 && column != 147 && column != 148 && column != 149 && column != 150 && column != 151 && theWorkbook.GetCellValue(row, column) != null)
                         {
-                            value = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            value = theWorkbook.GetCellValue(row, column).ToString();
                             value = value.Trim();
                             // Dashes, "no flow" and "not analyzed" count as no value, so no
                             // element is written for them.
@@ -923,10 +922,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 int len = 0;
                                 int ind3 = 0;
                                 int ind4 = 0;
-                                crudeRowFound = propertyStartRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyStartRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    name = theWorkbook.GetCellValue(row, column).ToString();
                                     // XML element names cannot start with a digit, so the 2s in
                                     // this name are spelled out. The comma is then turned into "_"
                                     // as with other names.
@@ -946,10 +945,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     name = name.Replace("&", "_and_");
                                 }
 
-                                crudeRowFound = propertyEndRow;
-                                if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                                row = propertyEndRow;
+                                if (theWorkbook.GetCellValue(row, column) != null)
                                 {
-                                    unit = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                    unit = theWorkbook.GetCellValue(row, column).ToString();
                                     unitHolder = unit;
                                     if (unit.Contains("degrees"))
                                     {
@@ -1001,8 +1000,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 string[] stringSeparators = new string[] { "deg. F", "deg. C", "°C",  "°F" };
                                 string[] spaceSeparators = new string[] { " " };
-                                string[] var1 = null;
-                                string[] var2 = null;
+                                string[] conditionWords = null;
+                                string[] valueWords = null;
                                 value = value.Trim();
                                 //Viscosity Handle
                                 if (name == "Viscosity")
@@ -1012,32 +1011,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         unit = "cSt";
                                         if (value.Contains("deg. F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "F";
                                         }
                                         if (value.Contains("deg. C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "C";
                                         }
                                         if (value.Contains("°C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             value = value.Replace("cSt", "");
 
                                             temp = "C";
                                         }
                                         if (value.Contains("°F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             value = value.Replace("cSt", "");
                                             temp = "F";
                                         }
@@ -1051,16 +1050,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     {
                                         if (value.Contains("deg. F"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "F";
                                         }
                                         if (value.Contains("deg. C"))
                                         {
-                                            valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                            specUnit = var1[var1.Length - 1];
-                                            value = var2[var2.Length - 1];
+                                            valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                            specUnit = conditionWords[conditionWords.Length - 1];
+                                            value = valueWords[valueWords.Length - 1];
                                             temp = "C";
                                         }
                                     }
@@ -1132,29 +1131,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 crudeNode.AppendChild(cutNode);
                 //cut names
                 cutsCount = 0;
-                countryColumnFound = cutPropHeaderColumn;
+                column = cutPropHeaderColumn;
                 // Cut naming starts at crudeRowIndex, so a whole-crude first row is excluded and
                 // P0 is the first real cut.
-                for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                 {
-                    string temps = "";
-                    if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                    string cutLabel = "";
+                    if (theWorkbook.GetCellValue(row, column) != null)
                     {
-                        temps = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                        cutLabel = theWorkbook.GetCellValue(row, column).ToString();
                     }
                     else
                     {
-                        temps = "Cut" + (cutsCount + 1);
+                        cutLabel = "Cut" + (cutsCount + 1);
                     }
                     cutNode = crudeNode.SelectSingleNode("Cut");
                     XmlAttribute crudeCutAttribute = doc.CreateAttribute("P" + cutsCount);
-                    crudeCutAttribute.Value = temps;
+                    crudeCutAttribute.Value = cutLabel;
                     cutNode.Attributes.Append(crudeCutAttribute);
                     cutsCount++;
                 }
                 //cut IBP and FBP
-                XmlNode ibpNode1 = crudeNode.SelectSingleNode("Cut");
-                XmlNode ibpNode2 = doc.CreateNode("element", "IBP", "");
+                XmlNode ibpCutNode = crudeNode.SelectSingleNode("Cut");
+                XmlNode ibpNode = doc.CreateNode("element", "IBP", "");
                 XmlAttribute ibpNodeAttribute = doc.CreateAttribute("Unit");
                 // The Unit is "C" whenever Celsius ranges exist or no range exists at all, and "F"
                 // only when Fahrenheit ranges are the only ones present.
@@ -1166,14 +1165,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     ibpNodeAttribute.Value = "F";
                 }
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
+                ibpNode.Attributes.Append(ibpNodeAttribute);
                 ibpNodeAttribute = doc.CreateAttribute("ParameterValue");
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
+                ibpNode.Attributes.Append(ibpNodeAttribute);
                 ibpNodeAttribute = doc.CreateAttribute("ParameterUnit");
-                ibpNode2.Attributes.Append(ibpNodeAttribute);
-                ibpNode1.AppendChild(ibpNode2);
-                XmlNode fbpNode1 = crudeNode.SelectSingleNode("Cut");
-                XmlNode fbpNode2 = doc.CreateNode("element", "FBP", "");
+                ibpNode.Attributes.Append(ibpNodeAttribute);
+                ibpCutNode.AppendChild(ibpNode);
+                XmlNode fbpCutNode = crudeNode.SelectSingleNode("Cut");
+                XmlNode fbpNode = doc.CreateNode("element", "FBP", "");
                 XmlAttribute fbpNodeAttribute = doc.CreateAttribute("Unit");
                 if (hasCelsiusRange || (hasCelsiusRange && hasFahrenheitRange) || (hasCelsiusRange == false && hasFahrenheitRange == false))
                 {
@@ -1183,53 +1182,53 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     fbpNodeAttribute.Value = "F";
                 }
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
                 fbpNodeAttribute = doc.CreateAttribute("ParameterValue");
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
                 fbpNodeAttribute = doc.CreateAttribute("ParameterUnit");
-                fbpNode2.Attributes.Append(fbpNodeAttribute);
-                fbpNode1.AppendChild(fbpNode2);
+                fbpNode.Attributes.Append(fbpNodeAttribute);
+                fbpCutNode.AppendChild(fbpNode);
                 if (hasCelsiusRange || hasFahrenheitRange)
                 {
                     int count = 0;
                     if (hasFahrenheitRange && !hasCelsiusRange)
                     {
-                        countryColumnFound = rangeFColumn;
+                        column = rangeFColumn;
                     }
                     else
                     {
-                        countryColumnFound = rangeCColumn;
+                        column = rangeCColumn;
                     }
-                    for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                    for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                     {
-                        string tempResult = "";
-                        string crudeRowFound1 = "";
-                        string iniSpec = "";
-                        string specIni = "";
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        string fbpText = "";
+                        string rangeText = "";
+                        string pointName = "";
+                        string ibpText = "";
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            crudeRowFound1 = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            rangeText = theWorkbook.GetCellValue(row, column).ToString();
                             // The range is split into IBP and FBP, and both are written under the
                             // same P index as the cut. A row without a range still gets empty IBP
                             // and FBP entries, so that the indices stay aligned.
-                            tempFixUp(crudeRowFound1, ref specIni, ref tempResult);
+                            tempFixUp(rangeText, ref ibpText, ref fbpText);
                         }
-                        iniSpec = "P" + count;
+                        pointName = "P" + count;
                         XmlNode fbpNodeNew = crudeNode.SelectSingleNode("Cut").SelectSingleNode("FBP");
-                        XmlNode fbpNodeTemp = doc.CreateNode("element", iniSpec, "");
+                        XmlNode fbpNodeTemp = doc.CreateNode("element", pointName, "");
                         fbpNodeNew.AppendChild(fbpNodeTemp);
-                        fbpNodeNew.SelectSingleNode(iniSpec).InnerText = tempResult;
+                        fbpNodeNew.SelectSingleNode(pointName).InnerText = fbpText;
 
                         XmlNode ibpNodeNew = crudeNode.SelectSingleNode("Cut").SelectSingleNode("IBP");
-                        XmlNode ibpNodeTemp = doc.CreateNode("element", iniSpec, "");
+                        XmlNode ibpNodeTemp = doc.CreateNode("element", pointName, "");
                         ibpNodeNew.AppendChild(ibpNodeTemp);
-                        ibpNodeNew.SelectSingleNode(iniSpec).InnerText = specIni;
+                        ibpNodeNew.SelectSingleNode(pointName).InnerText = ibpText;
                         count++;
                     }
                 }
 
                 //cut properties
-                for (countryColumnFound = countryColumn + 7; countryColumnFound < notesColumn - 12; countryColumnFound++)
+                for (column = countryColumn + 7; column < notesColumn - 12; column++)
                 {
                     string name = "";
                     string unit = "";
@@ -1240,12 +1239,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     int ind2 = 0;
                     int ind3 = 0;
                     int ind4 = 0;
-                    crudeRowFound = propertyStartRow;
-                    if (countryColumnFound != 139 && countryColumnFound != 140 && countryColumnFound != 141 && countryColumnFound != 142 && countryColumnFound != 143 && countryColumnFound != 144 && countryColumnFound != 145 && countryColumnFound != 146 && countryColumnFound != 147 && countryColumnFound != 148 && countryColumnFound != 149 && countryColumnFound != 150 && countryColumnFound != 151)
+                    row = propertyStartRow;
+                    if (column != 139 && column != 140 && column != 141 && column != 142 && column != 143 && column != 144 && column != 145 && column != 146 && column != 147 && column != 148 && column != 149 && column != 150 && column != 151)
                     {
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            name = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            name = theWorkbook.GetCellValue(row, column).ToString();
                             if (name == "2,2-Dimethylpropane")
                             {
                                 name = name.Replace("2", "two");
@@ -1258,10 +1257,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             name = name.Replace(">", "lsthn");
                             name = name.Replace("&", "_and_");
                         }
-                        crudeRowFound = propertyEndRow;
-                        if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                        row = propertyEndRow;
+                        if (theWorkbook.GetCellValue(row, column) != null)
                         {
-                            unit = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                            unit = theWorkbook.GetCellValue(row, column).ToString();
                             unitHolder = unit;
                             if (unit.Contains("degrees"))
                             {
@@ -1314,13 +1313,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         XmlNode propertyNode = cutPropertyNode.AppendChild(GCInputNode);
                         XmlNode firstPropertyNode = propertyNode;
                         int pointCount = 0;
-                        for (crudeRowFound = crudeRowIndex; crudeRowFound <= loCrudeRowEndIndex; crudeRowFound++)
+                        for (row = crudeRowIndex; row <= loCrudeRowEndIndex; row++)
                         {
                             string pointName = "";
                             string value = "";
-                            if (theWorkbook.GetCellValue(crudeRowFound, countryColumnFound) != null)
+                            if (theWorkbook.GetCellValue(row, column) != null)
                             {
-                                value = theWorkbook.GetCellValue(crudeRowFound, countryColumnFound).ToString();
+                                value = theWorkbook.GetCellValue(row, column).ToString();
                                 value = value.Trim();
                                 // Asterisks are stripped from the value before it is checked or
                                 // converted.
@@ -1340,9 +1339,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     string[] stringSeparators = new string[] { "deg. F", "deg. C", "°C", "°F" };
                                     string[] spaceSeparators = new string[] { " " };
                                     string[] parts = null;
-                                    string[] var1 = null;
-                                    string[] var2 = null;
-                                    string resultResult = "";
+                                    string[] conditionWords = null;
+                                    string[] valueWords = null;
+                                    string rating = "";
                                     XmlNode pointNode;
 
                                     //Viscosity Handle
@@ -1353,32 +1352,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             unit = "cSt";
                                             if (value.Contains("deg. F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "F";
                                             }
                                             if (value.Contains("deg. C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "C";
                                             }
                                             if (value.Contains("°C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 value = value.Replace("cSt", "");
 
                                                 temp = "C";
                                             }
                                             if (value.Contains("°F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 value = value.Replace("cSt", "");
                                                 temp = "F";
                                             }
@@ -1420,16 +1419,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         {
                                             if (value.Contains("deg. F"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "F";
                                             }
                                             if (value.Contains("deg. C"))
                                             {
-                                                valueFixUp(value, stringSeparators, spaceSeparators, out var1, out var2);
-                                                specUnit = var1[var1.Length - 1];
-                                                value = var2[var2.Length - 1];
+                                                valueFixUp(value, stringSeparators, spaceSeparators, out conditionWords, out valueWords);
+                                                specUnit = conditionWords[conditionWords.Length - 1];
+                                                value = valueWords[valueWords.Length - 1];
                                                 temp = "C";
                                             }
                                             bool found = false;
@@ -1602,7 +1601,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             {
                                                 parts = value.Split(stringSeparators, StringSplitOptions.None);
                                                 string spaceCheck = parts.Length > 2 ? parts[1].Trim() : "";
-                                                resultResult = parts[parts.Length - 1].Trim();
+                                                rating = parts[parts.Length - 1].Trim();
                                                 ind1 = Math.Max(spaceCheck.IndexOf(' '), 0);
                                                 temp = spaceCheck.Substring(ind1).Trim();
                                                 // The first word of the middle part is the dose, for
@@ -1611,7 +1610,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                 // 0.436676316 ≈ 0.3435. A dose with an unrecognised
                                                 // unit is kept unchanged.
                                                 specUnit = spaceCheck.Substring(0, ind1).Trim();
-                                                value = resultResult;
+                                                value = rating;
                                                 if (temp.Contains("g Pb/l") || temp.Contains("g Pb/l Pb"))
                                                 {
                                                     if (temp.Contains("TEL"))
@@ -1818,21 +1817,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// <param name="value"></param>
         /// <param name="stringSeparators"></param>
         /// <param name="spaceSeparators"></param>
-        /// <param name="result1"></param>
-        /// <param name="result2"></param>
-        public void valueFixUp(String value, string[] stringSeparators, string[] spaceSeparators, out string[] result1, out string[] result2)
+        /// <param name="conditionWords"></param>
+        /// <param name="valueWords"></param>
+        public void valueFixUp(String value, string[] stringSeparators, string[] spaceSeparators, out string[] conditionWords, out string[] valueWords)
         {
             string tempResult = "";
             string temp = "";
             // Only the text on either side of the first matching unit separator is used. The last
             // word before it becomes the condition and the last word after it becomes the value.
-            // For example "at 40 deg. C 5.3" gives result1 ending in "40" and result2 ending in
+            // For example "at 40 deg. C 5.3" gives conditionWords ending in "40" and valueWords ending in
             // "5.3". The value must contain one of the separators, otherwise p[1] does not exist.
             string[] p = value.Split(stringSeparators, StringSplitOptions.None);
             tempResult = p[0].Trim();
             temp = p[1].Trim();
-            result1 = tempResult.Split(spaceSeparators, StringSplitOptions.None);
-            result2 = temp.Split(spaceSeparators, StringSplitOptions.None);
+            conditionWords = tempResult.Split(spaceSeparators, StringSplitOptions.None);
+            valueWords = temp.Split(spaceSeparators, StringSplitOptions.None);
         }
 
 
