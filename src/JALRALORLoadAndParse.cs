@@ -1349,9 +1349,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int wideCutNumber = 0;
 
             //Processes XLS, Outer Iteration
-            for (int discountingLoopRow = 1; discountingLoopRow < xls.SheetCount + 1; discountingLoopRow++)
+            for (int sheetIndex = 1; sheetIndex < xls.SheetCount + 1; sheetIndex++)
             {
-                int sheetRound = discountingLoopRow;
 
                 // Only the top-left 24 x 24 block of each sheet is searched for a title or label
                 // that identifies the sheet.
@@ -1359,27 +1358,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     for (int innerLoopCol = 1; innerLoopCol < 25; innerLoopCol++)
                     {
-                        string buffy = "";
-                        Object input = xls.GetCellValue(sheetRound, innerLoopRow, innerLoopCol, ref XF);
+                        string cellText = "";
+                        Object cell = xls.GetCellValue(sheetIndex, innerLoopRow, innerLoopCol, ref XF);
 
-                        if (input != null)
+                        if (cell != null)
                         {
-                            buffy = input.ToString();
+                            cellText = cell.ToString();
 
                             //Special instructions for different sheets goes here
-                            if (buffy.Contains("Client") || buffy.Contains("Source") || buffy.Contains("Origine"))
+                            if (cellText.Contains("Client") || cellText.Contains("Source") || cellText.Contains("Origine"))
                             {
                                 bool sourceFlag = true;
-                                if ((buffy.Contains("Source")))
+                                if ((cellText.Contains("Source")))
                                 {
                                     sourceFlag = false;
-                                    for (int jum = innerLoopCol; jum < 15; jum++)
+                                    for (int col = innerLoopCol; col < 15; col++)
                                     {
-                                        var test = xls.GetCellValue(sheetRound, innerLoopRow, jum + 1, ref XF);
-                                        if (test != null)
+                                        var nextCell = xls.GetCellValue(sheetIndex, innerLoopRow, col + 1, ref XF);
+                                        if (nextCell != null)
                                         {
-                                            var test2 = test.ToString();
-                                            if (test2.Contains("azione") || test2.Contains("ountry"))
+                                            var nextCellText = nextCell.ToString();
+                                            if (nextCellText.Contains("azione") || nextCellText.Contains("ountry"))
                                             {
                                                 sourceFlag = true;
                                                 break;
@@ -1390,61 +1389,61 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 if (sourceFlag)
                                 {
-                                    OverviewSheet(sheetRound, innerLoopCol, crdAttrColl);
+                                    OverviewSheet(sheetIndex, innerLoopCol, crdAttrColl);
                                     // Setting both counters to 25 ends both scan loops, so each
                                     // sheet is handed to at most one reader.
                                     innerLoopRow = 25; innerLoopCol = 25;
                                 }
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("CRUDE") && buffy.Contains("CHARACTERISTICS")))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("CRUDE") && cellText.Contains("CHARACTERISTICS")))
                             {
-                                CrudeSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                CrudeSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (
-                                    buffy.Contains("NAPHTHAS") || buffy.Contains("KEROSENES") || buffy.Contains("GASOILS") ||
-                                    buffy.Contains("ATMOSPHERIC") || buffy.Contains("ATHMOSPHERIC") || buffy.Contains("VACUUM") ||
-                                    buffy.Contains("3: Residue 160+")))
+                            else if (cellText.Contains("Tab") && (
+                                    cellText.Contains("NAPHTHAS") || cellText.Contains("KEROSENES") || cellText.Contains("GASOILS") ||
+                                    cellText.Contains("ATMOSPHERIC") || cellText.Contains("ATHMOSPHERIC") || cellText.Contains("VACUUM") ||
+                                    cellText.Contains("3: Residue 160+")))
                             {
                                 // These titles sit one column to the right of the table body, so
                                 // the start column is moved left before CutSheet runs.
-                                if (buffy.Contains("KEROSENES") || buffy.Contains("NAPHTHAS") || buffy.Contains("3: Residue 160+"))
+                                if (cellText.Contains("KEROSENES") || cellText.Contains("NAPHTHAS") || cellText.Contains("3: Residue 160+"))
                                 {
                                     innerLoopCol--;
                                 }
 
                                 // wideCutNumber is advanced inside CutSheet for every new range it
                                 // registers.
-                                CutSheet(sheetRound, innerLoopRow, innerLoopCol, ref wideCutNumber);
+                                CutSheet(sheetIndex, innerLoopRow, innerLoopCol, ref wideCutNumber);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("distillation") && buffy.Contains("elaboration")))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("distillation") && cellText.Contains("elaboration")))
                             {
-                                DistillationSheet(sheetRound, innerLoopRow, innerLoopCol, ref wideCutNumber);
+                                DistillationSheet(sheetIndex, innerLoopRow, innerLoopCol, ref wideCutNumber);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("2b") || buffy.Contains("2e")) && buffy.Contains("Gaschromatographic"))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("2b") || cellText.Contains("2e")) && cellText.Contains("Gaschromatographic"))
                             {
-                                GasChromatographySheet(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographySheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (!buffy.Contains("Tab") && buffy.Contains("Gaschromatographic composition"))
+                            else if (!cellText.Contains("Tab") && cellText.Contains("Gaschromatographic composition"))
                             {
-                                GasChromatographyComponentSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographyComponentSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && buffy.Contains("2c") && buffy.Contains("Gaschromatographic"))
+                            else if (cellText.Contains("Tab") && cellText.Contains("2c") && cellText.Contains("Gaschromatographic"))
                             {
-                                GasChromatographyComponentSheet2(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographyComponentSheet2(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && buffy.Contains("Sulphur"))
+                            else if (cellText.Contains("Tab") && cellText.Contains("Sulphur"))
                             {
-                                SulphurCompoundSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                SulphurCompoundSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Property Name") || buffy.Contains("Tab") && (
-                                    buffy.Contains("SUMMARY") || buffy.Contains("METHODS") || buffy.Contains("ASTM") || buffy.Contains("#REF!") || buffy.Contains("Symdist")
+                            else if (cellText.Contains("Property Name") || cellText.Contains("Tab") && (
+                                    cellText.Contains("SUMMARY") || cellText.Contains("METHODS") || cellText.Contains("ASTM") || cellText.Contains("#REF!") || cellText.Contains("Symdist")
                                     ))
                             {
                                 innerLoopRow = 25; innerLoopCol = 25;
@@ -1497,13 +1496,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         #region Tab Categorizing Evaluations
         /// <summary>
         /// Reads the name, PIMS tag, traded name, country, region, sample date and assay date into
-        /// the Crude attributes. subFlag reaches 5 after name (1), country (2), sample date (1) and
+        /// the Crude attributes. itemsFound reaches 5 after name (1), country (2), sample date (1) and
         /// assay date (1), and the scan stops there.
         /// </summary>
         private void OverviewSheet(int sheetIndex, int ovsInitCol, XmlAttributeCollection AttrCol)
         {
-            int subFlag = 0;
-            int flag = 1;
+            int itemsFound = 0;
+            int firstRow = 1;
             int countryFlag = 0;
             int sampleflag = 0;
             int assayflag = 0;
@@ -1512,27 +1511,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             for (int i = ovsInitCol - 1; i < 20; i++)
             {
 
-                if (subFlag >= 5) { break; }
+                if (itemsFound >= 5) { break; }
                 else
                 {
-                    // flag stays 1, so every column is scanned from row 1 to row 39.
-                    for (int j = flag; j < 40; j++)
+                    // firstRow stays 1, so every column is scanned from row 1 to row 39.
+                    for (int j = firstRow; j < 40; j++)
                     {
-                        if (subFlag >= 5) { break; }
+                        if (itemsFound >= 5) { break; }
                         else
                         {
-                            Object input = xls.GetCellValue(sheetIndex, j, i, ref XF);
-                            string buffy = "";
+                            Object cell = xls.GetCellValue(sheetIndex, j, i, ref XF);
+                            string cellText = "";
 
-                            if (input != null)
+                            if (cell != null)
                             {
-                                buffy = input.ToString();
+                                cellText = cell.ToString();
                             }
                             else { continue; }
 
                             // Letterhead text is skipped so it is never taken as the crude name.
-                            if (buffy.Contains("ni S.p.A") || buffy.Contains("ivisione Refining & Marketing")
-                                || buffy.Contains("ricerche") || buffy.Contains("ownstream R&D") || buffy.Contains("Donato Milanese"))
+                            if (cellText.Contains("ni S.p.A") || cellText.Contains("ivisione Refining & Marketing")
+                                || cellText.Contains("ricerche") || cellText.Contains("ownstream R&D") || cellText.Contains("Donato Milanese"))
                             {
                                 continue;
                             }
@@ -1540,33 +1539,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // The first cell that is neither empty nor letterhead is treated as
                             // the name row. The name comes from up to two cells of that row. The
                             // year comes from the row two below, searched across 7 columns.
-                            if (subFlag < 1) //Gathers Name and Year
+                            if (itemsFound < 1) //Gathers Name and Year
                             {
                                 string Year = "";
-                                bool getYrBool = false;
+                                bool yearFound = false;
                                 string Name = "";
                                 string PIMSTag = "";
                                 for (int k = 0; k < 7; k++)
                                 {
-                                    Object temp = xls.GetCellValue(sheetIndex, j, i + k, ref XF);
-                                    Object YrTemp = xls.GetCellValue(sheetIndex, j + 2, i + k, ref XF);
+                                    Object nameCell = xls.GetCellValue(sheetIndex, j, i + k, ref XF);
+                                    Object yearCell = xls.GetCellValue(sheetIndex, j + 2, i + k, ref XF);
 
-                                    if (temp != null && k < 2)
+                                    if (nameCell != null && k < 2)
                                     {
-                                        Name = Name + " " + getName(temp.ToString());
+                                        Name = Name + " " + getName(nameCell.ToString());
                                     }
 
-                                    if (YrTemp != null)
+                                    if (yearCell != null)
                                     {
-                                        if (!getYrBool)
+                                        if (!yearFound)
                                         {
-                                            Year = YrTemp.ToString();
+                                            Year = yearCell.ToString();
                                             // Only a cell containing '-' is taken as a date-like
                                             // value. If none of the 7 cells has one, Year keeps
                                             // the text of the last non-empty cell it saw.
                                             if (Year.Contains("-"))
                                             {
-                                                getYrBool = true;
+                                                yearFound = true;
                                                 Year = getYear(Year);
                                             }
                                         }
@@ -1587,16 +1586,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 AttrCol["PIMSTag"].Value = PIMSTag;
                                 AttrCol["TradedName"].Value = getTradedName(Name);
-                                subFlag = subFlag + 1;
+                                itemsFound = itemsFound + 1;
                             }
                             else
                             {
                                 // A label for origin or source starts the country search. Labels
                                 // saying the sample was analysed are excluded, because "from"
                                 // would match them too.
-                                if (buffy.Contains("rigine") || buffy.Contains("from") || buffy.Contains("ource"))
+                                if (cellText.Contains("rigine") || cellText.Contains("from") || cellText.Contains("ource"))
                                 {
-                                    if (!buffy.Contains("nalyzed") && countryFlag <= 1)
+                                    if (!cellText.Contains("nalyzed") && countryFlag <= 1)
                                     {
 
                                         // Searches from this row down to row 49, and from this
@@ -1612,17 +1611,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                     if (countryFlag >= 2) { break; }
                                                     else
                                                     {
-                                                        Object countryData = xls.GetCellValue(sheetIndex, k, l, ref XF);
-                                                        Object contryName = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
-                                                        if (countryData != null)
+                                                        Object labelCell = xls.GetCellValue(sheetIndex, k, l, ref XF);
+                                                        Object countryCell = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
+                                                        if (labelCell != null)
                                                         {
-                                                            var dataString = countryData.ToString();
-                                                            if (dataString.Contains("ountry") || dataString.Contains("azione"))
+                                                            var labelText = labelCell.ToString();
+                                                            if (labelText.Contains("ountry") || labelText.Contains("azione"))
                                                             {
-                                                                if (contryName != null)
+                                                                if (countryCell != null)
                                                                 {
 
-                                                                    string country = contryName.ToString();
+                                                                    string country = countryCell.ToString();
                                                                     // On a miss TryGetValue sets country to null, so it
                                                                     // must be reset to "Unknown" here.
                                                                     if (!_countryTable.TryGetValue(country, out country)) { country = "Unknown"; }// Try to change country based on data matrix_countryTable
@@ -1634,7 +1633,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                                                     // Counts as two of the five items so the country is
                                                                     // found only once.
-                                                                    subFlag = subFlag + 2;
+                                                                    itemsFound = itemsFound + 2;
                                                                     countryFlag = countryFlag + 2;
                                                                 }
                                                             }
@@ -1649,7 +1648,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                 }
 
-                                if (buffy.Contains("ample") || buffy.Contains("ampling") || buffy.Contains("ampionamento"))
+                                if (cellText.Contains("ample") || cellText.Contains("ampling") || cellText.Contains("ampionamento"))
                                 {
                                     if (sampleflag <= 0)
                                     {
@@ -1665,10 +1664,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                     {
                                                         if (xls.GetCellValue(sheetIndex, k, l, ref XF) != null)
                                                         {
-                                                            string buff = (xls.GetCellValue(sheetIndex, k, l, ref XF)).ToString();
+                                                            string dateLabelText = (xls.GetCellValue(sheetIndex, k, l, ref XF)).ToString();
                                                             // Matches "date" as well as "Data", so English and
                                                             // Italian labels both qualify.
-                                                            if (buff.Contains("ate") || buff.Contains("ata")) //from "Sampling date:" OR "Data campionamento:"
+                                                            if (dateLabelText.Contains("ate") || dateLabelText.Contains("ata")) //from "Sampling date:" OR "Data campionamento:"
                                                             {
                                                                 for (int m = l; m < 15; m++)
                                                                 {
@@ -1678,23 +1677,23 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                                         Object sampleDate = xls.GetCellValue(sheetIndex, k, m + 1, ref XF);
                                                                         if (sampleDate != null)
                                                                         {
-                                                                            string datey = sampleDate.ToString();
-                                                                            double dater;
+                                                                            string sampleDateText = sampleDate.ToString();
+                                                                            double sampleDateSerial;
                                                                             // The cell must hold an OLE Automation date serial.
                                                                             // "0" is skipped because it is an empty date cell.
                                                                             // The text is formatted with the current culture's
                                                                             // short date pattern.
-                                                                            if (datey != "0" && double.TryParse(datey, out dater))
+                                                                            if (sampleDateText != "0" && double.TryParse(sampleDateText, out sampleDateSerial))
                                                                             {
-                                                                                AttrCol["SampleDate"].Value = DateTime.FromOADate(dater).ToShortDateString();
-                                                                                subFlag = subFlag + 1;
+                                                                                AttrCol["SampleDate"].Value = DateTime.FromOADate(sampleDateSerial).ToShortDateString();
+                                                                                itemsFound = itemsFound + 1;
                                                                                 sampleflag = sampleflag + 1;
                                                                             }
                                                                         }
                                                                         else
                                                                             if (m >= 14)
                                                                             {
-                                                                                subFlag = subFlag + 1;
+                                                                                itemsFound = itemsFound + 1;
                                                                                 sampleflag = sampleflag + 1;
                                                                             }
                                                                     }
@@ -1709,7 +1708,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                 }
                                 else
-                                    if (buffy.Contains("nalysis") || buffy.Contains("nalyzed") || buffy.Contains("nalizzato") || buffy.Contains("nalysed"))
+                                    if (cellText.Contains("nalysis") || cellText.Contains("nalyzed") || cellText.Contains("nalizzato") || cellText.Contains("nalysed"))
                                     {
                                         if (assayflag <= 0)
                                         {
@@ -1723,15 +1722,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                         if (assayflag >= 1) { break; }
                                                         else
                                                         {
-                                                            Object yo = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
-                                                            double grr;
+                                                            Object assayDateCell = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
+                                                            double assayDateSerial;
                                                             // The first numeric cell found right of any cell in
                                                             // the block is taken as the assay date. Any number
                                                             // qualifies, not only a date serial.
-                                                            if (yo != null && (double.TryParse(yo.ToString(), out grr)))
+                                                            if (assayDateCell != null && (double.TryParse(assayDateCell.ToString(), out assayDateSerial)))
                                                             {
-                                                                AttrCol["AssayDate"].Value = DateTime.FromOADate(grr).ToShortDateString();
-                                                                subFlag = subFlag + 1;
+                                                                AttrCol["AssayDate"].Value = DateTime.FromOADate(assayDateSerial).ToShortDateString();
+                                                                itemsFound = itemsFound + 1;
                                                                 assayflag = assayflag + 1;
                                                             }
                                                         }
@@ -1754,43 +1753,43 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void CrudeSheet(int sheetIndex, int crsInitRow, int crsInitCol)
         {
-            int whiles = 0;
+            int headerRow = 0;
             int emptyRows = 0;
 
             int nameCol = 0;
-            int propCol = 0;
-            int valueC = 0;
+            int paramCol = 0;
+            int valueCol = 0;
             int unitCol = 0;
             string name = "";
-            string temP = "";
+            string componentLabel = "";
             // Keeps scanning rows until the name, value and unit columns are all found, or row 29
             // is reached.
-            for (int i = crsInitRow; i < 30 && (nameCol == 0 || valueC == 0 || unitCol == 0); i++)
+            for (int i = crsInitRow; i < 30 && (nameCol == 0 || valueCol == 0 || unitCol == 0); i++)
             {
                 for (int j = crsInitCol; j < 15; j++)
                 {
-                    Object Thomas = xls.GetCellValue(sheetIndex, i, j, ref XF);
+                    Object cell = xls.GetCellValue(sheetIndex, i, j, ref XF);
 
-                    if (Thomas != null)
+                    if (cell != null)
                     {
-                        string thomas = Thomas.ToString();
+                        string cellText = cell.ToString();
 
-                        // whiles records the header row and is the row where data reading begins.
-                        if (thomas.Contains("DENSITY @ 15°C") && whiles == 0)
+                        // headerRow records the header row and is the row where data reading begins.
+                        if (cellText.Contains("DENSITY @ 15°C") && headerRow == 0)
                         {
                             nameCol = j;
-                            whiles = i;
+                            headerRow = i;
                         }
-                        else if (j > nameCol && whiles != 0 && propCol == 0)
+                        else if (j > nameCol && headerRow != 0 && paramCol == 0)
                         {
-                            valueC = j;
-                            propCol = j - 1;
+                            valueCol = j;
+                            paramCol = j - 1;
                         }
-                        else if (thomas.Contains("Kg/l") && whiles != 0 && unitCol == 0)
+                        else if (cellText.Contains("Kg/l") && headerRow != 0 && unitCol == 0)
                         {
                             unitCol = j;
 
-                            if (nameCol != 0 || valueC != 0 || unitCol != 0)
+                            if (nameCol != 0 || valueCol != 0 || unitCol != 0)
                             {
                                 break;
                             }
@@ -1799,137 +1798,137 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (whiles != 0 || nameCol != 0 || propCol != 0 || valueC != 0 || unitCol != 0)
+            if (headerRow != 0 || nameCol != 0 || paramCol != 0 || valueCol != 0 || unitCol != 0)
             {
 
                 // Reading ends after 4 consecutive rows with an empty name cell, or at row 99.
-                for (int k = whiles; k < 100 && emptyRows < 4; k++)
+                for (int k = headerRow; k < 100 && emptyRows < 4; k++)
                 {
-                    Object Jerry = xls.GetCellValue(sheetIndex, k, nameCol, ref XF);
-                    Object Donny = xls.GetCellValue(sheetIndex, k, propCol, ref XF);
-                    Object Mike = xls.GetCellValue(sheetIndex, k, valueC, ref XF);
-                    Object Steve = xls.GetCellValue(sheetIndex, k, unitCol, ref XF);
+                    Object nameCell = xls.GetCellValue(sheetIndex, k, nameCol, ref XF);
+                    Object paramCell = xls.GetCellValue(sheetIndex, k, paramCol, ref XF);
+                    Object valueCell = xls.GetCellValue(sheetIndex, k, valueCol, ref XF);
+                    Object unitCell = xls.GetCellValue(sheetIndex, k, unitCol, ref XF);
 
-                    string jones = null;
-                    string reese = null;
-                    string payton = null;
-                    string andrew = null;
+                    string propName = null;
+                    string param = null;
+                    string value = null;
+                    string unit = null;
                     bool paraFlag = false;
 
-                    if (Jerry != null && Mike != null)
+                    if (nameCell != null && valueCell != null)
                     {
-                        jones = Jerry.ToString();
+                        propName = nameCell.ToString();
 
                         // A name cell holding a double quote repeats the previous row's name, for
                         // example the same viscosity at another temperature.
-                        if (jones.Contains("\""))
+                        if (propName.Contains("\""))
                         {
-                            jones = name;
+                            propName = name;
                         }
                         else
                         {
-                            name = jones;
+                            name = propName;
                         }
 
-                        if (Donny != null)
+                        if (paramCell != null)
                         {
-                            reese = Donny.ToString();
+                            param = paramCell.ToString();
                         }
                         else
                         {
-                            reese = null;
+                            param = null;
                         }
-                        if (Mike != null)
+                        if (valueCell != null)
                         {
-                            payton = Mike.ToString();
+                            value = valueCell.ToString();
 
                         }
                         else
                         {
-                            payton = null;
+                            value = null;
                         }
-                        if (Steve != null)
+                        if (unitCell != null)
                         {
-                            andrew = Steve.ToString();
+                            unit = unitCell.ToString();
                             // A penetration given in dmm is stored in mm. Its value is divided by
                             // 10 below.
-                            if (andrew == "dmm")
+                            if (unit == "dmm")
                             {
-                                andrew = "mm";
+                                unit = "mm";
                                 paraFlag = true;
                             }
-                            else if (andrew == "VBN")
+                            else if (unit == "VBN")
                                 continue;
                         }
                         else
                         {
-                            andrew = null;
+                            unit = null;
                         }
                         emptyRows = 0;
                     }
                     else
                     {
-                        if (Jerry != null) { emptyRows = 0; }
+                        if (nameCell != null) { emptyRows = 0; }
                         else
                         {
                             emptyRows++;
-                            jones = null;
+                            propName = null;
                             // An empty name cell also clears the remembered name, so a ditto mark
                             // after a gap gets null.
                             name = null;
                         }
-                        reese = null;
-                        payton = null;
-                        andrew = null;
+                        param = null;
+                        value = null;
+                        unit = null;
                     }
 
                     // A name found in the component table is a crude GC value rather than a bulk
                     // property. It is stored under the "Crude" key, which later becomes a
                     // light-end component.
-                    if (jones != null && payton != null && _componentTable.TryGetValue(NameNodeStringFixUp(jones), out temP))
+                    if (propName != null && value != null && _componentTable.TryGetValue(NameNodeStringFixUp(propName), out componentLabel))
                     {
                         string idxFrmT = ("Crude" + "|1|" + "% m/m" + "|2|" + "" + "|3|");
-                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, idxFrmT, temP, fixEntryValue(payton));
+                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, idxFrmT, componentLabel, fixEntryValue(value));
                     }
-                    else if (jones != null && payton != null)
+                    else if (propName != null && value != null)
                     {
-                        BulkCrudeProperties bulky = new BulkCrudeProperties();
+                        BulkCrudeProperties bulkProperty = new BulkCrudeProperties();
 
-                        jones = NameNodeStringFixUp(jones);
-                        andrew = UnitNodeStringFixUp(andrew);
+                        propName = NameNodeStringFixUp(propName);
+                        unit = UnitNodeStringFixUp(unit);
                         if (paraFlag == false)
                         {
-                            payton = ValueNodeStringFixUp(payton);
+                            value = ValueNodeStringFixUp(value);
                         }
                         else
                         {
                             // Example: 85 dmm becomes "8.5".
-                            payton = ConvertDMMUnitToMMForPenetration(ValueNodeStringFixUp(payton));
+                            value = ConvertDMMUnitToMMForPenetration(ValueNodeStringFixUp(value));
                         }
-                        reese = UnitNodeStringFixUp(reese);
+                        param = UnitNodeStringFixUp(param);
 
-                        bulky.Units = andrew;
-                        bulky.Value = payton;
+                        bulkProperty.Units = unit;
+                        bulkProperty.Value = value;
 
-                        if (reese != null)
+                        if (param != null)
                         {
                             // A parameter containing F keeps the unit F, and only the letter is
                             // removed. The number is not converted.
-                            if (reese.Contains("F"))
+                            if (param.Contains("F"))
                             {
-                                bulky.ParamUnits = "F";
-                                bulky.ParamVal = reese.Replace("F", "");
+                                bulkProperty.ParamUnits = "F";
+                                bulkProperty.ParamVal = param.Replace("F", "");
                             }
                             else
                             {
-                                bulky.ParamVal = reese;
-                                bulky.ParamUnits = "C";
+                                bulkProperty.ParamVal = param;
+                                bulkProperty.ParamUnits = "C";
                             }
                         }
-                        else { bulky.ParamVal = null; bulky.ParamUnits = null; }
+                        else { bulkProperty.ParamVal = null; bulkProperty.ParamUnits = null; }
                         // The key is the cleaned name plus the parameter text; a null parameter
                         // adds nothing. A repeated name and parameter throws here.
-                        _bulkPropTable.Add(jones + reese, bulky);
+                        _bulkPropTable.Add(propName + param, bulkProperty);
                     }
                 }
             }
