@@ -1940,12 +1940,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void DistillationSheet(int sheetIndex, int disInitRow, int disInitCol, ref int totalCutNumber)
         {
-            int whiles = 0;
-            int beginFlag = 0;
+            int headerMark = 0;
+            int firstDataRow = 0;
 
-            int subFlag = 0;
+            int emptyRows = 0;
             int nameMatchCount = 0;
-            int dissmCol = 0;
+            int cutPointCol = 0;
             int disMMCol = 0;
             int disVVCol = 0;
             int cummmCol = 0;
@@ -1953,37 +1953,37 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int densCol = 0;
             for (int i = disInitRow; i < 80; i++)
             {
-                if (whiles == 0 || dissmCol == 0 || disVVCol == 0 || cumvvCol == 0 || densCol == 0)
+                if (headerMark == 0 || cutPointCol == 0 || disVVCol == 0 || cumvvCol == 0 || densCol == 0)
                 {
                     for (int j = disInitCol; j < 15; j++)
                     {
-                        Object tempt = xls.GetCellValue(sheetIndex, i, j, ref XF);
-                        string tempty = "";
+                        Object headerCell = xls.GetCellValue(sheetIndex, i, j, ref XF);
+                        string headerText = "";
                         // Each header cell is read together with the cell below it, because the
                         // labels run over two rows.
-                        Object barber = xls.GetCellValue(sheetIndex, i + 1, j, ref XF); //header continues on the next row
-                        string angel = "";
-                        if (tempt != null || barber != null)
+                        Object subHeaderCell = xls.GetCellValue(sheetIndex, i + 1, j, ref XF); //header continues on the next row
+                        string subHeaderText = "";
+                        if (headerCell != null || subHeaderCell != null)
                         {
-                            if (tempt != null)
+                            if (headerCell != null)
                             {
-                                tempty = tempt.ToString();
+                                headerText = headerCell.ToString();
                             }
-                            if (barber != null)
+                            if (subHeaderCell != null)
                             {
-                                angel = barber.ToString();
-                            }
-
-                            // whiles only marks that the header was found. Data reading begins at
-                            // beginFlag.
-                            if (angel.Contains("CUT POINT") && whiles == 0)
-                            {
-                                dissmCol = j;
-                                whiles = i + 2;
-                                beginFlag = i + 3;
+                                subHeaderText = subHeaderCell.ToString();
                             }
 
-                            if (tempty.Contains("DISTILLATE") && angel.Contains("% ON CRUDE") && disVVCol == 0)
+                            // headerMark only marks that the header was found. Data reading begins at
+                            // firstDataRow.
+                            if (subHeaderText.Contains("CUT POINT") && headerMark == 0)
+                            {
+                                cutPointCol = j;
+                                headerMark = i + 2;
+                                firstDataRow = i + 3;
+                            }
+
+                            if (headerText.Contains("DISTILLATE") && subHeaderText.Contains("% ON CRUDE") && disVVCol == 0)
                             {
                                 disMMCol = j;
                                 // The volume column is taken to be the one directly right of the
@@ -1991,13 +1991,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 disVVCol = j + 1;
                             }
 
-                            if (tempty.Contains("CUMULATIVE") && angel.Contains("% ON CRUDE") && cumvvCol == 0)
+                            if (headerText.Contains("CUMULATIVE") && subHeaderText.Contains("% ON CRUDE") && cumvvCol == 0)
                             {
                                 cummmCol = j;
                                 cumvvCol = j + 1;
                             }
 
-                            if (tempty.Contains("DENSITY") && angel.Contains("15") && densCol == 0)
+                            if (headerText.Contains("DENSITY") && subHeaderText.Contains("15") && densCol == 0)
                             {
                                 densCol = j;
                             }
@@ -2010,85 +2010,85 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (whiles != 0 || dissmCol != 0 || disVVCol != 0 || cumvvCol != 0 || densCol != 0)
+            if (headerMark != 0 || cutPointCol != 0 || disVVCol != 0 || cumvvCol != 0 || densCol != 0)
             {
                 // Reading ends after 4 consecutive rows with no cut-point cell, or at row 99.
-                for (int k = beginFlag; k < 100 && subFlag < 4; k++)
+                for (int k = firstDataRow; k < 100 && emptyRows < 4; k++)
                 {
-                    Object disss = xls.GetCellValue(sheetIndex, k, dissmCol, ref XF);
+                    Object cutPoint = xls.GetCellValue(sheetIndex, k, cutPointCol, ref XF);
                     Object disMM = xls.GetCellValue(sheetIndex, k, disMMCol, ref XF);
                     Object disVV = xls.GetCellValue(sheetIndex, k, disVVCol, ref XF);
-                    Object cumss = xls.GetCellValue(sheetIndex, k, cummmCol, ref XF);
+                    Object cumMM = xls.GetCellValue(sheetIndex, k, cummmCol, ref XF);
                     Object cumVV = xls.GetCellValue(sheetIndex, k, cumvvCol, ref XF);
-                    Object dense = xls.GetCellValue(sheetIndex, k, densCol, ref XF);
-                    if (disss != null)
+                    Object dens = xls.GetCellValue(sheetIndex, k, densCol, ref XF);
+                    if (cutPoint != null)
                     {
-                        string lonzo = disss.ToString();
-                        string otis = "";
-                        string puff = "";
-                        string kobe = "";
-                        string dessert = "";
-                        string soundgarden = "";
+                        string cutPointLabel = cutPoint.ToString();
+                        string disMMText = "";
+                        string disVVText = "";
+                        string cumMMText = "";
+                        string cumVVText = "";
+                        string densText = "";
                         if (disMM != null)
                         {
-                            otis = disMM.ToString();
+                            disMMText = disMM.ToString();
                             // Labels are translated only until 3 consecutive misses. After that
                             // the rows are cut temperatures, and they are kept as raw text.
                             if (nameMatchCount <= 2)
                             {
-                                if (_componentTable.TryGetValue(lonzo, out lonzo))
+                                if (_componentTable.TryGetValue(cutPointLabel, out cutPointLabel))
                                 {
                                     nameMatchCount = 0;
                                 }
                                 else
                                 {
-                                    // TryGetValue sets lonzo to null on a miss, so the raw label
+                                    // TryGetValue sets cutPointLabel to null on a miss, so the raw label
                                     // is restored.
-                                    lonzo = disss.ToString();
+                                    cutPointLabel = cutPoint.ToString();
                                     nameMatchCount++;
                                 }
                             }
                             // Add throws if a cut-point label appears twice on the sheet.
-                            _distDISmmTable.Add(lonzo, otis);
+                            _distDISmmTable.Add(cutPointLabel, disMMText);
                         }
                         if (disVV != null)
                         {
-                            puff = disVV.ToString();
-                            _distDISvvTable.Add(lonzo, puff);
+                            disVVText = disVV.ToString();
+                            _distDISvvTable.Add(cutPointLabel, disVVText);
                         }
-                        if (cumss != null)
+                        if (cumMM != null)
                         {
-                            kobe = cumss.ToString();
-                            _distCUMmmTable.Add(lonzo, kobe);
+                            cumMMText = cumMM.ToString();
+                            _distCUMmmTable.Add(cutPointLabel, cumMMText);
                         }
                         if (cumVV != null)
                         {
-                            dessert = cumVV.ToString();
-                            _distCUMvvTable.Add(lonzo, dessert);
+                            cumVVText = cumVV.ToString();
+                            _distCUMvvTable.Add(cutPointLabel, cumVVText);
                         }
-                        if (dense != null)
+                        if (dens != null)
                         {
-                            soundgarden = dense.ToString();
-                            _distDensTable.Add(lonzo, soundgarden);
+                            densText = dens.ToString();
+                            _distDensTable.Add(cutPointLabel, densText);
                         }
 
                         // The n-butane row also becomes a cut from IBP to 8.8889 °C, using its
                         // cumulative yields and density. The counter is advanced here and not
                         // inside the helper.
-                        if (lonzo == "N-BUTANE")
+                        if (cutPointLabel == "N-BUTANE")
                         {//8.88889
-                            enterLightEndGasCutFromDistillationSheet("IBP-8.8889", kobe, dessert, soundgarden, ref totalCutNumber);
+                            enterLightEndGasCutFromDistillationSheet("IBP-8.8889", cumMMText, cumVVText, densText, ref totalCutNumber);
                             totalCutNumber++;
                         }
-                        else if (lonzo == "GPL")
+                        else if (cutPointLabel == "GPL")
                         {
                             // The LPG row becomes a cut from IBP to 15.0 instead.
-                            enterLightEndGasCutFromDistillationSheet("IBP-15.0", kobe, dessert, soundgarden, ref totalCutNumber);
+                            enterLightEndGasCutFromDistillationSheet("IBP-15.0", cumMMText, cumVVText, densText, ref totalCutNumber);
                             totalCutNumber++;
                         }
-                        subFlag = 0;
+                        emptyRows = 0;
                     }
-                    else { subFlag++; }
+                    else { emptyRows++; }
 
                 }
             }
@@ -2102,78 +2102,78 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             int carbonNumberCol = 1;
             int cutTbpCol = 1;
-            int colSize = 0;
-            int cutCarbon = 0;
-            int cutHeaderRow = 0;
-            int crudeCarbon = 0;
+            int cutDataRow = 0;
+            int crudeDataRow = 0;
+            int crudeHeaderRow = 0;
+            int crudeColCount = 0;
             int cutColCount = 0;
-            int rowSize = 0;
-            int rowFlag = 0;
-            int flag = 0;
-            int subFlag = 0;
+            int cutHeaderRow = 0;
+            int cutEmptyRows = 0;
+            int headersFound = 0;
+            int emptyCols = 0;
             string cutRange = "";
-            bool bypass = false;
-            int flag3 = 0; //tbp rows
-            int flag4 = 0;
+            bool cutDataFound = false;
+            int crudeColsSearched = 0; //tbp rows
+            int crudeEmptyRows = 0;
             string crudeRange = "";
-            bool bypass3 = false;
+            bool crudeDataFound = false;
             for (int i = gacInitCol - 1; i < 15; i++)
             {
-                if (flag >= 2) { break; }
+                if (headersFound >= 2) { break; }
                 else
                 {
                     for (int j = gacInitRow; j < 27; j++)
                     {
-                        if (flag >= 2) { break; }
+                        if (headersFound >= 2) { break; }
                         else
                         {
                             Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
-                            string buffy = "";
+                            string cellText = "";
                             if (val != null)
                             {
-                                buffy = val.ToString();
+                                cellText = val.ToString();
                                 // The row above the header marks which columns belong to cuts or
                                 // to crude. Following blank cells continue the last group. The
                                 // scan stops after 2 columns with neither label nor header.
-                                if (buffy.Contains("Carbon number")) //carbon sums
+                                if (cellText.Contains("Carbon number")) //carbon sums
                                 {
                                     carbonNumberCol = i;
-                                    rowSize = j;
-                                    bool cutberg2 = false;
-                                    bool crudeberg2 = false;
+                                    cutHeaderRow = j;
+                                    bool inCutGroup = false;
+                                    bool inCrudeGroup = false;
                                     for (int k = i; k < 30; k++)
                                     {
-                                        if (subFlag > 1) { break; }
+                                        if (emptyCols > 1) { break; }
                                         else
                                         {
-                                            Object crudCutInRow = xls.GetCellValue(sheetIndex, rowSize - 1, k, ref XF);
-                                            Object cutBack = xls.GetCellValue(sheetIndex, rowSize, k, ref XF);
-                                            if (crudCutInRow != null)
+                                            Object groupLabelCell = xls.GetCellValue(sheetIndex, cutHeaderRow - 1, k, ref XF);
+                                            Object headerCell = xls.GetCellValue(sheetIndex, cutHeaderRow, k, ref XF);
+                                            if (groupLabelCell != null)
                                             {
-                                                string cutOrCrude = crudCutInRow.ToString();
-                                                if (cutOrCrude.Contains("cut"))
+                                                string groupLabel = groupLabelCell.ToString();
+                                                if (groupLabel.Contains("cut"))
                                                 {
                                                     cutTbpCol = k;
                                                     cutColCount++;
-                                                    cutberg2 = true;
-                                                    crudeberg2 = false;
-                                                    subFlag = 0;
+                                                    inCutGroup = true;
+                                                    inCrudeGroup = false;
+                                                    emptyCols = 0;
                                                 }
-                                                else if (cutOrCrude.Contains("crude"))
+                                                else if (groupLabel.Contains("crude"))
                                                 {
-                                                    crudeCarbon++;
-                                                    cutberg2 = false;
-                                                    crudeberg2 = true;
-                                                    subFlag = 0;
+                                                    crudeColCount++;
+                                                    inCutGroup = false;
+                                                    inCrudeGroup = true;
+                                                    emptyCols = 0;
                                                 }
                                             }
                                             else
-                                                if (cutBack != null)
+                                                if (headerCell != null)
                                                 {
-                                                    if (cutberg2) { cutColCount++; subFlag = 0; }
-                                                    if (crudeberg2) { crudeCarbon++; subFlag = 0; }
+                                                    if (inCutGroup) { cutColCount++; emptyCols = 0; }
+                                                    if (inCrudeGroup) { crudeColCount++; emptyCols = 0; }
                                                 }
-                                                else { subFlag++; }
+                                                else { emptyCols++; }
                                         }
                                     }
 
@@ -2181,33 +2181,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     // is where data begins.
                                     for (int l = (j + 1); l < 50; l++)
                                     {
-                                        if (bypass) { break; }
+                                        if (cutDataFound) { break; }
                                         else
                                         {
                                             if (xls.GetCellValue(sheetIndex, l, carbonNumberCol, ref XF) != null)
                                             {
-                                                colSize = l;
-                                                bypass = true;
+                                                cutDataRow = l;
+                                                cutDataFound = true;
                                             }
                                         }
                                     }
 
-                                    flag++;
+                                    headersFound++;
                                 }
-                                if (buffy.Contains("TBP RANGE"))  //tbpRows
+                                if (cellText.Contains("TBP RANGE"))  //tbpRows
                                 {
                                     for (int k = i; k < 15; k++)
                                     {
-                                        Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                        if (yo != null)
+                                        Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                        if (rangeCell != null)
                                         {
-                                            string jo = yo.ToString();
-                                            if (jo.Contains("-") || jo.Contains("+"))
+                                            string rangeText = rangeCell.ToString();
+                                            if (rangeText.Contains("-") || rangeText.Contains("+"))
                                             {
                                                 // Only one range is taken for the first block, and
                                                 // all of its cut columns share it.
-                                                cutRange = fixCutTempRange(jo);
-                                                flag++;
+                                                cutRange = fixCutTempRange(rangeText);
+                                                headersFound++;
                                                 break;
                                             }
                                         }
@@ -2219,59 +2219,59 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (bypass)
+            if (cutDataFound)
             {
                 for (int m = 0; m < 15; m++)
                 {
-                    if (flag3 >= 4) { break; }
+                    if (crudeColsSearched >= 4) { break; }
                     else
                     {
                         // The second block's header is searched 7 to 37 rows below the first data
                         // row, across 15 columns.
-                        for (int n = colSize + 7; n < 38 + colSize; n++)
+                        for (int n = cutDataRow + 7; n < 38 + cutDataRow; n++)
                         {
-                            if (flag3 >= 4) { break; }
+                            if (crudeColsSearched >= 4) { break; }
                             else
                             {
-                                Object uno = xls.GetCellValue(sheetIndex, n, (carbonNumberCol + m), ref XF);
-                                string dos = "";
-                                if (uno != null)
+                                Object blockCell = xls.GetCellValue(sheetIndex, n, (carbonNumberCol + m), ref XF);
+                                string blockText = "";
+                                if (blockCell != null)
                                 {
-                                    dos = uno.ToString();
+                                    blockText = blockCell.ToString();
 
-                                    if (dos.Contains("Carbon number"))
+                                    if (blockText.Contains("Carbon number"))
                                     {
-                                        cutHeaderRow = n;
+                                        crudeHeaderRow = n;
                                         for (int q = n + 1; q < 50; q++)
                                         {
-                                            if (bypass3) { break; }
+                                            if (crudeDataFound) { break; }
                                             else
                                             {
                                                 if (xls.GetCellValue(sheetIndex, q, carbonNumberCol, ref XF) != null)
                                                 {
 
-                                                    cutCarbon = q;
-                                                    flag3 = 0;
-                                                    bypass3 = true;
+                                                    crudeDataRow = q;
+                                                    crudeColsSearched = 0;
+                                                    crudeDataFound = true;
                                                 }
                                             }
                                         }
                                     }
-                                    if (dos.Contains("TBP RANGE"))
+                                    if (blockText.Contains("TBP RANGE"))
                                     {
 
                                         for (int p = m; p < 15; p++)
                                         {
-                                            Object tres = xls.GetCellValue(sheetIndex, n, p, ref XF);
-                                            if (tres != null)
+                                            Object rangeCell = xls.GetCellValue(sheetIndex, n, p, ref XF);
+                                            if (rangeCell != null)
                                             {
-                                                string cuatro = tres.ToString();
-                                                if (cuatro.Contains("-") || cuatro.Contains("+"))
+                                                string rangeText = rangeCell.ToString();
+                                                if (rangeText.Contains("-") || rangeText.Contains("+"))
                                                 {
-                                                    crudeRange = fixCutTempRange(cuatro);
+                                                    crudeRange = fixCutTempRange(rangeText);
                                                     // Adding 10 ends both searches once the crude range
                                                     // is found.
-                                                    flag3 += 10;
+                                                    crudeColsSearched += 10;
                                                     break;
                                                 }
                                             }
@@ -2282,111 +2282,111 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         // Counts the columns searched. The search gives up after 4 columns unless
                         // a header resets it.
-                        flag3++;
+                        crudeColsSearched++;
                     }
                 }
             }
-            for (int r = colSize; r < 100; r++)
+            for (int r = cutDataRow; r < 100; r++)
             {
-                if (rowFlag >= 4) { break; }
+                if (cutEmptyRows >= 4) { break; }
                 else
                 {
-                    Object hyuji = xls.GetCellValue(sheetIndex, r, carbonNumberCol, ref XF);
-                    if (hyuji != null)
+                    Object carbonCell = xls.GetCellValue(sheetIndex, r, carbonNumberCol, ref XF);
+                    if (carbonCell != null)
                     {
-                        string rikuto = hyuji.ToString();
+                        string carbonNumber = carbonCell.ToString();
 
                         for (int s = 0; s < cutColCount; s++)
                         {
-                            Object Juan = xls.GetCellValue(sheetIndex, rowSize, (cutTbpCol + s), ref XF);
-                            Object Cesar = xls.GetCellValue(sheetIndex, r, (cutTbpCol + s), ref XF);
-                            if (Cesar != null)
+                            Object headerCell = xls.GetCellValue(sheetIndex, cutHeaderRow, (cutTbpCol + s), ref XF);
+                            Object valueCell = xls.GetCellValue(sheetIndex, r, (cutTbpCol + s), ref XF);
+                            if (valueCell != null)
                             {
                                 // The header cell of any column that holds a value is assumed to
                                 // be filled.
-                                string Chavez = Juan.ToString();
-                                string Smith = Cesar.ToString();
+                                string header = headerCell.ToString();
+                                string value = valueCell.ToString();
 
                                 // Joins the carbon number and the column header, for example "6"
                                 // and "Napht." give "6 Napht.", which the component table knows.
-                                string diegocarlos = rikuto + " " + Chavez;
+                                string component = carbonNumber + " " + header;
                                 string idxFrmT = (cutRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
 
-                                // TryGetValue clears diegocarlos on a miss, so the text is
+                                // TryGetValue clears component on a miss, so the text is
                                 // rebuilt.
-                                if (!_componentTable.TryGetValue(diegocarlos, out diegocarlos))
+                                if (!_componentTable.TryGetValue(component, out component))
                                 {//this is to keep the old prop from before we added the Total and don't make new cut or add the result together
-                                    diegocarlos = rikuto + " " + Chavez;
-                                    if (diegocarlos.Contains("Total"))
+                                    component = carbonNumber + " " + header;
+                                    if (component.Contains("Total"))
                                     {
                                         // Totals are also stored as a cut property under their own
                                         // name. They stay in the GC table but are filtered out by
                                         // "Total" when the XML is written. A Total column is named
                                         // "Total 6", not "6 Total": the name becomes an element
                                         // name, which cannot begin with a digit.
-                                        addCutPropDicDicEntry((Chavez.Contains("Total") ? Chavez + " " + rikuto : diegocarlos) + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, Smith);
+                                        addCutPropDicDicEntry((header.Contains("Total") ? header + " " + carbonNumber : component) + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, value);
                                     }
                                     else
                                     {
                                         // Unknown labels are kept but tagged. Cut sections skip
                                         // tagged entries when writing the XML, but "Crude"
                                         // sections do not.
-                                        diegocarlos = diegocarlos + "_NOTFOUND";
+                                        component = component + "_NOTFOUND";
                                     }
                                 }
 
-                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, diegocarlos, Smith);
+                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, component, value);
                             }
                         }
                     }
                     else
                     {
-                        rowFlag++;
+                        cutEmptyRows++;
                     }
                 }
             }
 
-            if (bypass3)
+            if (crudeDataFound)
             {
-                for (int t = cutCarbon; t < 100; t++)
+                for (int t = crudeDataRow; t < 100; t++)
                 {
-                    if (flag4 >= 4) { break; }
+                    if (crudeEmptyRows >= 4) { break; }
                     else
                     {
-                        Object quatro = xls.GetCellValue(sheetIndex, t, carbonNumberCol, ref XF);
-                        if (quatro != null)
+                        Object carbonCell = xls.GetCellValue(sheetIndex, t, carbonNumberCol, ref XF);
+                        if (carbonCell != null)
                         {
-                            string BNE = quatro.ToString();
+                            string carbonNumber = carbonCell.ToString();
 
                             for (int u = 0; u < cutColCount; u++)
                             {
-                                Object cinco = xls.GetCellValue(sheetIndex, cutHeaderRow, (cutTbpCol + u), ref XF);
-                                Object seis = xls.GetCellValue(sheetIndex, t, (cutTbpCol + u), ref XF);
-                                if (seis != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, crudeHeaderRow, (cutTbpCol + u), ref XF);
+                                Object valueCell = xls.GetCellValue(sheetIndex, t, (cutTbpCol + u), ref XF);
+                                if (valueCell != null)
                                 {
-                                    string adams = cinco.ToString();
-                                    string smith = seis.ToString();
+                                    string header = headerCell.ToString();
+                                    string value = valueCell.ToString();
                                     string idxFrmT = (crudeRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
-                                    string nashi = (BNE + " " + adams);
-                                    if (!_componentTable.TryGetValue(nashi, out nashi))
+                                    string component = (carbonNumber + " " + header);
+                                    if (!_componentTable.TryGetValue(component, out component))
                                     {//this is to keep the old prop from before we added the Total and don't make new cut or add the result together
-                                        nashi = BNE + " " + adams;
-                                        if (nashi.Contains("Total"))
+                                        component = carbonNumber + " " + header;
+                                        if (component.Contains("Total"))
                                         {
-                                            addCutPropDicDicEntry((adams.Contains("Total") ? adams + " " + BNE : nashi) + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, smith);
+                                            addCutPropDicDicEntry((header.Contains("Total") ? header + " " + carbonNumber : component) + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, value);
                                         }
                                         else
                                         {
-                                            nashi = nashi + "_NOTFOUND";
+                                            component = component + "_NOTFOUND";
                                         }
                                     }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, nashi, smith);
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, component, value);
                                 }
                             }
                         }
                         else
                         {
-                            flag4++;
+                            crudeEmptyRows++;
                         }
                     }
                 }
@@ -2400,11 +2400,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void GasChromatographyComponentSheet(int sheetIndex, int gccInitRow, int gccInitCol)
         {
             string cutRange = "";
-            int crudePropCol = 0;
-            int cutPropCol = 0;
-            int rowSize = 0;
-            int colSize = 0;
-            int rowFlag = 0;
+            int unitRow = 0;
+            int valueColCount = 0;
+            int headerRow = 0;
+            int firstDataRow = 0;
+            int emptyRows = 0;
 
             int cutTbpCol = 1;
             int carbonCol = 1;
@@ -2417,85 +2417,85 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
                     if (val != null)
                     {
-                        string buffy = val.ToString();
-                        if (buffy.Contains("TBP RANGE") || buffy.Contains("TBP Range"))
+                        string cellText = val.ToString();
+                        if (cellText.Contains("TBP RANGE") || cellText.Contains("TBP Range"))
                         {
                             cutTbpCol = i;
 
                             for (int k = i; k < 15; k++)
                             {
-                                Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                if (yo != null)
+                                Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                if (rangeCell != null)
                                 {
-                                    string jo = yo.ToString();
+                                    string rangeText = rangeCell.ToString();
                                     // Only a label containing '-' sets the range. The other
                                     // branches only count the label.
-                                    if (jo.Contains("-"))
+                                    if (rangeText.Contains("-"))
                                     {
-                                        cutRange = fixCutTempRange(jo);
+                                        cutRange = fixCutTempRange(rangeText);
                                         colFlag++;
                                     }
-                                    else if (jo.Contains("°"))
+                                    else if (rangeText.Contains("°"))
                                     {
-                                        if (jo.Contains("F"))
+                                        if (rangeText.Contains("F"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("C"))
+                                        else if (rangeText.Contains("C"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("R"))
+                                        else if (rangeText.Contains("R"))
                                         {
                                             colFlag++;
                                         }
                                     }
-                                    else if (jo.Contains("K")) //K is for "VBN"
+                                    else if (rangeText.Contains("K")) //K is for "VBN"
                                     {
                                         colFlag++;
                                     }
                                 }
                             }
                         }
-                        else if (buffy.Contains("Gas Chromatography"))
+                        else if (cellText.Contains("Gas Chromatography"))
                         {//compColSize
-                            rowSize = j;
+                            headerRow = j;
                             for (int l = 1; l < 15; l++)
                             {
-                                Object temp = xls.GetCellValue(sheetIndex, j, l, ref XF);
-                                if (temp != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, j, l, ref XF);
+                                if (headerCell != null)
                                 {
-                                    string costar = temp.ToString();
-                                    Object costanza = xls.GetCellValue(sheetIndex, j + 1, l, ref XF);
+                                    string headerText = headerCell.ToString();
+                                    Object unitCell = xls.GetCellValue(sheetIndex, j + 1, l, ref XF);
 
-                                    if (costanza != null)
+                                    if (unitCell != null)
                                     {
-                                        string efron = costanza.ToString();
-                                        if (!efron.Contains("v/v"))
+                                        string unitText = unitCell.ToString();
+                                        if (!unitText.Contains("v/v"))
                                         {
-                                            if (crudePropCol == 0)
+                                            if (unitRow == 0)
                                             {
                                                 // Holds the row of unit labels, not a column. That
                                                 // row supplies the unit part of each key.
-                                                crudePropCol = j + 1;
+                                                unitRow = j + 1;
                                             }
-                                            if (costar.Contains("ut")) //cut
+                                            if (headerText.Contains("ut")) //cut
                                             {
                                                 if (carbonCol == 1)
                                                 {
                                                     carbonCol = l;
                                                     colFlag++;
                                                 }
-                                                cutPropCol++;
+                                                valueColCount++;
                                             }
-                                            else if (costar.Contains("rude"))
+                                            else if (headerText.Contains("rude"))
                                             {
                                                 if (carbonCol == 1)
                                                 {
                                                     carbonCol = l;
                                                     colFlag++;
                                                 }
-                                                cutPropCol++;
+                                                valueColCount++;
                                             }
                                         }
                                     }
@@ -2506,12 +2506,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // data begins. This works even when no blank row separates them.
                             for (int m = j + 1; m < 20; m++) //handles sheets where there is no space between the tbp range and the col with the carbon sums
                             {
-                                if (colSize != 0) { break; }
+                                if (firstDataRow != 0) { break; }
                                 else
                                 {
                                     if (xls.GetCellValue(sheetIndex, m, i, ref XF) != null)
                                     {
-                                        colSize = m;
+                                        firstDataRow = m;
                                         colFlag++;
                                     }
                                 }
@@ -2522,56 +2522,56 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
 
             // Reading ends after 4 consecutive empty name cells, or at row 299.
-            for (int n = colSize; n < 300; n++)
+            for (int n = firstDataRow; n < 300; n++)
             {
-                if (rowFlag >= 4) { break; }
+                if (emptyRows >= 4) { break; }
                 else
                 {
-                    Object ToeN = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
-                    if (ToeN != null)
+                    Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
+                    if (componentCell != null)
                     {
-                        string ToeNso = ToeN.ToString();
-                        for (int o = 0; o < cutPropCol; o++)
+                        string componentText = componentCell.ToString();
+                        for (int o = 0; o < valueColCount; o++)
                         {
-                            Object ToeO = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
-                            Object ToeP = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
-                            if (ToeP != null)
+                            Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
+                            Object valueCell = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
+                            if (valueCell != null)
                             {
-                                string ToeOso = ToeO.ToString();
-                                string ToePso = ToeP.ToString();
+                                string componentName = nameCell.ToString();
+                                string value = valueCell.ToString();
 
-                                Object ToeQ = xls.GetCellValue(sheetIndex, rowSize, carbonCol + o, ref XF);
-                                Object ToeR = xls.GetCellValue(sheetIndex, crudePropCol, carbonCol + o, ref XF);
-                                if (ToeQ != null && ToeR != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, headerRow, carbonCol + o, ref XF);
+                                Object unitCell = xls.GetCellValue(sheetIndex, unitRow, carbonCol + o, ref XF);
+                                if (headerCell != null && unitCell != null)
                                 {
-                                    string ToeQso = ToeQ.ToString();
-                                    string ToeRso = ToeR.ToString();
+                                    string header = headerCell.ToString();
+                                    string unit = unitCell.ToString();
 
                                     // Crude columns go under a "Crude" key, so they are written as
                                     // light-end components rather than as a GC cut.
-                                    if (ToeQso.Contains("rude"))
+                                    if (header.Contains("rude"))
                                     {
-                                        string idxFrmT = ("Crude" + "|1|" + ToeRso + "|2|" + "" + "|3|");
-                                        string ToeRsoo;
-                                        if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo))
-                                        { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                        string idxFrmT = ("Crude" + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string componentLabel;
+                                        if (!_componentTable.TryGetValue(componentName, out componentLabel))
+                                        { componentLabel = componentName + "_NOTFOUND"; }
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
                                     }
-                                    else if (ToeQso.Contains("ut"))
+                                    else if (header.Contains("ut"))
                                     {
-                                        string idxFrmT = (cutRange + "|1|" + ToeRso + "|2|" + "" + "|3|");
-                                        string ToeRsoo;
-                                        if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo)) { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                        string idxFrmT = (cutRange + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string componentLabel;
+                                        if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
                                     }
                                 }
                             }
                         }
-                        rowFlag = 0;
+                        emptyRows = 0;
                     }
                     else
                     {
-                        rowFlag++;
+                        emptyRows++;
                     }
                 }
             }
@@ -2584,10 +2584,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void GasChromatographyComponentSheet2(int sheetIndex, int gccInitRow, int gccInitCol)
         {
             string cutRange = "";
-            int cutPropCol = 0;
-            int rowSize = 0;
-            int colSize = 0;
-            int rowFlag = 0;
+            int valueColCount = 0;
+            int headerRow = 0;
+            int firstDataRow = 0;
+            int emptyRows = 0;
 
             int cutTbpCol = 1;
             int carbonCol = 1;
@@ -2601,63 +2601,63 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
                     if (val != null)
                     {
-                        string buffy = val.ToString();
-                        if (buffy.Contains("TBP RANGE") || buffy.Contains("TBP Range"))
+                        string cellText = val.ToString();
+                        if (cellText.Contains("TBP RANGE") || cellText.Contains("TBP Range"))
                         {
                             cutTbpCol = i;
 
                             for (int k = i; k < 15; k++)
                             {
-                                Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                if (yo != null)
+                                Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                if (rangeCell != null)
                                 {
-                                    string jo = yo.ToString();
-                                    if (jo.Contains("-"))
+                                    string rangeText = rangeCell.ToString();
+                                    if (rangeText.Contains("-"))
                                     {
-                                        cutRange = fixCutTempRange(jo);
+                                        cutRange = fixCutTempRange(rangeText);
                                         colFlag++;
                                     }
-                                    else if (jo.Contains("°"))
+                                    else if (rangeText.Contains("°"))
                                     {
-                                        if (jo.Contains("F"))
+                                        if (rangeText.Contains("F"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("C"))
+                                        else if (rangeText.Contains("C"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("R"))
+                                        else if (rangeText.Contains("R"))
                                         {
                                             colFlag++;
                                         }
                                     }
-                                    else if (jo.Contains("K")) //K is for "VBN"
+                                    else if (rangeText.Contains("K")) //K is for "VBN"
                                     {
                                         colFlag++;
                                     }
                                 }
                             }
                         }
-                        else if (buffy.Contains("Gas Chromatography"))
+                        else if (cellText.Contains("Gas Chromatography"))
                         {//compColSize
-                            rowSize = j;
+                            headerRow = j;
                             for (int l = 1; l < 15; l++)
                             {
-                                Object temp = xls.GetCellValue(sheetIndex, j, l, ref XF);
-                                if (temp != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, j, l, ref XF);
+                                if (headerCell != null)
                                 {
-                                    string temp2 = temp.ToString();
+                                    string headerText = headerCell.ToString();
 
-                                    if (temp2.Contains("m/m"))
+                                    if (headerText.Contains("m/m"))
                                     {
                                         // carbonCol ends at the last m/m column found. Value
-                                        // columns are read rightward from there, cutPropCol of
+                                        // columns are read rightward from there, valueColCount of
                                         // them.
                                         carbonCol = l;
 
                                         colFlag++;
-                                        cutPropCol++;
+                                        valueColCount++;
                                     }
                                 }
                             }
@@ -2665,12 +2665,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             for (int m = j + 1; m < (15 + j); m++) //handles sheets where there is no space between the tbp range and the col with the carbon sums
                             {
 
-                                if (colSize != 0) { break; }
+                                if (firstDataRow != 0) { break; }
                                 else
                                 {
                                     if (xls.GetCellValue(sheetIndex, m, i, ref XF) != null)
                                     {
-                                        colSize = m;
+                                        firstDataRow = m;
 
                                         colFlag++;
                                     }
@@ -2681,48 +2681,48 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            for (int n = colSize; n < 300; n++)
+            for (int n = firstDataRow; n < 300; n++)
             {
-                if (rowFlag >= 4) { break; }
+                if (emptyRows >= 4) { break; }
                 else
                 {
-                    Object ToeN = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
-                    if (ToeN != null)
+                    Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
+                    if (componentCell != null)
                     {
-                        string ToeNso = ToeN.ToString();
-                        for (int o = 0; o < cutPropCol; o++)
+                        string componentText = componentCell.ToString();
+                        for (int o = 0; o < valueColCount; o++)
                         {
-                            Object ToeO = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
-                            Object ToeP = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
-                            if (ToeP != null)
+                            Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
+                            Object valueCell = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
+                            if (valueCell != null)
                             {
-                                string ToeOso = ToeO.ToString();
-                                string ToePso = ToeP.ToString();
+                                string componentName = nameCell.ToString();
+                                string value = valueCell.ToString();
 
-                                Object ToeQ = xls.GetCellValue(sheetIndex, rowSize, carbonCol + o, ref XF);
+                                Object headerCell = xls.GetCellValue(sheetIndex, headerRow, carbonCol + o, ref XF);
 
 
-                                if (ToeQ != null)
+                                if (headerCell != null)
                                 {
-                                    string ToeQso = ToeQ.ToString();
+                                    string header = headerCell.ToString();
 
 
                                     // The unit is written "%m/m" without a space.
                                     // UnitNodeStringFixUp still maps it to "wt %" because spaces
                                     // are removed first.
                                     string idxFrmT = (cutRange + "|1|" + "%m/m" + "|2|" + "" + "|3|");
-                                    string ToeRsoo;
-                                    if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo)) { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                    string componentLabel;
+                                    if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
 
                                 }
                             }
                         }
-                        rowFlag = 0;
+                        emptyRows = 0;
                     }
                     else
                     {
-                        rowFlag++;
+                        emptyRows++;
                     }
                 }
             }
