@@ -2733,7 +2733,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
 
         /// <summary>
-        /// Reads a cut table, made of a TBP range header row followed by property rows. whiles
+        /// Reads a cut table, made of a TBP range header row followed by property rows. headerMarks
         /// counts 7 header markers: range column, density column pair, range data column, name
         /// column and yield columns. Rows are read only when the count is exactly 7.
         /// </summary>
@@ -2745,12 +2745,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int ctpColumn = 1;
             int ccvColumn = 1;
             int extraColumn = 1;
-            int cydyColumn = 0;
+            int firstCutCol = 0;
 
-            int cMethod = 0;
-            int cutSize = 0;
-            int severity = 0;
-            int whiles = 0;
+            int cutColSpan = 0;
+            int yieldRowsLeft = 0;
+            int unmatchedRows = 0;
+            int headerMarks = 0;
 
             bool aromaTics = false;
             bool distillateTics = false;
@@ -2759,78 +2759,78 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             string yield = "";
             string prop = "";
 
-            int contCounter = 0;
-            for (int i = cusInitCol; i < 15 && whiles < 7; i++)
+            int emptyCells = 0;
+            for (int i = cusInitCol; i < 15 && headerMarks < 7; i++)
             {
-                for (int j = cusInitRow; j < 30 && whiles < 7; j++)
+                for (int j = cusInitRow; j < 30 && headerMarks < 7; j++)
                 {
                     string cell = ""; //Value of Object Matrix
-                    Object zed = xls.GetCellValue(sheetIndex, j, i, ref XF); //pulled
+                    Object cellValue = xls.GetCellValue(sheetIndex, j, i, ref XF); //pulled
 
-                    if (zed != null)
+                    if (cellValue != null)
                     {
-                        cell = zed.ToString();
+                        cell = cellValue.ToString();
 
                         if (cell.Contains("TBP RANGE"))//contains TRP Ranges
                         {
                             cutRangeCol = j;
                             for (int k = i; k < 27; k++)
                             {
-                                if (contCounter >= 3) { break; }
+                                if (emptyCells >= 3) { break; }
                                 else
                                 {
-                                    string txt = "";
-                                    Object xtx = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                    if (xtx != null)
+                                    string headerText = "";
+                                    Object headerCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                    if (headerCell != null)
                                     {
-                                        txt = xtx.ToString();
+                                        headerText = headerCell.ToString();
                                         if (ccvColumn == 1)
                                         {
                                             // The first filled cell right of "TBP RANGE" becomes
                                             // the value column for unnamed rows.
-                                            ccvColumn = k; whiles++; 
+                                            ccvColumn = k; headerMarks++; 
                                         }
-                                        else if (txt.Contains("C") && ctpColumn == 1)
+                                        else if (headerText.Contains("C") && ctpColumn == 1)
                                         {
                                             char charIndex1 = Convert.ToChar(65 + (k - 1));
                                             densityCol = k;
                                             char charIndex2 = Convert.ToChar(65 + (k - 2));
                                             ctpColumn = k - 1;
-                                            whiles = whiles + 2;
+                                            headerMarks = headerMarks + 2;
                                         }
-                                        else if (txt.Contains("-") || txt.Contains("+"))
+                                        else if (headerText.Contains("-") || headerText.Contains("+"))
                                         {
-                                            if (cMethod == 0)
+                                            if (cutColSpan == 0)
                                             {
-                                                // cydyColumn is the first range column. Cut values
-                                                // are read from there across cMethod columns, up to
+                                                // firstCutCol is the first range column. Cut values
+                                                // are read from there across cutColSpan columns, up to
                                                 // the last range, empty columns between included.
-                                                cydyColumn = k; whiles++;
+                                                firstCutCol = k; headerMarks++;
                                             }
-                                            cMethod = k - cydyColumn + 1;
+                                            cutColSpan = k - firstCutCol + 1;
 
-                                            txt = fixCutTempRange(txt);
+                                            headerText = fixCutTempRange(headerText);
 
                                             // Every range gets the next global index. A range
                                             // already listed is re-pointed to the new index.
-                                            addDicEntry(ref _assayCutList, txt, totalCutNumber);
+                                            addDicEntry(ref _assayCutList, headerText, totalCutNumber);
                                             totalCutNumber++;
-                                            contCounter = 0; //counter to end index search
+                                            emptyCells = 0; //counter to end index search
                                         }
                                     }
 
                                     else
                                     {
                                         // After the first range, 3 empty cells end the range row.
-                                        if (cMethod > 0) { contCounter++; }//Apparently Spread, So finish on empty
+                                        if (cutColSpan > 0) { emptyCells++; }//Apparently Spread, So finish on empty
                                     }
                                 }
                             }
                         }
-                        else if (cell.Contains("DENSITY")) { nameColumn = i; whiles++; }
+                        else if (cell.Contains("DENSITY")) { nameColumn = i; headerMarks++; }
                         else if (cell.Contains("YIELD % ON CRUDE"))
                         {
-                            ccvColumn = i; extraColumn = i + 1; whiles = whiles + 2;
+                            ccvColumn = i; extraColumn = i + 1; headerMarks = headerMarks + 2;
                         }
                     }
                 }
@@ -2840,16 +2840,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 // Rows are read until 4 consecutive rows match no branch below, or row 99 is
                 // reached.
-                if (whiles == 7 && severity < 4)
+                if (headerMarks == 7 && unmatchedRows < 4)
                 {
-                    Object inity = xls.GetCellValue(sheetIndex, n, nameColumn, ref XF); //property name
-                    Object unity = xls.GetCellValue(sheetIndex, n, ccvColumn, ref XF);
-                    Object typy = xls.GetCellValue(sheetIndex, n, extraColumn, ref XF);
+                    Object nameCell = xls.GetCellValue(sheetIndex, n, nameColumn, ref XF); //property name
+                    Object yieldCell = xls.GetCellValue(sheetIndex, n, ccvColumn, ref XF);
+                    Object extraCell = xls.GetCellValue(sheetIndex, n, extraColumn, ref XF);
 
-                    if (inity != null)
+                    if (nameCell != null)
                     {//gets all values for cut data matrixs
 
-                        comp = inity.ToString();
+                        comp = nameCell.ToString();
 
                         // A section heading switches how later unnamed rows are read: aromatics
                         // rows become properties, distillation rows become distribution points.
@@ -2867,57 +2867,57 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     else
                     {
                         comp = null;
-                        if (unity != null)
+                        if (yieldCell != null)
                         {
-                            yield = unity.ToString();
+                            yield = yieldCell.ToString();
                             // A "YIELD" row under an aromatics section makes the next two unnamed
                             // rows yields.
-                            if(yield.Contains("YIELD")){ cutSize = 2; } // For Aromatics Sheets
+                            if(yield.Contains("YIELD")){ yieldRowsLeft = 2; } // For Aromatics Sheets
                         }
                         else { yield = null; }
 
-                        if (typy != null)
+                        if (extraCell != null)
                         {
-                            prop = "Aromatic" + typy.ToString();
+                            prop = "Aromatic" + extraCell.ToString();
                         }
                         else { prop = null; }
                     }
 
-                    string tedious;
+                    string componentLabel;
                     // Branch order matters. Component names go to GC first. Every other named row,
                     // except one naming both DISTILLATION and AROMATICS, goes to cut properties.
-                    if (comp != null && _componentTable.TryGetValue(NameNodeStringFixUp(comp), out tedious))
+                    if (comp != null && _componentTable.TryGetValue(NameNodeStringFixUp(comp), out componentLabel))
                     {//sends to gcdata
-                        collectGCDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, tedious);
-                        severity = 0;
+                        collectGCDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, componentLabel);
+                        unmatchedRows = 0;
                     }
                     else if (comp != null && (!comp.Contains("DISTILLATION") || !comp.Contains("AROMATICS")))
                     {//sends to selfproperty                        
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, comp, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, comp, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
                     else if (distillateTics && comp == null && yield != null)
                     {//send to distribution
-                        collectCutDistDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, yield);
-                        severity = 0;
+                        collectCutDistDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, yield);
+                        unmatchedRows = 0;
                     }
-                    else if (comp == null && cutSize > 0) // pick up on aromatics
+                    else if (comp == null && yieldRowsLeft > 0) // pick up on aromatics
                     {//send to yield
-                        collectCutYieldDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, densityCol);
-                        cutSize--;
-                        severity = 0;
+                        collectCutYieldDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, densityCol);
+                        yieldRowsLeft--;
+                        unmatchedRows = 0;
                     }
                     else if (aromaTics && comp == null && yield != null)
                     {//send to selfprops for "extra" aromatic info
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, yield, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, yield, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
                     else if (aromaTics && comp == null && yield == null && prop != null)
                     {
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, prop, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, prop, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
-                    else { severity++; }
+                    else { unmatchedRows++; }
                 }
             }
         }
@@ -3032,54 +3032,54 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void collectCutPropDataInRow(int sheetIndex, int FirstCutCol, int NumOfCuts, int TitleRow, int CurrentRow,
                                              string PropertyName, int TempColInt, int UnitColInt)
         {
-            Object temp = xls.GetCellValue(sheetIndex, CurrentRow, TempColInt, ref XF); //required
-            Object unit = xls.GetCellValue(sheetIndex, CurrentRow, UnitColInt, ref XF); //required
-            string val;
-            string buffy;
+            Object paramCell = xls.GetCellValue(sheetIndex, CurrentRow, TempColInt, ref XF); //required
+            Object unitCell = xls.GetCellValue(sheetIndex, CurrentRow, UnitColInt, ref XF); //required
+            string paramValue;
+            string unit;
             string tempUnit = "";
             bool paraFlag = false; // set when the unit is "dmm"
-            if (unit != null)
+            if (unitCell != null)
             {
-                buffy = unit.ToString();
+                unit = unitCell.ToString();
                 // VBN rows are dropped here, as they are in CrudeSheet.
-                if (buffy.Contains("VBN"))
+                if (unit.Contains("VBN"))
                     return; //skip rows with a "VBN" unit
-                if (buffy.Contains("dmm"))
+                if (unit.Contains("dmm"))
                 {
-                    buffy = "mm";
+                    unit = "mm";
                     paraFlag = true;
                 }
             }
-            else { buffy = ""; }
+            else { unit = ""; }
 
-            if (temp != null)
+            if (paramCell != null)
             {
-                val = temp.ToString();
-                val = val.Replace("°", "");//for KVIS
+                paramValue = paramCell.ToString();
+                paramValue = paramValue.Replace("°", "");//for KVIS
 
                 // A kinematic viscosity parameter is taken as Celsius even when the cell has no C.
                 // The unit tests run in order: C, ditto, F, K, R.
-                if (val.Contains("C") || PropertyName.Contains("KINEMATIC")) { tempUnit = "C"; val = val.Replace("C", ""); }//for KVIS
+                if (paramValue.Contains("C") || PropertyName.Contains("KINEMATIC")) { tempUnit = "C"; paramValue = paramValue.Replace("C", ""); }//for KVIS
                 else if (PropertyName.Contains("\"\"")) { tempUnit = "C"; } //for GCC and kv
-                else if (val.Contains("F")) { tempUnit = "F"; val = val.Replace("F", ""); }
-                else if (val.Contains("K")) { tempUnit = "K"; val = val.Replace("K", ""); }
-                else if (val.Contains("R")) { tempUnit = "R"; val = val.Replace("R", ""); }
+                else if (paramValue.Contains("F")) { tempUnit = "F"; paramValue = paramValue.Replace("F", ""); }
+                else if (paramValue.Contains("K")) { tempUnit = "K"; paramValue = paramValue.Replace("K", ""); }
+                else if (paramValue.Contains("R")) { tempUnit = "R"; paramValue = paramValue.Replace("R", ""); }
 
             }
-            else { val = ""; tempUnit = ""; }
+            else { paramValue = ""; tempUnit = ""; }
 
             // With no unit, parameter or temperature cell, the parameter is taken from digits in
             // the name. For example "VISCOSITY 100C" gives tempUnit "C" and value "100", and the
             // unit stays empty.
-            if (buffy == "" && val == "" && tempUnit == "") //for Kinimatic viscosity 210F also works on gcc
+            if (unit == "" && paramValue == "" && tempUnit == "") //for Kinimatic viscosity 210F also works on gcc
             {
                 string[] parms = FindParametersInPropertyName(PropertyName);
-                buffy = parms[0];
+                unit = parms[0];
                 tempUnit = parms[1];
-                val = parms[2];
+                paramValue = parms[2];
             }
 
-            string myKey1 = PropertyName + "|1|" + buffy + "|2|" + tempUnit + "|3|" + val;
+            string myKey1 = PropertyName + "|1|" + unit + "|2|" + tempUnit + "|3|" + paramValue;
 
             // Columns from the first to the last range column; one without a range title is
             // skipped, whatever it holds.
@@ -3182,19 +3182,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             char[] returnStringArrayNum = new char[20];
             char[] returnStringArrayAlpha = new char[20];
 
-            int flagArray = 0;
-            int flagArrayAlphaNum = 0;
+            int digitCount = 0;
+            int letterCount = 0;
             for (int i = 0; i < bufferStringArray.Length; i++) //count the length of the string
             {
                 if (bufferStringArray[i] >= '0' && bufferStringArray[i] <= '9')//if its a number
                 {
-                    returnStringArrayNum[flagArray] = bufferStringArray[i];
-                    flagArray++;
+                    returnStringArrayNum[digitCount] = bufferStringArray[i];
+                    digitCount++;
                 }
-                else if (flagArray >= 1 && bufferStringArray[i] >= 'C' && bufferStringArray[i] <= 'R')//catch parameter units, end on catch
+                else if (digitCount >= 1 && bufferStringArray[i] >= 'C' && bufferStringArray[i] <= 'R')//catch parameter units, end on catch
                 {
-                    returnStringArrayAlpha[flagArrayAlphaNum] = bufferStringArray[i];
-                    flagArrayAlphaNum++;
+                    returnStringArrayAlpha[letterCount] = bufferStringArray[i];
+                    letterCount++;
                 }
             }
 
