@@ -8,7 +8,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 {
     /// <summary>
     /// Converts one assay workbook into the crude XML held by the caller's XmlDocument. An instance
-    /// keeps its tables between calls; ProcessFile rebuilds most of them, but not _classifySheets.
+    /// keeps its tables between calls; ProcessFile rebuilds most of them, but not _gcMergeMessages.
     /// </summary>
     public class JALRALORLoadAndParse
     {
@@ -1043,7 +1043,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// Collects messages from ProcessGCDictionaryForXML. ProcessFile never clears it, so
         /// messages build up across files loaded by the same instance.
         /// </summary>
-        List<string> _classifySheets = new List<string>();
+        List<string> _gcMergeMessages = new List<string>();
 
         /// <summary>
         /// Looked up with the cleaned crude name, without the year suffix. A miss falls back to
@@ -1481,7 +1481,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             ProcessBulkLightEndInfoForXML(_distDISmmTable, crdLightEndInfoNode);
 
             //Fix GC data entries
-            ProcessGCDictionaryForXML(_classifySheets);
+            ProcessGCDictionaryForXML(_gcMergeMessages);
 
             //extra GCData if asay has it
             ProcessGCDataForXML(crdGCNode, crdLightEndInfoNode, crdBulkNode, crdPropNode, _assayCutList);
@@ -1887,8 +1887,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     // light-end component.
                     if (propName != null && value != null && _componentTable.TryGetValue(NameNodeStringFixUp(propName), out componentLabel))
                     {
-                        string idxFrmT = ("Crude" + "|1|" + "% m/m" + "|2|" + "" + "|3|");
-                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, idxFrmT, componentLabel, fixEntryValue(value));
+                        string gcKey = ("Crude" + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, gcKey, componentLabel, fixEntryValue(value));
                     }
                     else if (propName != null && value != null)
                     {
@@ -2310,7 +2310,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 // Joins the carbon number and the column header, for example "6"
                                 // and "Napht." give "6 Napht.", which the component table knows.
                                 string component = carbonNumber + " " + header;
-                                string idxFrmT = (cutRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                                string gcKey = (cutRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
 
                                 // TryGetValue clears component on a miss, so the text is
                                 // rebuilt.
@@ -2335,7 +2335,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                 }
 
-                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, component, value);
+                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, gcKey, component, value);
                             }
                         }
                     }
@@ -2366,7 +2366,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 {
                                     string header = headerCell.ToString();
                                     string value = valueCell.ToString();
-                                    string idxFrmT = (crudeRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                                    string gcKey = (crudeRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
                                     string component = (carbonNumber + " " + header);
                                     if (!_componentTable.TryGetValue(component, out component))
                                     {//this is to keep the old prop from before we added the Total and don't make new cut or add the result together
@@ -2380,7 +2380,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                             component = component + "_NOTFOUND";
                                         }
                                     }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, component, value);
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, gcKey, component, value);
                                 }
                             }
                         }
@@ -2551,18 +2551,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     // light-end components rather than as a GC cut.
                                     if (header.Contains("rude"))
                                     {
-                                        string idxFrmT = ("Crude" + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string gcKey = ("Crude" + "|1|" + unit + "|2|" + "" + "|3|");
                                         string componentLabel;
                                         if (!_componentTable.TryGetValue(componentName, out componentLabel))
                                         { componentLabel = componentName + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
                                     }
                                     else if (header.Contains("ut"))
                                     {
-                                        string idxFrmT = (cutRange + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string gcKey = (cutRange + "|1|" + unit + "|2|" + "" + "|3|");
                                         string componentLabel;
                                         if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
                                     }
                                 }
                             }
@@ -2710,10 +2710,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     // The unit is written "%m/m" without a space.
                                     // UnitNodeStringFixUp still maps it to "wt %" because spaces
                                     // are removed first.
-                                    string idxFrmT = (cutRange + "|1|" + "%m/m" + "|2|" + "" + "|3|");
+                                    string gcKey = (cutRange + "|1|" + "%m/m" + "|2|" + "" + "|3|");
                                     string componentLabel;
                                     if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, componentLabel, value);
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
 
                                 }
                             }
@@ -3290,11 +3290,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessNumberOfCuts(Dictionary<string, int> _assayCutList, XmlNode propNode)   //only adding all cuts
         {
-            string newCutPoint;
-            string newCutPoint2;
+            string cutIBP;
+            string cutEBP;
             XmlAttribute attr;
-            XmlNode numCuts3;
-            XmlNode numCuts4;
+            XmlNode ibpEntry;
+            XmlNode ebpEntry;
             XmlNode IBPNode = AppendAttr("IBP",
                         new string[] { "ParameterUnit", "ParameterValue", "Unit" },
                         new string[] { "", "", "C" });
@@ -3308,29 +3308,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // EBP.
                 attr = doc.CreateAttribute("P" + kvp.Value.ToString());
                 attr.Value = "Cut" + (kvp.Value + 1).ToString();
-                numCuts3 = doc.CreateNode("element", "P"+ kvp.Value.ToString(), "");
-                newCutPoint = getCutIBP(kvp.Key);
-                numCuts3.InnerText = newCutPoint;
+                ibpEntry = doc.CreateNode("element", "P"+ kvp.Value.ToString(), "");
+                cutIBP = getCutIBP(kvp.Key);
+                ibpEntry.InnerText = cutIBP;
 
-                numCuts4 = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
-                newCutPoint2 = getCutEBP(kvp.Key);
-                numCuts4.InnerText = newCutPoint2;
+                ebpEntry = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
+                cutEBP = getCutEBP(kvp.Key);
+                ebpEntry.InnerText = cutEBP;
 
                 foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutYieldTable)
                 {
-                    bool notFound = false;
+                    bool found = false;
                     foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
                     {
                         if (kvp.Key == kvp3.Key) //compares names
                         {
                             propNode.Attributes.Append(attr); //makes new Attributes for Crude(X)
-                            EBPNode.AppendChild(numCuts4);
-                            IBPNode.AppendChild(numCuts3);//makes new nodes for OverviewNode
-                            notFound = true;
+                            EBPNode.AppendChild(ebpEntry);
+                            IBPNode.AppendChild(ibpEntry);//makes new nodes for OverviewNode
+                            found = true;
                             break;
                         }
                     }
-                    if (notFound) { break; }
+                    if (found) { break; }
                 }
             }
             propNode.AppendChild(IBPNode);
@@ -3450,14 +3450,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
 
-            int builder2 = 5;
+            int distCutNumber = 5;
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayCutDistTable)
             {
-                builder2++;
+                distCutNumber++;
 
                 discutnode = AppendAttr("Cut",
                             new string[] { "Name", "CompBasis", "Method", "FBP", "IBP", "Unit", "TempUnit" },
-                            new string[] { "Dist" + Convert.ToString(builder2), compBasis, "TBP", getCutEBP(kvp.Key), getCutIBP(kvp.Key), "%", "C" });
+                            new string[] { "Dist" + Convert.ToString(distCutNumber), compBasis, "TBP", getCutEBP(kvp.Key), getCutIBP(kvp.Key), "%", "C" });
 
                 foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                 {//In System, These are For Distribution Cut Values
@@ -3514,21 +3514,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         /// <summary>
         /// Writes the GC data. "Crude" ranges become light-end components. Other ranges become
-        /// GCData&lt;n&gt; cuts. builder runs across all three tables, so the cut names stay
+        /// GCData&lt;n&gt; cuts. gcCutNumber runs across all three tables, so the cut names stay
         /// unique.
         /// </summary>
         private void ProcessGCDataForXML(XmlNode gcNode, XmlNode lightEndInfoNode, XmlNode bulkNode, XmlNode propNode,
                                          Dictionary<string, int> _assayCutList)
         {
-            XmlNode syCompNode;
+            XmlNode componentNode;
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
-            int builder = 0;
-            //str is formatted as; "BROADCUT NAME|1|% m/m|2||3|"
+            int gcCutNumber = 0;
+            //kvp.Key is formatted as; "BROADCUT NAME|1|% m/m|2||3|"
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromGCComponents)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Lightends, Components, SpecialValues, etc
@@ -3538,29 +3538,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // "Crude" entries skip totals but keep names tagged _NOTFOUND.
                         if (!kvp2.Key.Contains("Total"))//this is to ignore totals
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut", new string[]{"Name", "CompBasis", "IBP", "FBP", "TempUnit"},
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                    XmlNode gcCutNode = AppendAttr("Cut", new string[]{"Name", "CompBasis", "IBP", "FBP", "TempUnit"},
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))//this is to ignore totals
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3569,8 +3569,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromGCSummary)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Light ends, components, special values, etc
@@ -3579,30 +3579,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut",
+                    XmlNode gcCutNode = AppendAttr("Cut",
                                 new string[] { "Name", "CompBasis", "IBP", "FBP", "TempUnit" },
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3611,8 +3611,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromCuts)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Light ends, components, special values, etc
@@ -3621,30 +3621,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut",
+                    XmlNode gcCutNode = AppendAttr("Cut",
                                 new string[] { "Name", "CompBasis", "IBP", "FBP", "TempUnit" },
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3698,21 +3698,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         //splits a key into name, unit, value and temperature unit
         private string[] ParseKey(string cutPropEntryKey)
         {
-            string ene;
-            string uno;
-            string pare;
-            string peren;
+            string name;
+            string unit;
+            string value;
+            string tempUnit;
 
             int idxOne = cutPropEntryKey.IndexOf("|1|");//length
             int idxTwo = cutPropEntryKey.IndexOf("|2|");//length
             int idxThree = cutPropEntryKey.IndexOf("|3|"); //length
 
-            ene = cutPropEntryKey.Substring(0, idxOne) ?? ""; //name
-            uno = cutPropEntryKey.Substring((idxOne + 3), (idxTwo - idxOne - 3)) ?? "";//unit
-            peren = cutPropEntryKey.Substring((idxTwo + 3), (idxThree - idxTwo - 3)) ?? ""; //tempUnit
-            pare = cutPropEntryKey.Substring((idxThree + 3), (cutPropEntryKey.Length - idxThree - 3)) ?? ""; //val
+            name = cutPropEntryKey.Substring(0, idxOne) ?? ""; //name
+            unit = cutPropEntryKey.Substring((idxOne + 3), (idxTwo - idxOne - 3)) ?? "";//unit
+            tempUnit = cutPropEntryKey.Substring((idxTwo + 3), (idxThree - idxTwo - 3)) ?? ""; //tempUnit
+            value = cutPropEntryKey.Substring((idxThree + 3), (cutPropEntryKey.Length - idxThree - 3)) ?? ""; //val
 
-            return new string[] { ene, uno, pare, peren };
+            return new string[] { name, unit, value, tempUnit };
         }
 
         /// <summary>
@@ -3849,27 +3849,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             Name = Name.Replace("Oil", "");
             Name = Name.Replace("C.O.", "");
             Name = Name.Trim();
-            char[] buffy = Name.ToCharArray();
-            for (int i = 1; i < buffy.Length; i++)
+            char[] letters = Name.ToCharArray();
+            for (int i = 1; i < letters.Length; i++)
             {
-                if (buffy[i] >= 'A' && buffy[i] <= 'Z' && buffy[i - 1] != ' ' && buffy[i - 1] != '_'
-                    && buffy[i - 1] != '\'' && buffy[i - 1] != '(' && buffy[i - 1] != '-' && buffy[i - 1] != '/')
+                if (letters[i] >= 'A' && letters[i] <= 'Z' && letters[i - 1] != ' ' && letters[i - 1] != '_'
+                    && letters[i - 1] != '\'' && letters[i - 1] != '(' && letters[i - 1] != '-' && letters[i - 1] != '/')
                 {
-                    if (i != (buffy.Length - 1))
+                    if (i != (letters.Length - 1))
                     {
-                        if (buffy[i + 1] != '.')
+                        if (letters[i + 1] != '.')
                         {
-                            buffy[i] = Convert.ToChar(buffy[i] + 32);
+                            letters[i] = Convert.ToChar(letters[i] + 32);
                         }
                     }
                     else
                     {
-                        buffy[i] = Convert.ToChar(buffy[i] + 32);
+                        letters[i] = Convert.ToChar(letters[i] + 32);
                     }
                 }
             }
-            string yee = new string(buffy, 0, buffy.Length);
-            return yee.Replace("_", "");
+            string casedName = new string(letters, 0, letters.Length);
+            return casedName.Replace("_", "");
         }
 
         /// <summary>
@@ -3906,18 +3906,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private string getAPI(string API)
         {
             API = API.Trim();
-            string APIbuffy = "";
+            string truncatedAPI = "";
 
             if (API.Contains("."))
             {
                 int index = API.IndexOf(".");
                 if ((index + 2) < API.Length)
                 {
-                    APIbuffy = API.Substring(0, (index + 2));
+                    truncatedAPI = API.Substring(0, (index + 2));
                 }
                 else
                 {
-                    APIbuffy = API;
+                    truncatedAPI = API;
                 }
             }
             else if (API.Contains(","))
@@ -3925,19 +3925,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int index = API.IndexOf(",");
                 if ((index + 2) < API.Length)
                 {
-                    APIbuffy = API.Substring(0, (index + 2));
+                    truncatedAPI = API.Substring(0, (index + 2));
                 }
                 else
                 {
-                    APIbuffy = API;
+                    truncatedAPI = API;
                 }
-                APIbuffy = APIbuffy.Replace(",", "."); //Changes "," to "." for all API
+                truncatedAPI = truncatedAPI.Replace(",", "."); //Changes "," to "." for all API
             }
             else
             {
-                APIbuffy = API;
+                truncatedAPI = API;
             }
-            return APIbuffy;
+            return truncatedAPI;
         }
 
         private string fixCutTempRange(string CutTempRange)
