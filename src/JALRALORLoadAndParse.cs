@@ -3343,12 +3343,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessCutYieldForXML(XmlNode propNode, Dictionary<string, int> _assayCutList, Dictionary<string, Dictionary<string, string>> _assayCutYieldTable)
         {
-            XmlNode val;
+            XmlNode yieldNode;
             XmlNode crdNode = doc.DocumentElement.SelectSingleNode("Crude");
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutYieldTable)
             {
-                val = AppendAttr("Yield", new string[] { "ParameterUnit", "ParameterValue", "Unit" }, new string[] { "", "", kvp2.Key });
-                propNode.AppendChild(val);
+                yieldNode = AppendAttr("Yield", new string[] { "ParameterUnit", "ParameterValue", "Unit" }, new string[] { "", "", kvp2.Key });
+                propNode.AppendChild(yieldNode);
                 crdNode.AppendChild(propNode);
 
                 foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
@@ -3360,8 +3360,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                             crdPropNode.InnerText = (kvp3.Value.Trim());
 
-                            val.AppendChild(crdPropNode);
-                            propNode.AppendChild(val);
+                            yieldNode.AppendChild(crdPropNode);
+                            propNode.AppendChild(yieldNode);
                         }
                     }
                 }
@@ -3374,7 +3374,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessCutPropForXML(XmlNode propNode, Dictionary<string, int> _assayCutList, Dictionary<string, Dictionary<string, string>> _assayCutPropTable)
         {
-            XmlNode val;
+            XmlNode propertyNode;
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutPropTable)
@@ -3392,9 +3392,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // marker and is not "0".
                 if (_DNRCalculatedProperties.Contains(keyEnties[0])) { nodeIsGood = false; }
 
-                val = AppendAttr(keyEnties[0], new string[] { "ParameterUnit", "ParameterValue", "Unit" },
+                propertyNode = AppendAttr(keyEnties[0], new string[] { "ParameterUnit", "ParameterValue", "Unit" },
                       new string[] { keyEnties[3], keyEnties[2], keyEnties[1] });
-                propNode.AppendChild(val);
+                propNode.AppendChild(propertyNode);
                 crdNode.AppendChild(propNode);
 
                 foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
@@ -3408,16 +3408,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                                 crdPropNode.InnerText = fixEntryValue(kvp3.Value.Trim());
 
-                                val.AppendChild(crdPropNode);
-                                propNode.AppendChild(val);
+                                propertyNode.AppendChild(crdPropNode);
+                                propNode.AppendChild(propertyNode);
                             }
                             else if (!nodeIsGood && !kvp3.Value.Contains("[c]") && !kvp3.Value.Contains("[C]") && kvp3.Value != "0")
                             {
                                 XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                                 crdPropNode.InnerText = fixEntryValue(kvp3.Value.Trim());
 
-                                val.AppendChild(crdPropNode);
-                                propNode.AppendChild(val);
+                                propertyNode.AppendChild(crdPropNode);
+                                propNode.AppendChild(propertyNode);
                             }
                         }
                     }
