@@ -2530,7 +2530,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
                     if (componentCell != null)
                     {
-                        string componentText = componentCell.ToString();
                         for (int o = 0; o < valueColCount; o++)
                         {
                             Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
@@ -2689,7 +2688,6 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
                     if (componentCell != null)
                     {
-                        string componentText = componentCell.ToString();
                         for (int o = 0; o < valueColCount; o++)
                         {
                             Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
@@ -2792,9 +2790,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                         }
                                         else if (headerText.Contains("C") && ctpColumn == 1)
                                         {
-                                            char charIndex1 = Convert.ToChar(65 + (k - 1));
                                             densityCol = k;
-                                            char charIndex2 = Convert.ToChar(65 + (k - 2));
                                             ctpColumn = k - 1;
                                             headerMarks = headerMarks + 2;
                                         }
