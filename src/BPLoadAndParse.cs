@@ -99,24 +99,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 			{
 				for (int k = 1; k < 25 && (genrow <= 0 || gencol <= 0 || genstop <= 0 || propcol <= 0); k++)
 				{
-					string src_jc = "";
+					string cellText = "";
 
 					if ( xls.GetCellValue( i, k) != null )
 					{
-						src_jc = xls.GetCellValue(i, k).ToString().ToUpperInvariant();
+						cellText = xls.GetCellValue(i, k).ToString().ToUpperInvariant();
 
-						if (src_jc.Contains("SOURCE OF SAMPLE"))
+						if (cellText.Contains("SOURCE OF SAMPLE"))
 						{
 							genrow = i;
 							gencol = k;
 						}
 
-                        if (src_jc.Contains("CRUDE DATA") || src_jc.Contains("HYDROCARBON"))
+                        if (cellText.Contains("CRUDE DATA") || cellText.Contains("HYDROCARBON"))
 						{
 							genstop = k;
 						}
 
-                        if (src_jc.Contains("ASSAY SUMMARY"))
+                        if (cellText.Contains("ASSAY SUMMARY"))
 						{
                             propcol = k;
 						}
@@ -183,14 +183,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 					}
 					else if (lcopy.Contains("SAMPLE DATE"))
 					{
-						double tme;
+						double serialDate;
 
-						if (Double.TryParse(rcopy, out tme))
+						if (Double.TryParse(rcopy, out serialDate))
 						{
 							// The cell holds a spreadsheet serial date. For example, 44000 becomes
 							// a date in 2020, formatted as a short date in the current culture.
 							// Text that does not parse as a number is left blank.
-							cNodeAttr["SampleDate"].Value = DateTime.FromOADate(tme).ToShortDateString();
+							cNodeAttr["SampleDate"].Value = DateTime.FromOADate(serialDate).ToShortDateString();
 						}
 					}
 				}
@@ -292,32 +292,32 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 						// These positions are taken on the combined name-plus-unit text before any
 						// trimming. The name is then cut at the first "%" or "PPM", in any case.
-						int b3 = leftCopy.IndexOf(@"%");
-						int BP = leftCopy.ToUpperInvariant().IndexOf(@"PPM");
-						int a3 = leftCopy.IndexOf(@" ");
+						int percentIndex = leftCopy.IndexOf(@"%");
+						int ppmIndex = leftCopy.ToUpperInvariant().IndexOf(@"PPM");
+						int spaceIndex = leftCopy.IndexOf(@" ");
 
-						if (b3 >= 0)
+						if (percentIndex >= 0)
 						{
-							leftCopy = leftCopy.Substring(0, b3).Trim();
+							leftCopy = leftCopy.Substring(0, percentIndex).Trim();
 						}
 
-						if (BP >= 0)
+						if (ppmIndex >= 0)
 						{
-							leftCopy = leftCopy.Substring(0, BP).Trim();
+							leftCopy = leftCopy.Substring(0, ppmIndex).Trim();
 
-							double tme;
+							double ppm;
 							
-							if (Double.TryParse(rightCopy, out tme))
+							if (Double.TryParse(rightCopy, out ppm))
 							{
 								// ppm is converted to wt % to match CompBasis. For example, 250
 								// ppm becomes 0.025.
-								rightCopy = (tme / 10000).ToString();
+								rightCopy = (ppm / 10000).ToString();
 							}
 						}
 
 						// A name that starts with a space is skipped and no component is written
 						// for it.
-						if (a3 == 0)
+						if (spaceIndex == 0)
 						{
 							continue;
 						}
@@ -512,11 +512,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 				attrName = attrName.Replace('°', ' ');
 
-                string unith3 = "";
-				string attrNameval2 = "";
-				string attrNameval3 = "";
+                string gravityUnit = "";
+				string gravityParamValue = "";
+				string gravityParamUnit = "";
 
-                node2 = AppendAttr(attrName, new string[] { "Value", "Unit", "ParameterValue", "ParameterUnit" }, new string[] { attrVal, unith3, attrNameval2, attrNameval3 });
+                node2 = AppendAttr(attrName, new string[] { "Value", "Unit", "ParameterValue", "ParameterUnit" }, new string[] { attrVal, gravityUnit, gravityParamValue, gravityParamUnit });
 
 				n.AppendChild(node2);
 
@@ -531,25 +531,25 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 				string paramunit = "";
 				string paramval = "";
 
-                object obtemp = null;
+                object valueCell = null;
 
                 // The value sits two columns right of the label in format 1 and one column right
                 // in format 2. If neither format was found, no row yields a value.
                 if (isFormat1)
                 {
-                    obtemp = xls.GetCellValue(k, gencol + 2);
+                    valueCell = xls.GetCellValue(k, gencol + 2);
                 }
                 else if (isFormat2)
                 {
-                    obtemp = xls.GetCellValue(k, gencol + 1);
+                    valueCell = xls.GetCellValue(k, gencol + 1);
                 }
 				
 
-				if (xls.GetCellValue(k, gencol) != null && obtemp != null)
+				if (xls.GetCellValue(k, gencol) != null && valueCell != null)
 				{
 					leftCopy = xls.GetCellValue(k, gencol).ToString().Trim();
 
-                    rightCopy = obtemp.ToString().Trim();
+                    rightCopy = valueCell.ToString().Trim();
                     rightCopy = rightCopy.Replace("(C)", "").Trim();
 
 					// takes care of <0.01 wt% and such, just shifts it down 1% so that the database will take in the values.
@@ -759,7 +759,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 		public void CutsParser(int sheetIndex, ref int cutInfoCt, int genrow, int gencol, int propColCt, int propColStart)
 		{
 			int ilevel = 0;
-			int propColCt3 = propColCt;
+			int originalPropColCt = propColCt;
 
 			for (int k = genrow; k < 100; k++)
 			{
@@ -891,15 +891,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 				}
 			}
 
-			// The original count, propColCt3, is used here, so numbering for the next sheet is
+			// The original count, originalPropColCt, is used here, so numbering for the next sheet is
 			// unaffected by any narrowing.
-			cutInfoCt = cutInfoCt + propColCt3;
+			cutInfoCt = cutInfoCt + originalPropColCt;
 		}
 
 		public void CutsParser2(int sheetIndex, ref int cutInfoCt, int genrow, int gencol, int propColCt, int propColStart)
 		{
 			int ilevel = 0;
-			int propColCt3 = propColCt;
+			int originalPropColCt = propColCt;
 
 			for (int k = genrow; k < 100; k++)
 			{
@@ -1027,7 +1027,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 				}
 			}
 
-			cutInfoCt = cutInfoCt + propColCt3;
+			cutInfoCt = cutInfoCt + originalPropColCt;
 		}
 
 		/// <summary>
@@ -1072,49 +1072,49 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 		/// </summary>
 		public void DistNodeGen(XmlNode cNode, int disCutCt, string compBasis, string cutPt, string cutVal)
 		{
-			bool discut = false;
-			XmlNode node1;
-			XmlNode node2;
-			XmlNode node3;
+			bool cutExists = false;
+			XmlNode distInputNode;
+			XmlNode distCutNode;
+			XmlNode distPointNode;
 
 			// check for distillationinput subtag...
 			if (cNode.SelectSingleNode(@"DistillationInput") == null)
 			{
-				node1 = doc.CreateNode(@"element", @"DistillationInput", "");
+				distInputNode = doc.CreateNode(@"element", @"DistillationInput", "");
 			}
 			else
 			{
-				node1 = cNode.SelectSingleNode(@"DistillationInput");
+				distInputNode = cNode.SelectSingleNode(@"DistillationInput");
 			}
 
-			foreach (XmlNode temp in node1.ChildNodes)
+			foreach (XmlNode childCut in distInputNode.ChildNodes)
 			{
 				// Every child here was created with a Name attribute, so this lookup finds one on
 				// each.
-				if (temp.Attributes[@"Name"].Value == (@"Dist" + System.Convert.ToString(disCutCt)))
+				if (childCut.Attributes[@"Name"].Value == (@"Dist" + System.Convert.ToString(disCutCt)))
 				{
-					discut = true;
+					cutExists = true;
 				} 
 			}
 
-			if ( discut ) 
+			if ( cutExists ) 
 			{
-				String test1 = @"DistillationInput/Cut[@Name = 'Dist" + System.Convert.ToString(disCutCt) + @"']";
+				String cutPath = @"DistillationInput/Cut[@Name = 'Dist" + System.Convert.ToString(disCutCt) + @"']";
 
-				node2 = cNode.SelectSingleNode(test1);
+				distCutNode = cNode.SelectSingleNode(cutPath);
 			}
 			else
 			{
-				node2 = AppendAttr(@"Cut", new string[] { @"Name", @"CompBasis", @"Method", @"FBP", @"IBP", @"Unit", @"TempUnit" }, 
+				distCutNode = AppendAttr(@"Cut", new string[] { @"Name", @"CompBasis", @"Method", @"FBP", @"IBP", @"Unit", @"TempUnit" }, 
 					new string[] { @"Dist" + System.Convert.ToString(disCutCt), compBasis, @"TBP", @"FBP", @"IBP", @"%", @"C" });
 			}
 
-			node3 = AppendAttr(@"DistPoint", new string[] {@"Value", @"Yield"} , 
+			distPointNode = AppendAttr(@"DistPoint", new string[] {@"Value", @"Yield"} , 
 				new string[] {cutPt, cutVal} );
 
-			node2.AppendChild(node3);
-			node1.AppendChild(node2);
-			cNode.AppendChild(node1);
+			distCutNode.AppendChild(distPointNode);
+			distInputNode.AppendChild(distCutNode);
+			cNode.AppendChild(distInputNode);
 		}
 
 		/// <summary>
@@ -1124,7 +1124,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 		/// </summary>
 		public XmlNode CutPropNameCheck(XmlNode cutNode, string propName, string propUnit, string paramVal, string paramUnit)
 		{
-			bool b1 = false;
+			bool found = false;
 			XmlNode node = null;
 
 			foreach (XmlNode tempNode in cutNode.ChildNodes)
@@ -1133,16 +1133,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
 				if (tempNode.Name == propName && tempNode.Attributes[@"Unit"].Value == propUnit && tempNode.Attributes[@"ParameterValue"].Value == paramVal )
 				{
-					if (!b1)
+					if (!found)
 					{
 						node = tempNode;
 					}
 
-					b1 = true;
+					found = true;
 				}
 			}
 
-			if (!b1)
+			if (!found)
 			{
 				node = AppendAttr(propName, new string[] { @"ParameterUnit", @"ParameterValue", @"Unit" }, new string[] { paramUnit, paramVal, propUnit });
 				cutNode.AppendChild(node);
