@@ -14,14 +14,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int dummy = -1;
             // An empty label cell becomes an empty string, so the comparison below fails with a
             // message instead of a null reference.
-            string curName = xls.GetCellValue(sheetIndex, row, (ushort)1, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, (ushort)1, ref dummy).ToString();
+            string curName = xls.GetCellValue(sheetIndex, row, 1, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, 1, ref dummy).ToString();
             if (!chevronName.Equals(curName, StringComparison.CurrentCultureIgnoreCase))
                 throw new ParsingException(String.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", curName, chevronName, row, 1));
 
             return new ChevronCrudesCrudeBulkPropertyItem
             {
                 Name = name,
-                Value = xls.GetCellValue(sheetIndex, row, (ushort)2, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, (ushort)2, ref dummy).ToString(),
+                Value = xls.GetCellValue(sheetIndex, row, 2, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, 2, ref dummy).ToString(),
                 Unit = unit,
                 ParameterValue = parameterValue,
                 ParameterUnit = parameterUnit

@@ -16,7 +16,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int dummy = -1;
             // A null label cell becomes an empty string, so a mismatch always reports through
             // ParsingException.
-            string curName = xls.GetCellValue(sheetIndex, row, (ushort)1, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, (ushort)1, ref dummy).ToString();
+            string curName = xls.GetCellValue(sheetIndex, row, 1, ref dummy) == null ? string.Empty : xls.GetCellValue(sheetIndex, row, 1, ref dummy).ToString();
             if (!chevronName.Equals(curName, StringComparison.CurrentCultureIgnoreCase))
                 throw new ParsingException(String.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", curName, chevronName, row, 1));
 
@@ -31,7 +31,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 // Empty or null cells are skipped, so P can be shorter than nine and its entries
                 // keep their column-based names instead of being renumbered.
-                if (xls.GetCellValue(sheetIndex, row, (ushort)(idx + 3), ref dummy) != null && xls.GetCellValue(sheetIndex, row, (ushort)(idx + 3), ref dummy).ToString().Length > 0)
+                if (xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy) != null && xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy).ToString().Length > 0)
                     list.Add(ChevronCrudesCrudeCutCutInfoP.Parse(row, idx, xls, sheetIndex));
             }
             CrudesCrudeCutCutInfoP[] p = list.ToArray();

@@ -17,7 +17,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             mWrapper.N = "P" + idx.ToString();
             // The caller has already checked the cell is not null and not empty, so ToString is
             // safe to call here.
-            mWrapper.V = xls.GetCellValue(sheetIndex, row, (ushort)(idx + 3), ref dummy).ToString();
+            mWrapper.V = xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy).ToString();
 
             // The words Start and End in a cell become IBP and FBP, in any letter case; other text
             // is kept as it is.
