@@ -20,11 +20,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             if (!chevronName.Equals(curName, StringComparison.CurrentCultureIgnoreCase))
                 throw new ParsingException(String.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", curName, chevronName, row, 1));
 
-            var mWrapper = new ChevronCrudesCrudeCutCutInfo();
-            mWrapper.Name = name;
-            mWrapper.Unit = unit;
-            mWrapper.ParameterValue = parameterValue;
-            mWrapper.ParameterUnit = parameterUnit;
+            var cutInfo = new ChevronCrudesCrudeCutCutInfo();
+            cutInfo.Name = name;
+            cutInfo.Unit = unit;
+            cutInfo.ParameterValue = parameterValue;
+            cutInfo.ParameterUnit = parameterUnit;
             // Nine columns, 3 to 11, one for each cut read on sheet 2.
             List<ChevronCrudesCrudeCutCutInfoP> list = new List<ChevronCrudesCrudeCutCutInfoP>(9);
             for (ushort idx = 0; idx < 9; idx++)
@@ -35,8 +35,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     list.Add(ChevronCrudesCrudeCutCutInfoP.Parse(row, idx, xls, sheetIndex));
             }
             CrudesCrudeCutCutInfoP[] p = list.ToArray();
-            mWrapper.P = p;
-            return mWrapper;
+            cutInfo.P = p;
+            return cutInfo;
         }
     }
 }

@@ -12,24 +12,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             int dummy = -1;
 
-            var mWrapper = new ChevronCrudesCrudeCutCutInfoP();
+            var cutValue = new ChevronCrudesCrudeCutCutInfoP();
             // Example: column 5 gives idx 2 and the name "P2".
-            mWrapper.N = "P" + idx.ToString();
+            cutValue.N = "P" + idx.ToString();
             // The caller has already checked the cell is not null and not empty, so ToString is
             // safe to call here.
-            mWrapper.V = xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy).ToString();
+            cutValue.V = xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy).ToString();
 
             // The words Start and End in a cell become IBP and FBP, in any letter case; other text
             // is kept as it is.
-            if (mWrapper.V.Equals("Start", StringComparison.CurrentCultureIgnoreCase))
+            if (cutValue.V.Equals("Start", StringComparison.CurrentCultureIgnoreCase))
             {
-                mWrapper.V = "IBP";
+                cutValue.V = "IBP";
             }
-            else if (mWrapper.V.Equals("End", StringComparison.CurrentCultureIgnoreCase))
+            else if (cutValue.V.Equals("End", StringComparison.CurrentCultureIgnoreCase))
             {
-                mWrapper.V = "FBP";
+                cutValue.V = "FBP";
             }
-            return mWrapper;
+            return cutValue;
         }
     }
 }
