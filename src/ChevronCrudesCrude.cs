@@ -37,16 +37,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             // Sheet indices are 1-based, as in the row numbers below.
             int currentSheetIndex = 1;
-            ChevronCrudesCrudeBulkPropertyItem[] tbp = ParseCrudesCrudeBulkProperty(xls, currentSheetIndex);
-            crude.BulkProperty = tbp;
+            crude.BulkProperty = ParseCrudesCrudeBulkProperty(xls, currentSheetIndex);
 
             //Cut1
             crude.Cut = ChevronCrudesCrudeCut1.Parse(xls, currentSheetIndex);
 
             //Cut2
             currentSheetIndex = 2;
-            ChevronCrudesCrudeCut[] cuts = ParseCrudesCrudeDistillationInput(xls, currentSheetIndex);
-            crude.DistillationInput = cuts;
+            crude.DistillationInput = ParseCrudesCrudeDistillationInput(xls, currentSheetIndex);
 
             return crude;
         }

@@ -70,8 +70,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             list.Add(ChevronCrudesCrudeCutCutInfo.Parse("Nickel, ppm", (ushort)(row++), "NickelByWt", "ppm", string.Empty, string.Empty, xls, sheetIndex));
             list.Add(ChevronCrudesCrudeCutCutInfo.Parse("Iron, ppm", (ushort)(row++), "IronByWt", "ppm", string.Empty, string.Empty, xls, sheetIndex));
 
-            CrudesCrudeCutCutInfo[] cutInfo = list.ToArray();
-            cut.CutInfo = cutInfo;
+            cut.CutInfo = list.ToArray();
 
             return cut;
         }

@@ -34,8 +34,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 if (xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy) != null && xls.GetCellValue(sheetIndex, row, idx + 3, ref dummy).ToString().Length > 0)
                     list.Add(ChevronCrudesCrudeCutCutInfoP.Parse(row, idx, xls, sheetIndex));
             }
-            CrudesCrudeCutCutInfoP[] p = list.ToArray();
-            cutInfo.P = p;
+            cutInfo.P = list.ToArray();
             return cutInfo;
         }
     }
