@@ -134,8 +134,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int format = -1;
                 // The cell's format index is returned through format. The assay date is then
                 // rendered as the sheet displays it, not as its raw stored value.
-                object xlsv = xls.GetCellValue(6, 13 + formatOffset, ref format);
-                doeCrudesCrude.AssayDate = TFlxNumberFormat.FormatValue(xlsv, xls.GetFormat(format).Format, xls);
+                object dateCell = xls.GetCellValue(6, 13 + formatOffset, ref format);
+                doeCrudesCrude.AssayDate = TFlxNumberFormat.FormatValue(dateCell, xls.GetFormat(format).Format, xls);
                 doeCrudesCrude.BulkLightEndInfo = DoeCrudesCrudeBulkLightEndInfo.Parse();
                 doeCrudesCrude.BulkProperty = ParseCrudesCrudeBulkProperty(xls);
                 doeCrudesCrude.Cut = DoeCrudesCrudeCut1.Parse(xls);
@@ -213,8 +213,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     for (int c = 1; c <= 3; c++)
                     {
-                        var aa = xls.GetCellValue(r, c);
-                        if (aa != null && aa.ToString().Equals("Sediment by Extraction, mass %"))
+                        var labelCell = xls.GetCellValue(r, c);
+                        if (labelCell != null && labelCell.ToString().Equals("Sediment by Extraction, mass %"))
                         {
                             row = (ushort)r;
                             column = (ushort)c;
@@ -298,14 +298,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             internal static DoeCrudesCrudeBulkPropertyItem Parse(string doeName, string name, ushort row, ushort column, ushort valueOffset, string unit, string parameterValue
                 , string parameterUnit, XlsFile xls)
             {
-                string c = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
+                string label = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
 
                 // The label must match the expected text, ignoring case under the current culture.
                 // The shorter sediment label is also accepted, but only as an exact match. An
                 // empty label cell compares as an empty string, so it fails unless the expected
                 // text is also empty.
-                if (!doeName.Equals(c, StringComparison.CurrentCultureIgnoreCase ) && !c.Equals("Sed. by Extraction, mass %"))
-                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", c, doeName, row, column));
+                if (!doeName.Equals(label, StringComparison.CurrentCultureIgnoreCase ) && !label.Equals("Sed. by Extraction, mass %"))
+                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", label, doeName, row, column));
                 // An empty value cell becomes an empty string, not null.
                 return new DoeCrudesCrudeBulkPropertyItem
                 {
@@ -336,7 +336,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             internal static DoeCrudesCrudeCut1 Parse(XlsFile xls)
             {
-                DoeCrudesCrudeCut1 cc = new DoeCrudesCrudeCut1();
+                DoeCrudesCrudeCut1 cut = new DoeCrudesCrudeCut1();
                 List<CrudesCrudeCutCutInfo> nodes = new List<CrudesCrudeCutCutInfo>(100);
 
                 // Row 21 is IBP, with an empty label in column 2. Row 22 is labelled "Cut Temp."
@@ -391,8 +391,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 nodes.Add(DoeCrudesCrudeCutCutInfo.Parse("Micro Car. Res., mass %", row++, "MicroCarbonResidueByWt", "wt %", string.Empty, string.Empty, xls));
                 nodes.Add(DoeCrudesCrudeCutCutInfo.Parse("Asphaltenes, mass %", row++, "AsphalteneByWt", "wt %", string.Empty, string.Empty, xls));
 
-                cc.CutInfo = nodes.ToArray();
-                return cc;
+                cut.CutInfo = nodes.ToArray();
+                return cut;
             }
         }
 
@@ -405,12 +405,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // The label is compared after trimming, ignoring case under the current culture. A
                 // mismatch throws ParsingException, naming the cell, so a layout change stops the
                 // import instead of misreading rows.
-                string p = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
+                string label = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
                 
-                if (!doeName.Equals(p, StringComparison.CurrentCultureIgnoreCase))
-                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", p, doeName, row, column));
+                if (!doeName.Equals(label, StringComparison.CurrentCultureIgnoreCase))
+                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", label, doeName, row, column));
 
-                DoeCrudesCrudeCutCutInfo doc = new DoeCrudesCrudeCutCutInfo
+                DoeCrudesCrudeCutCutInfo cutInfo = new DoeCrudesCrudeCutCutInfo
                 {
                     Name = name,
                     Unit = unit,
@@ -421,36 +421,36 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 List<CrudesCrudeCutCutInfoP> ps = new List<CrudesCrudeCutCutInfoP>(10);
 
                 ushort i;
-                int o;
+                int offset;
                 for (i = 0; i < 10; i++)
                 {
                     // This maps a cut index to a column offset. Indexes 0–8 map to columns 3–11,
                     // and index 9 skips column 12 and maps to column 13. With formatOffset 0, i =
                     // 9 gives o = 10 and column 13.
-                    o = i == 9 ? i + 1 + formatOffset : i + formatOffset;
+                    offset = i == 9 ? i + 1 + formatOffset : i + formatOffset;
                     // Only cells with non-empty text become P entries, so the array may hold fewer
                     // than ten items.
-                    if (xls.GetCellValue(row, o + 3) != null && xls.GetCellValue(row, o + 3).ToString().Length > 0)
+                    if (xls.GetCellValue(row, offset + 3) != null && xls.GetCellValue(row, offset + 3).ToString().Length > 0)
                     {
                         ps.Add(DoeCrudesCrudeCutCutInfoP.Parse(row, i, xls));
                     }
                 }
 
-                doc.P = ps.ToArray();
+                cutInfo.P = ps.ToArray();
 
-                return doc;
+                return cutInfo;
             }
 
             internal static DoeCrudesCrudeCutCutInfo Parse2(string doeName, string doeParam, ushort row, string name, string unit, string parameterValue, string parameterUnit, XlsFile xls)
             {
                 ushort column = (ushort)(3 + formatOffset);
 
-                string p = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
+                string label = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim();
 
-                if (!doeParam.Equals(p, StringComparison.CurrentCultureIgnoreCase))
-                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", p, doeName, row, column));
+                if (!doeParam.Equals(label, StringComparison.CurrentCultureIgnoreCase))
+                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", label, doeName, row, column));
 
-                DoeCrudesCrudeCutCutInfo doc = new DoeCrudesCrudeCutCutInfo
+                DoeCrudesCrudeCutCutInfo cutInfo = new DoeCrudesCrudeCutCutInfo
                 {
                     Name = name,
                     Unit = unit,
@@ -461,33 +461,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 List<CrudesCrudeCutCutInfoP> ps = new List<CrudesCrudeCutCutInfoP>(10);
 
                 ushort i;
-                int o;
+                int offset;
                 // Index 0 is skipped because in these rows column 3 holds the temperature label
                 // checked above, not a cut value. Only P1–P9 can be produced here.
                 for (i = 1; i < 10; i++)
                 {
-                    o = i == 9 ? i + 1 + formatOffset : i + formatOffset;
-                    if (xls.GetCellValue(row, o + 3) != null && xls.GetCellValue(row, o + 3).ToString().Length > 0)
+                    offset = i == 9 ? i + 1 + formatOffset : i + formatOffset;
+                    if (xls.GetCellValue(row, offset + 3) != null && xls.GetCellValue(row, offset + 3).ToString().Length > 0)
                     {
                         ps.Add(DoeCrudesCrudeCutCutInfoP.Parse(row, i, xls));
                     }
                 }
 
-                doc.P = ps.ToArray();
+                cutInfo.P = ps.ToArray();
 
-                return doc;
+                return cutInfo;
             }
 
             internal static DoeCrudesCrudeCutCutInfo Parse3(string doeName, ushort row, string name, string unit, string parameterValue, string parameterUnit, XlsFile xls)
             {
                 ushort column = (ushort)(2 + formatOffset);
 
-                string p = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim(); 
+                string label = (xls.GetCellValue(row, column) == null) ? string.Empty : xls.GetCellValue(row, column).ToString().Trim(); 
 
-                if (!doeName.Equals(p, StringComparison.CurrentCultureIgnoreCase))
-                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", p, doeName, row, column));
+                if (!doeName.Equals(label, StringComparison.CurrentCultureIgnoreCase))
+                    throw new ParsingException(string.Format("Assay parsing found \"{0}\"; expected \"{1}\" at row {2}, column {3}", label, doeName, row, column));
 
-                DoeCrudesCrudeCutCutInfo doc = new DoeCrudesCrudeCutCutInfo
+                DoeCrudesCrudeCutCutInfo cutInfo = new DoeCrudesCrudeCutCutInfo
                 {
                     Name = name,
                     Unit = unit,
@@ -498,14 +498,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 List<CrudesCrudeCutCutInfoP> ps = new List<CrudesCrudeCutCutInfoP>(10);
 
                 ushort i;
-                int o;
+                int offset;
                 for (i = 0; i < 10; i++)
                 {
-                    o = i == 9 ? i + 1 + formatOffset : i + formatOffset;
+                    offset = i == 9 ? i + 1 + formatOffset : i + formatOffset;
 
                     // An empty cell is left out of P, except on the IBP row (21). There, an empty
                     // P8 defaults to 650 and an empty P9 defaults to 1050.
-                    if (xls.GetCellValue(row, o + 3) == null || xls.GetCellValue(row, o + 3).ToString().Length == 0)
+                    if (xls.GetCellValue(row, offset + 3) == null || xls.GetCellValue(row, offset + 3).ToString().Length == 0)
                     {
                         if (row == 21 && i == 8)
                         {
@@ -539,9 +539,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     ps.Add(DoeCrudesCrudeCutCutInfoP.Parse2(row, i, xls));
                 }
 
-                doc.P = ps.ToArray();
+                cutInfo.P = ps.ToArray();
 
-                return doc;
+                return cutInfo;
             }
         }
 
@@ -551,33 +551,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 // N keeps the cut's own index, not its position in the list. When empty cells are
                 // skipped, the P names still line up with their columns.
-                DoeCrudesCrudeCutCutInfoP dcccip = new DoeCrudesCrudeCutCutInfoP { N = string.Format("P{0}", idx) };
+                DoeCrudesCrudeCutCutInfoP cutValue = new DoeCrudesCrudeCutCutInfoP { N = string.Format("P{0}", idx) };
                 int offset = idx == 9 ? idx + 1 + formatOffset : idx + formatOffset;
                 // Callers only call this after checking that the cell is non-null and non-empty.
-                dcccip.V = xls.GetCellValue(row, offset + 3).ToString().Trim();
-                return dcccip;
+                cutValue.V = xls.GetCellValue(row, offset + 3).ToString().Trim();
+                return cutValue;
             }
 
             internal static DoeCrudesCrudeCutCutInfoP Parse2(ushort row, ushort idx, XlsFile xls)
             {
 
-                DoeCrudesCrudeCutCutInfoP dcccip = new DoeCrudesCrudeCutCutInfoP();
-                dcccip.N = string.Format("P{0}", idx);
+                DoeCrudesCrudeCutCutInfoP cutValue = new DoeCrudesCrudeCutCutInfoP();
+                cutValue.N = string.Format("P{0}", idx);
                 int offset = idx == 9 ? idx + 1 + formatOffset : idx + formatOffset;
                 // Spaces, dashes, degree signs and 'F' are trimmed from both ends only. For
                 // example, "650 °F" becomes "650" and "-C4-" becomes "C4". Inner characters are
                 // kept.
-                dcccip.V = xls.GetCellValue(row, offset + 3).ToString().Trim(new char[] { ' ', '-', '°', 'F' });
+                cutValue.V = xls.GetCellValue(row, offset + 3).ToString().Trim(new char[] { ' ', '-', '°', 'F' });
 
                 // Two light-end labels are rewritten after trimming: C2 becomes IBP and C4 becomes
                 // C5. Any other value is kept as trimmed.
-                switch (dcccip.V)
+                switch (cutValue.V)
                 {
-                    case "C2": { dcccip.V = "IBP"; break; }
-                    case "C4": { dcccip.V = "C5"; break; }
+                    case "C2": { cutValue.V = "IBP"; break; }
+                    case "C4": { cutValue.V = "C5"; break; }
                 }
 
-                return dcccip;
+                return cutValue;
             }
         }
     }
