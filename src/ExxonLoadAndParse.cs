@@ -35,7 +35,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
       // When opening throws COMException, it keeps retrying with a Thread.Yield between attempts.
       // After the fifth consecutive failure the message goes to the message service and a new COMException
       // carrying the same message is thrown.
-      int funcCounter = 0;
+      int failedRetries = 0;
       bool errorFound = true;
       while (errorFound)
 
@@ -52,8 +52,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         catch (COMException exp)
         {
           errorFound = true;
-          funcCounter++;
-          if (funcCounter > 3)
+          failedRetries++;
+          if (failedRetries > 3)
           {
             BelneLia.TorroRex.Utility.VALVARIAMessageService.HandleMessage(exp.Message);
             throw new COMException(exp.Message);
@@ -159,7 +159,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
     extAssayProc.UpdateParsingProgress(10);
 
     // start parsing distillation info
-    int functionCounter = 0;
+    int missCount = 0;
     
 
     Dictionary<string, List<string>> cutRange_Dict = new Dictionary<string, List<string>>();
@@ -408,7 +408,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                   // Points go to the first Cut with this Name. Columns that share a cut name
                   // therefore add their points to one element.
-                  XmlNode cashflowNode = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutName + "']");
+                  XmlNode namedCut = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutName + "']");
                   cutNode = doc.CreateNode(XmlNodeType.Element, "DistPoint", "");
 
                   attr = doc.CreateAttribute("Value");
@@ -418,18 +418,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                   attr.Value = distPoint;
                   cutNode.Attributes.Append(attr);
 
-                  cashflowNode.AppendChild(cutNode);
+                  namedCut.AppendChild(cutNode);
                 }
               }
             }
           }
         }
-        XmlNode cashflowNode2 = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutName + "']");
+        XmlNode distCut = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutName + "']");
 
         // A cut that received no distillation points is removed, so only cuts with a curve stay
         // under DistillationInput.
-        if (!cashflowNode2.HasChildNodes)
-          distNode.RemoveChild(cashflowNode2);
+        if (!distCut.HasChildNodes)
+          distNode.RemoveChild(distCut);
 
       }
     }
@@ -441,14 +441,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         int col = colStart_Cuts;
         string cellValue = "";
-        string tempCol1 = "";
+        string cutLabel = "";
 
         if (xlsfile.GetCellValue(col, row) != null)
         {
           cellValue = xlsfile.GetCellValue(col, row).ToString();
           if (cellValue != "")
           {
-            tempCol1 = cellValue;
+            cutLabel = cellValue;
           }
         }
 
@@ -483,13 +483,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         else
         {
-          // A blank range cell raises functionCounter; the loop still ends at colEnd_Cuts.
-          functionCounter++;
+          // A blank range cell raises missCount; the loop still ends at colEnd_Cuts.
+          missCount++;
         }
         XmlNode distNode = crudeNode.SelectSingleNode("DistillationInput");
         XmlNode cutNode = doc.CreateNode(XmlNodeType.Element, "Cut", "");
         XmlAttribute attr = doc.CreateAttribute("Name");
-        attr.Value = tempCol1;
+        attr.Value = cutLabel;
         cutNode.Attributes.Append(attr);
         attr = doc.CreateAttribute("CompBasis");
         attr.Value = "vol %";
@@ -543,7 +543,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     distPoint = "100";
                   }
 
-                  XmlNode cashflowNode = distNode.SelectSingleNode("descendant::Cut[@Name='" + tempCol1 + "']");
+                  XmlNode namedCut = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutLabel + "']");
                   cutNode = doc.CreateNode(XmlNodeType.Element, "DistPoint", "");
                   attr = doc.CreateAttribute("Value");
                   attr.Value = temperature;
@@ -551,15 +551,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                   attr = doc.CreateAttribute("Yield");
                   attr.Value = distPoint;
                   cutNode.Attributes.Append(attr);
-                  cashflowNode.AppendChild(cutNode);
+                  namedCut.AppendChild(cutNode);
                 }
               }
             }
           }
         }
-        XmlNode cashflowNode2 = distNode.SelectSingleNode("descendant::Cut[@Name='" + tempCol1 + "']");
-        if (!cashflowNode2.HasChildNodes)
-          distNode.RemoveChild(cashflowNode2);
+        XmlNode distCut = distNode.SelectSingleNode("descendant::Cut[@Name='" + cutLabel + "']");
+        if (!distCut.HasChildNodes)
+          distNode.RemoveChild(distCut);
       }
     }
 
@@ -568,12 +568,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
     if (!foundCuts)
     {
-      functionCounter = 0;
+      missCount = 0;
       int possCutCounter = 0;
       // Writes attributes P0, P1, ... on the Cut element, naming each cut column in order. The
       // whole-crude column is skipped by starting one column later. Only non-empty cells take a P
       // index, and the walk stops after three blank cells.
-      for (int row = colStart_WholeCrude + 1; row <= colEnd_Cuts && functionCounter < 3; row++)
+      for (int row = colStart_WholeCrude + 1; row <= colEnd_Cuts && missCount < 3; row++)
       {
         string cutRef = "";
         int col = colStart_Cuts;
@@ -618,24 +618,24 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             cutRef = "P" + (possCutCounter);
             XmlNode crudeCompon = crudeNode.SelectSingleNode("Cut");
 
-            XmlAttribute attrPotentialAspCompatibilty = doc.CreateAttribute(cutRef);
-            attrPotentialAspCompatibilty.Value = cutName;
-            crudeCompon.Attributes.Append(attrPotentialAspCompatibilty);
+            XmlAttribute cutAttr = doc.CreateAttribute(cutRef);
+            cutAttr.Value = cutName;
+            crudeCompon.Attributes.Append(cutAttr);
 
             possCutCounter++;
           }
           else
           {
-            functionCounter++;
+            missCount++;
           }
         }
       }
     }
     if (foundCuts)
     {
-      functionCounter = 0;
+      missCount = 0;
       int possCutCounter = 0;
-      for (int row = colStart_WholeCrude + 1; row <= colEnd_Cuts && functionCounter < 3; row++)
+      for (int row = colStart_WholeCrude + 1; row <= colEnd_Cuts && missCount < 3; row++)
       {
         string cutRef = "";
         int col = colStart_Cuts;
@@ -649,15 +649,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             cutRef = "P" + (possCutCounter);
             XmlNode crudeCompon = crudeNode.SelectSingleNode("Cut");
 
-            XmlAttribute attrPotentialAspCompatibilty = doc.CreateAttribute(cutRef);
-            attrPotentialAspCompatibilty.Value = cutName;
-            crudeCompon.Attributes.Append(attrPotentialAspCompatibilty);
+            XmlAttribute cutAttr = doc.CreateAttribute(cutRef);
+            cutAttr.Value = cutName;
+            crudeCompon.Attributes.Append(cutAttr);
 
             possCutCounter++;
           }
           else
           {
-            functionCounter++;
+            missCount++;
           }
         }
       }
@@ -819,11 +819,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
   
     int possibleCutCounter = 0;
-    functionCounter = 0;
+    missCount = 0;
     // Cut property rows start below the whole-crude row or "Cuts" row. The scan ends at row 99, or
-    // once functionCounter passes 18. A "Distillation type" label jumps the scan to the EP row,
+    // once missCount passes 18. A "Distillation type" label jumps the scan to the EP row,
     // which skips the whole distillation block.
-    for (int row = rowEnd_CutProperties + 1; row < 100 && functionCounter <= 18; row++)
+    for (int row = rowEnd_CutProperties + 1; row < 100 && missCount <= 18; row++)
     {
       string cutRef = "";
       string value = "";
@@ -923,7 +923,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         attrCutNode = doc.CreateAttribute("ParameterUnit");
         attrCutNode.Value = attrUnit;
         cutNode.Attributes.Append(attrCutNode);
-        XmlNode temp = crudeComponCut.AppendChild(cutNode);
+        XmlNode propNode = crudeComponCut.AppendChild(cutNode);
 
           int possCutCounter = 0;
           col = colStart_WholeCrude + 1;
@@ -951,29 +951,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
               cutRef = "P" + possCutCounter;
               XmlNode attrProdPropValue = doc.CreateNode(XmlNodeType.Element, cutRef, "");
-              temp.AppendChild(attrProdPropValue);
+              propNode.AppendChild(attrProdPropValue);
               cutNode.SelectSingleNode(cutRef).InnerText = cellValue;
               possCutCounter++;
             }
           }
           // A property with no values in any cut column is removed again.
-          if (!temp.HasChildNodes)
-            crudeComponCut.RemoveChild(temp);
+          if (!propNode.HasChildNodes)
+            crudeComponCut.RemoveChild(propNode);
         }
         else
         {
-          functionCounter++;
+          missCount++;
         }
     }
 
       extAssayProc.UpdateParsingProgress(90);
       extAssayProc.LogFile.AddLine("converted assay cut properties info...");
 
-    functionCounter = 0;
+    missCount = 0;
     // Whole-crude properties: the label comes from the label column and the value from the next
-    // column with text up to the whole-crude column. Each hit resets functionCounter, and the scan
+    // column with text up to the whole-crude column. Each hit resets missCount, and the scan
     // ends after 13 consecutive rows without both a label and a value.
-    for (int row = rowEnd_CutProperties + 2; row < 100 && functionCounter <= 12; row++)
+    for (int row = rowEnd_CutProperties + 2; row < 100 && missCount <= 12; row++)
     {
       bool assessParameter = false;
       string attrName = "";
@@ -1018,7 +1018,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         // attribute.
         if (attrName != "" && attrValue != "")
         {
-          functionCounter = 0;
+          missCount = 0;
           string name = attrName;
           string paramValue = "";
           string paramUnit = "";
@@ -1090,7 +1090,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         else
         {
-          functionCounter++;
+          missCount++;
         }
 
     }
