@@ -8,7 +8,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 {
     /// <summary>
     /// Converts one assay workbook into the crude XML held by the caller's XmlDocument. An instance
-    /// keeps its tables between calls; ProcessFile rebuilds most of them, but not _classifySheets.
+    /// keeps its tables between calls; ProcessFile rebuilds most of them, but not _gcMergeMessages.
     /// </summary>
     public class JALRALORLoadAndParse
     {
@@ -1043,7 +1043,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// Collects messages from ProcessGCDictionaryForXML. ProcessFile never clears it, so
         /// messages build up across files loaded by the same instance.
         /// </summary>
-        List<string> _classifySheets = new List<string>();
+        List<string> _gcMergeMessages = new List<string>();
 
         /// <summary>
         /// Looked up with the cleaned crude name, without the year suffix. A miss falls back to
@@ -1349,9 +1349,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int wideCutNumber = 0;
 
             //Processes XLS, Outer Iteration
-            for (int discountingLoopRow = 1; discountingLoopRow < xls.SheetCount + 1; discountingLoopRow++)
+            for (int sheetIndex = 1; sheetIndex < xls.SheetCount + 1; sheetIndex++)
             {
-                int sheetRound = discountingLoopRow;
 
                 // Only the top-left 24 x 24 block of each sheet is searched for a title or label
                 // that identifies the sheet.
@@ -1359,27 +1358,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 {
                     for (int innerLoopCol = 1; innerLoopCol < 25; innerLoopCol++)
                     {
-                        string buffy = "";
-                        Object input = xls.GetCellValue(sheetRound, innerLoopRow, innerLoopCol, ref XF);
+                        string cellText = "";
+                        Object cell = xls.GetCellValue(sheetIndex, innerLoopRow, innerLoopCol, ref XF);
 
-                        if (input != null)
+                        if (cell != null)
                         {
-                            buffy = input.ToString();
+                            cellText = cell.ToString();
 
                             //Special instructions for different sheets goes here
-                            if (buffy.Contains("Client") || buffy.Contains("Source") || buffy.Contains("Origine"))
+                            if (cellText.Contains("Client") || cellText.Contains("Source") || cellText.Contains("Origine"))
                             {
                                 bool sourceFlag = true;
-                                if ((buffy.Contains("Source")))
+                                if ((cellText.Contains("Source")))
                                 {
                                     sourceFlag = false;
-                                    for (int jum = innerLoopCol; jum < 15; jum++)
+                                    for (int col = innerLoopCol; col < 15; col++)
                                     {
-                                        var test = xls.GetCellValue(sheetRound, innerLoopRow, jum + 1, ref XF);
-                                        if (test != null)
+                                        var nextCell = xls.GetCellValue(sheetIndex, innerLoopRow, col + 1, ref XF);
+                                        if (nextCell != null)
                                         {
-                                            var test2 = test.ToString();
-                                            if (test2.Contains("azione") || test2.Contains("ountry"))
+                                            var nextCellText = nextCell.ToString();
+                                            if (nextCellText.Contains("azione") || nextCellText.Contains("ountry"))
                                             {
                                                 sourceFlag = true;
                                                 break;
@@ -1390,61 +1389,61 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 if (sourceFlag)
                                 {
-                                    OverviewSheet(sheetRound, innerLoopCol, crdAttrColl);
+                                    OverviewSheet(sheetIndex, innerLoopCol, crdAttrColl);
                                     // Setting both counters to 25 ends both scan loops, so each
                                     // sheet is handed to at most one reader.
                                     innerLoopRow = 25; innerLoopCol = 25;
                                 }
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("CRUDE") && buffy.Contains("CHARACTERISTICS")))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("CRUDE") && cellText.Contains("CHARACTERISTICS")))
                             {
-                                CrudeSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                CrudeSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (
-                                    buffy.Contains("NAPHTHAS") || buffy.Contains("KEROSENES") || buffy.Contains("GASOILS") ||
-                                    buffy.Contains("ATMOSPHERIC") || buffy.Contains("ATHMOSPHERIC") || buffy.Contains("VACUUM") ||
-                                    buffy.Contains("3: Residue 160+")))
+                            else if (cellText.Contains("Tab") && (
+                                    cellText.Contains("NAPHTHAS") || cellText.Contains("KEROSENES") || cellText.Contains("GASOILS") ||
+                                    cellText.Contains("ATMOSPHERIC") || cellText.Contains("ATHMOSPHERIC") || cellText.Contains("VACUUM") ||
+                                    cellText.Contains("3: Residue 160+")))
                             {
                                 // These titles sit one column to the right of the table body, so
                                 // the start column is moved left before CutSheet runs.
-                                if (buffy.Contains("KEROSENES") || buffy.Contains("NAPHTHAS") || buffy.Contains("3: Residue 160+"))
+                                if (cellText.Contains("KEROSENES") || cellText.Contains("NAPHTHAS") || cellText.Contains("3: Residue 160+"))
                                 {
                                     innerLoopCol--;
                                 }
 
                                 // wideCutNumber is advanced inside CutSheet for every new range it
                                 // registers.
-                                CutSheet(sheetRound, innerLoopRow, innerLoopCol, ref wideCutNumber);
+                                CutSheet(sheetIndex, innerLoopRow, innerLoopCol, ref wideCutNumber);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("distillation") && buffy.Contains("elaboration")))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("distillation") && cellText.Contains("elaboration")))
                             {
-                                DistillationSheet(sheetRound, innerLoopRow, innerLoopCol, ref wideCutNumber);
+                                DistillationSheet(sheetIndex, innerLoopRow, innerLoopCol, ref wideCutNumber);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && (buffy.Contains("2b") || buffy.Contains("2e")) && buffy.Contains("Gaschromatographic"))
+                            else if (cellText.Contains("Tab") && (cellText.Contains("2b") || cellText.Contains("2e")) && cellText.Contains("Gaschromatographic"))
                             {
-                                GasChromatographySheet(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographySheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (!buffy.Contains("Tab") && buffy.Contains("Gaschromatographic composition"))
+                            else if (!cellText.Contains("Tab") && cellText.Contains("Gaschromatographic composition"))
                             {
-                                GasChromatographyComponentSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographyComponentSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && buffy.Contains("2c") && buffy.Contains("Gaschromatographic"))
+                            else if (cellText.Contains("Tab") && cellText.Contains("2c") && cellText.Contains("Gaschromatographic"))
                             {
-                                GasChromatographyComponentSheet2(sheetRound, innerLoopRow, innerLoopCol);
+                                GasChromatographyComponentSheet2(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Tab") && buffy.Contains("Sulphur"))
+                            else if (cellText.Contains("Tab") && cellText.Contains("Sulphur"))
                             {
-                                SulphurCompoundSheet(sheetRound, innerLoopRow, innerLoopCol);
+                                SulphurCompoundSheet(sheetIndex, innerLoopRow, innerLoopCol);
                                 innerLoopRow = 25; innerLoopCol = 25;
                             }
-                            else if (buffy.Contains("Property Name") || buffy.Contains("Tab") && (
-                                    buffy.Contains("SUMMARY") || buffy.Contains("METHODS") || buffy.Contains("ASTM") || buffy.Contains("#REF!") || buffy.Contains("Symdist")
+                            else if (cellText.Contains("Property Name") || cellText.Contains("Tab") && (
+                                    cellText.Contains("SUMMARY") || cellText.Contains("METHODS") || cellText.Contains("ASTM") || cellText.Contains("#REF!") || cellText.Contains("Symdist")
                                     ))
                             {
                                 innerLoopRow = 25; innerLoopCol = 25;
@@ -1482,7 +1481,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             ProcessBulkLightEndInfoForXML(_distDISmmTable, crdLightEndInfoNode);
 
             //Fix GC data entries
-            ProcessGCDictionaryForXML(_classifySheets);
+            ProcessGCDictionaryForXML(_gcMergeMessages);
 
             //extra GCData if asay has it
             ProcessGCDataForXML(crdGCNode, crdLightEndInfoNode, crdBulkNode, crdPropNode, _assayCutList);
@@ -1497,13 +1496,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         #region Tab Categorizing Evaluations
         /// <summary>
         /// Reads the name, PIMS tag, traded name, country, region, sample date and assay date into
-        /// the Crude attributes. subFlag reaches 5 after name (1), country (2), sample date (1) and
+        /// the Crude attributes. itemsFound reaches 5 after name (1), country (2), sample date (1) and
         /// assay date (1), and the scan stops there.
         /// </summary>
         private void OverviewSheet(int sheetIndex, int ovsInitCol, XmlAttributeCollection AttrCol)
         {
-            int subFlag = 0;
-            int flag = 1;
+            int itemsFound = 0;
+            int firstRow = 1;
             int countryFlag = 0;
             int sampleflag = 0;
             int assayflag = 0;
@@ -1512,27 +1511,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             for (int i = ovsInitCol - 1; i < 20; i++)
             {
 
-                if (subFlag >= 5) { break; }
+                if (itemsFound >= 5) { break; }
                 else
                 {
-                    // flag stays 1, so every column is scanned from row 1 to row 39.
-                    for (int j = flag; j < 40; j++)
+                    // firstRow stays 1, so every column is scanned from row 1 to row 39.
+                    for (int j = firstRow; j < 40; j++)
                     {
-                        if (subFlag >= 5) { break; }
+                        if (itemsFound >= 5) { break; }
                         else
                         {
-                            Object input = xls.GetCellValue(sheetIndex, j, i, ref XF);
-                            string buffy = "";
+                            Object cell = xls.GetCellValue(sheetIndex, j, i, ref XF);
+                            string cellText = "";
 
-                            if (input != null)
+                            if (cell != null)
                             {
-                                buffy = input.ToString();
+                                cellText = cell.ToString();
                             }
                             else { continue; }
 
                             // Letterhead text is skipped so it is never taken as the crude name.
-                            if (buffy.Contains("ni S.p.A") || buffy.Contains("ivisione Refining & Marketing")
-                                || buffy.Contains("ricerche") || buffy.Contains("ownstream R&D") || buffy.Contains("Donato Milanese"))
+                            if (cellText.Contains("ni S.p.A") || cellText.Contains("ivisione Refining & Marketing")
+                                || cellText.Contains("ricerche") || cellText.Contains("ownstream R&D") || cellText.Contains("Donato Milanese"))
                             {
                                 continue;
                             }
@@ -1540,33 +1539,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // The first cell that is neither empty nor letterhead is treated as
                             // the name row. The name comes from up to two cells of that row. The
                             // year comes from the row two below, searched across 7 columns.
-                            if (subFlag < 1) //Gathers Name and Year
+                            if (itemsFound < 1) //Gathers Name and Year
                             {
                                 string Year = "";
-                                bool getYrBool = false;
+                                bool yearFound = false;
                                 string Name = "";
                                 string PIMSTag = "";
                                 for (int k = 0; k < 7; k++)
                                 {
-                                    Object temp = xls.GetCellValue(sheetIndex, j, i + k, ref XF);
-                                    Object YrTemp = xls.GetCellValue(sheetIndex, j + 2, i + k, ref XF);
+                                    Object nameCell = xls.GetCellValue(sheetIndex, j, i + k, ref XF);
+                                    Object yearCell = xls.GetCellValue(sheetIndex, j + 2, i + k, ref XF);
 
-                                    if (temp != null && k < 2)
+                                    if (nameCell != null && k < 2)
                                     {
-                                        Name = Name + " " + getName(temp.ToString());
+                                        Name = Name + " " + getName(nameCell.ToString());
                                     }
 
-                                    if (YrTemp != null)
+                                    if (yearCell != null)
                                     {
-                                        if (!getYrBool)
+                                        if (!yearFound)
                                         {
-                                            Year = YrTemp.ToString();
+                                            Year = yearCell.ToString();
                                             // Only a cell containing '-' is taken as a date-like
                                             // value. If none of the 7 cells has one, Year keeps
                                             // the text of the last non-empty cell it saw.
                                             if (Year.Contains("-"))
                                             {
-                                                getYrBool = true;
+                                                yearFound = true;
                                                 Year = getYear(Year);
                                             }
                                         }
@@ -1587,16 +1586,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                 AttrCol["PIMSTag"].Value = PIMSTag;
                                 AttrCol["TradedName"].Value = getTradedName(Name);
-                                subFlag = subFlag + 1;
+                                itemsFound = itemsFound + 1;
                             }
                             else
                             {
                                 // A label for origin or source starts the country search. Labels
                                 // saying the sample was analysed are excluded, because "from"
                                 // would match them too.
-                                if (buffy.Contains("rigine") || buffy.Contains("from") || buffy.Contains("ource"))
+                                if (cellText.Contains("rigine") || cellText.Contains("from") || cellText.Contains("ource"))
                                 {
-                                    if (!buffy.Contains("nalyzed") && countryFlag <= 1)
+                                    if (!cellText.Contains("nalyzed") && countryFlag <= 1)
                                     {
 
                                         // Searches from this row down to row 49, and from this
@@ -1612,17 +1611,17 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                     if (countryFlag >= 2) { break; }
                                                     else
                                                     {
-                                                        Object countryData = xls.GetCellValue(sheetIndex, k, l, ref XF);
-                                                        Object contryName = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
-                                                        if (countryData != null)
+                                                        Object labelCell = xls.GetCellValue(sheetIndex, k, l, ref XF);
+                                                        Object countryCell = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
+                                                        if (labelCell != null)
                                                         {
-                                                            var dataString = countryData.ToString();
-                                                            if (dataString.Contains("ountry") || dataString.Contains("azione"))
+                                                            var labelText = labelCell.ToString();
+                                                            if (labelText.Contains("ountry") || labelText.Contains("azione"))
                                                             {
-                                                                if (contryName != null)
+                                                                if (countryCell != null)
                                                                 {
 
-                                                                    string country = contryName.ToString();
+                                                                    string country = countryCell.ToString();
                                                                     // On a miss TryGetValue sets country to null, so it
                                                                     // must be reset to "Unknown" here.
                                                                     if (!_countryTable.TryGetValue(country, out country)) { country = "Unknown"; }// Try to change country based on data matrix_countryTable
@@ -1634,7 +1633,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
                                                                     // Counts as two of the five items so the country is
                                                                     // found only once.
-                                                                    subFlag = subFlag + 2;
+                                                                    itemsFound = itemsFound + 2;
                                                                     countryFlag = countryFlag + 2;
                                                                 }
                                                             }
@@ -1649,7 +1648,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                 }
 
-                                if (buffy.Contains("ample") || buffy.Contains("ampling") || buffy.Contains("ampionamento"))
+                                if (cellText.Contains("ample") || cellText.Contains("ampling") || cellText.Contains("ampionamento"))
                                 {
                                     if (sampleflag <= 0)
                                     {
@@ -1665,10 +1664,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                     {
                                                         if (xls.GetCellValue(sheetIndex, k, l, ref XF) != null)
                                                         {
-                                                            string buff = (xls.GetCellValue(sheetIndex, k, l, ref XF)).ToString();
+                                                            string dateLabelText = (xls.GetCellValue(sheetIndex, k, l, ref XF)).ToString();
                                                             // Matches "date" as well as "Data", so English and
                                                             // Italian labels both qualify.
-                                                            if (buff.Contains("ate") || buff.Contains("ata")) //from "Sampling date:" OR "Data campionamento:"
+                                                            if (dateLabelText.Contains("ate") || dateLabelText.Contains("ata")) //from "Sampling date:" OR "Data campionamento:"
                                                             {
                                                                 for (int m = l; m < 15; m++)
                                                                 {
@@ -1678,23 +1677,23 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                                         Object sampleDate = xls.GetCellValue(sheetIndex, k, m + 1, ref XF);
                                                                         if (sampleDate != null)
                                                                         {
-                                                                            string datey = sampleDate.ToString();
-                                                                            double dater;
+                                                                            string sampleDateText = sampleDate.ToString();
+                                                                            double sampleDateSerial;
                                                                             // The cell must hold an OLE Automation date serial.
                                                                             // "0" is skipped because it is an empty date cell.
                                                                             // The text is formatted with the current culture's
                                                                             // short date pattern.
-                                                                            if (datey != "0" && double.TryParse(datey, out dater))
+                                                                            if (sampleDateText != "0" && double.TryParse(sampleDateText, out sampleDateSerial))
                                                                             {
-                                                                                AttrCol["SampleDate"].Value = DateTime.FromOADate(dater).ToShortDateString();
-                                                                                subFlag = subFlag + 1;
+                                                                                AttrCol["SampleDate"].Value = DateTime.FromOADate(sampleDateSerial).ToShortDateString();
+                                                                                itemsFound = itemsFound + 1;
                                                                                 sampleflag = sampleflag + 1;
                                                                             }
                                                                         }
                                                                         else
                                                                             if (m >= 14)
                                                                             {
-                                                                                subFlag = subFlag + 1;
+                                                                                itemsFound = itemsFound + 1;
                                                                                 sampleflag = sampleflag + 1;
                                                                             }
                                                                     }
@@ -1709,7 +1708,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     }
                                 }
                                 else
-                                    if (buffy.Contains("nalysis") || buffy.Contains("nalyzed") || buffy.Contains("nalizzato") || buffy.Contains("nalysed"))
+                                    if (cellText.Contains("nalysis") || cellText.Contains("nalyzed") || cellText.Contains("nalizzato") || cellText.Contains("nalysed"))
                                     {
                                         if (assayflag <= 0)
                                         {
@@ -1723,15 +1722,15 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                                         if (assayflag >= 1) { break; }
                                                         else
                                                         {
-                                                            Object yo = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
-                                                            double grr;
+                                                            Object assayDateCell = xls.GetCellValue(sheetIndex, k, l + 1, ref XF);
+                                                            double assayDateSerial;
                                                             // The first numeric cell found right of any cell in
                                                             // the block is taken as the assay date. Any number
                                                             // qualifies, not only a date serial.
-                                                            if (yo != null && (double.TryParse(yo.ToString(), out grr)))
+                                                            if (assayDateCell != null && (double.TryParse(assayDateCell.ToString(), out assayDateSerial)))
                                                             {
-                                                                AttrCol["AssayDate"].Value = DateTime.FromOADate(grr).ToShortDateString();
-                                                                subFlag = subFlag + 1;
+                                                                AttrCol["AssayDate"].Value = DateTime.FromOADate(assayDateSerial).ToShortDateString();
+                                                                itemsFound = itemsFound + 1;
                                                                 assayflag = assayflag + 1;
                                                             }
                                                         }
@@ -1754,43 +1753,43 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void CrudeSheet(int sheetIndex, int crsInitRow, int crsInitCol)
         {
-            int whiles = 0;
+            int headerRow = 0;
             int emptyRows = 0;
 
             int nameCol = 0;
-            int propCol = 0;
-            int valueC = 0;
+            int paramCol = 0;
+            int valueCol = 0;
             int unitCol = 0;
             string name = "";
-            string temP = "";
+            string componentLabel = "";
             // Keeps scanning rows until the name, value and unit columns are all found, or row 29
             // is reached.
-            for (int i = crsInitRow; i < 30 && (nameCol == 0 || valueC == 0 || unitCol == 0); i++)
+            for (int i = crsInitRow; i < 30 && (nameCol == 0 || valueCol == 0 || unitCol == 0); i++)
             {
                 for (int j = crsInitCol; j < 15; j++)
                 {
-                    Object Thomas = xls.GetCellValue(sheetIndex, i, j, ref XF);
+                    Object cell = xls.GetCellValue(sheetIndex, i, j, ref XF);
 
-                    if (Thomas != null)
+                    if (cell != null)
                     {
-                        string thomas = Thomas.ToString();
+                        string cellText = cell.ToString();
 
-                        // whiles records the header row and is the row where data reading begins.
-                        if (thomas.Contains("DENSITY @ 15°C") && whiles == 0)
+                        // headerRow records the header row and is the row where data reading begins.
+                        if (cellText.Contains("DENSITY @ 15°C") && headerRow == 0)
                         {
                             nameCol = j;
-                            whiles = i;
+                            headerRow = i;
                         }
-                        else if (j > nameCol && whiles != 0 && propCol == 0)
+                        else if (j > nameCol && headerRow != 0 && paramCol == 0)
                         {
-                            valueC = j;
-                            propCol = j - 1;
+                            valueCol = j;
+                            paramCol = j - 1;
                         }
-                        else if (thomas.Contains("Kg/l") && whiles != 0 && unitCol == 0)
+                        else if (cellText.Contains("Kg/l") && headerRow != 0 && unitCol == 0)
                         {
                             unitCol = j;
 
-                            if (nameCol != 0 || valueC != 0 || unitCol != 0)
+                            if (nameCol != 0 || valueCol != 0 || unitCol != 0)
                             {
                                 break;
                             }
@@ -1799,137 +1798,137 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (whiles != 0 || nameCol != 0 || propCol != 0 || valueC != 0 || unitCol != 0)
+            if (headerRow != 0 || nameCol != 0 || paramCol != 0 || valueCol != 0 || unitCol != 0)
             {
 
                 // Reading ends after 4 consecutive rows with an empty name cell, or at row 99.
-                for (int k = whiles; k < 100 && emptyRows < 4; k++)
+                for (int k = headerRow; k < 100 && emptyRows < 4; k++)
                 {
-                    Object Jerry = xls.GetCellValue(sheetIndex, k, nameCol, ref XF);
-                    Object Donny = xls.GetCellValue(sheetIndex, k, propCol, ref XF);
-                    Object Mike = xls.GetCellValue(sheetIndex, k, valueC, ref XF);
-                    Object Steve = xls.GetCellValue(sheetIndex, k, unitCol, ref XF);
+                    Object nameCell = xls.GetCellValue(sheetIndex, k, nameCol, ref XF);
+                    Object paramCell = xls.GetCellValue(sheetIndex, k, paramCol, ref XF);
+                    Object valueCell = xls.GetCellValue(sheetIndex, k, valueCol, ref XF);
+                    Object unitCell = xls.GetCellValue(sheetIndex, k, unitCol, ref XF);
 
-                    string jones = null;
-                    string reese = null;
-                    string payton = null;
-                    string andrew = null;
+                    string propName = null;
+                    string param = null;
+                    string value = null;
+                    string unit = null;
                     bool paraFlag = false;
 
-                    if (Jerry != null && Mike != null)
+                    if (nameCell != null && valueCell != null)
                     {
-                        jones = Jerry.ToString();
+                        propName = nameCell.ToString();
 
                         // A name cell holding a double quote repeats the previous row's name, for
                         // example the same viscosity at another temperature.
-                        if (jones.Contains("\""))
+                        if (propName.Contains("\""))
                         {
-                            jones = name;
+                            propName = name;
                         }
                         else
                         {
-                            name = jones;
+                            name = propName;
                         }
 
-                        if (Donny != null)
+                        if (paramCell != null)
                         {
-                            reese = Donny.ToString();
+                            param = paramCell.ToString();
                         }
                         else
                         {
-                            reese = null;
+                            param = null;
                         }
-                        if (Mike != null)
+                        if (valueCell != null)
                         {
-                            payton = Mike.ToString();
+                            value = valueCell.ToString();
 
                         }
                         else
                         {
-                            payton = null;
+                            value = null;
                         }
-                        if (Steve != null)
+                        if (unitCell != null)
                         {
-                            andrew = Steve.ToString();
+                            unit = unitCell.ToString();
                             // A penetration given in dmm is stored in mm. Its value is divided by
                             // 10 below.
-                            if (andrew == "dmm")
+                            if (unit == "dmm")
                             {
-                                andrew = "mm";
+                                unit = "mm";
                                 paraFlag = true;
                             }
-                            else if (andrew == "VBN")
+                            else if (unit == "VBN")
                                 continue;
                         }
                         else
                         {
-                            andrew = null;
+                            unit = null;
                         }
                         emptyRows = 0;
                     }
                     else
                     {
-                        if (Jerry != null) { emptyRows = 0; }
+                        if (nameCell != null) { emptyRows = 0; }
                         else
                         {
                             emptyRows++;
-                            jones = null;
+                            propName = null;
                             // An empty name cell also clears the remembered name, so a ditto mark
                             // after a gap gets null.
                             name = null;
                         }
-                        reese = null;
-                        payton = null;
-                        andrew = null;
+                        param = null;
+                        value = null;
+                        unit = null;
                     }
 
                     // A name found in the component table is a crude GC value rather than a bulk
                     // property. It is stored under the "Crude" key, which later becomes a
                     // light-end component.
-                    if (jones != null && payton != null && _componentTable.TryGetValue(NameNodeStringFixUp(jones), out temP))
+                    if (propName != null && value != null && _componentTable.TryGetValue(NameNodeStringFixUp(propName), out componentLabel))
                     {
-                        string idxFrmT = ("Crude" + "|1|" + "% m/m" + "|2|" + "" + "|3|");
-                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, idxFrmT, temP, fixEntryValue(payton));
+                        string gcKey = ("Crude" + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                        addGCPropDicDicEntry(ref _assayGCDataTableFromCuts, gcKey, componentLabel, fixEntryValue(value));
                     }
-                    else if (jones != null && payton != null)
+                    else if (propName != null && value != null)
                     {
-                        BulkCrudeProperties bulky = new BulkCrudeProperties();
+                        BulkCrudeProperties bulkProperty = new BulkCrudeProperties();
 
-                        jones = NameNodeStringFixUp(jones);
-                        andrew = UnitNodeStringFixUp(andrew);
+                        propName = NameNodeStringFixUp(propName);
+                        unit = UnitNodeStringFixUp(unit);
                         if (paraFlag == false)
                         {
-                            payton = ValueNodeStringFixUp(payton);
+                            value = ValueNodeStringFixUp(value);
                         }
                         else
                         {
                             // Example: 85 dmm becomes "8.5".
-                            payton = ConvertDMMUnitToMMForPenetration(ValueNodeStringFixUp(payton));
+                            value = ConvertDMMUnitToMMForPenetration(ValueNodeStringFixUp(value));
                         }
-                        reese = UnitNodeStringFixUp(reese);
+                        param = UnitNodeStringFixUp(param);
 
-                        bulky.Units = andrew;
-                        bulky.Value = payton;
+                        bulkProperty.Units = unit;
+                        bulkProperty.Value = value;
 
-                        if (reese != null)
+                        if (param != null)
                         {
                             // A parameter containing F keeps the unit F, and only the letter is
                             // removed. The number is not converted.
-                            if (reese.Contains("F"))
+                            if (param.Contains("F"))
                             {
-                                bulky.ParamUnits = "F";
-                                bulky.ParamVal = reese.Replace("F", "");
+                                bulkProperty.ParamUnits = "F";
+                                bulkProperty.ParamVal = param.Replace("F", "");
                             }
                             else
                             {
-                                bulky.ParamVal = reese;
-                                bulky.ParamUnits = "C";
+                                bulkProperty.ParamVal = param;
+                                bulkProperty.ParamUnits = "C";
                             }
                         }
-                        else { bulky.ParamVal = null; bulky.ParamUnits = null; }
+                        else { bulkProperty.ParamVal = null; bulkProperty.ParamUnits = null; }
                         // The key is the cleaned name plus the parameter text; a null parameter
                         // adds nothing. A repeated name and parameter throws here.
-                        _bulkPropTable.Add(jones + reese, bulky);
+                        _bulkPropTable.Add(propName + param, bulkProperty);
                     }
                 }
             }
@@ -1941,12 +1940,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void DistillationSheet(int sheetIndex, int disInitRow, int disInitCol, ref int totalCutNumber)
         {
-            int whiles = 0;
-            int beginFlag = 0;
+            int headerMark = 0;
+            int firstDataRow = 0;
 
-            int subFlag = 0;
+            int emptyRows = 0;
             int nameMatchCount = 0;
-            int dissmCol = 0;
+            int cutPointCol = 0;
             int disMMCol = 0;
             int disVVCol = 0;
             int cummmCol = 0;
@@ -1954,37 +1953,37 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int densCol = 0;
             for (int i = disInitRow; i < 80; i++)
             {
-                if (whiles == 0 || dissmCol == 0 || disVVCol == 0 || cumvvCol == 0 || densCol == 0)
+                if (headerMark == 0 || cutPointCol == 0 || disVVCol == 0 || cumvvCol == 0 || densCol == 0)
                 {
                     for (int j = disInitCol; j < 15; j++)
                     {
-                        Object tempt = xls.GetCellValue(sheetIndex, i, j, ref XF);
-                        string tempty = "";
+                        Object headerCell = xls.GetCellValue(sheetIndex, i, j, ref XF);
+                        string headerText = "";
                         // Each header cell is read together with the cell below it, because the
                         // labels run over two rows.
-                        Object barber = xls.GetCellValue(sheetIndex, i + 1, j, ref XF); //header continues on the next row
-                        string angel = "";
-                        if (tempt != null || barber != null)
+                        Object subHeaderCell = xls.GetCellValue(sheetIndex, i + 1, j, ref XF); //header continues on the next row
+                        string subHeaderText = "";
+                        if (headerCell != null || subHeaderCell != null)
                         {
-                            if (tempt != null)
+                            if (headerCell != null)
                             {
-                                tempty = tempt.ToString();
+                                headerText = headerCell.ToString();
                             }
-                            if (barber != null)
+                            if (subHeaderCell != null)
                             {
-                                angel = barber.ToString();
-                            }
-
-                            // whiles only marks that the header was found. Data reading begins at
-                            // beginFlag.
-                            if (angel.Contains("CUT POINT") && whiles == 0)
-                            {
-                                dissmCol = j;
-                                whiles = i + 2;
-                                beginFlag = i + 3;
+                                subHeaderText = subHeaderCell.ToString();
                             }
 
-                            if (tempty.Contains("DISTILLATE") && angel.Contains("% ON CRUDE") && disVVCol == 0)
+                            // headerMark only marks that the header was found. Data reading begins at
+                            // firstDataRow.
+                            if (subHeaderText.Contains("CUT POINT") && headerMark == 0)
+                            {
+                                cutPointCol = j;
+                                headerMark = i + 2;
+                                firstDataRow = i + 3;
+                            }
+
+                            if (headerText.Contains("DISTILLATE") && subHeaderText.Contains("% ON CRUDE") && disVVCol == 0)
                             {
                                 disMMCol = j;
                                 // The volume column is taken to be the one directly right of the
@@ -1992,13 +1991,13 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 disVVCol = j + 1;
                             }
 
-                            if (tempty.Contains("CUMULATIVE") && angel.Contains("% ON CRUDE") && cumvvCol == 0)
+                            if (headerText.Contains("CUMULATIVE") && subHeaderText.Contains("% ON CRUDE") && cumvvCol == 0)
                             {
                                 cummmCol = j;
                                 cumvvCol = j + 1;
                             }
 
-                            if (tempty.Contains("DENSITY") && angel.Contains("15") && densCol == 0)
+                            if (headerText.Contains("DENSITY") && subHeaderText.Contains("15") && densCol == 0)
                             {
                                 densCol = j;
                             }
@@ -2011,85 +2010,85 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (whiles != 0 || dissmCol != 0 || disVVCol != 0 || cumvvCol != 0 || densCol != 0)
+            if (headerMark != 0 || cutPointCol != 0 || disVVCol != 0 || cumvvCol != 0 || densCol != 0)
             {
                 // Reading ends after 4 consecutive rows with no cut-point cell, or at row 99.
-                for (int k = beginFlag; k < 100 && subFlag < 4; k++)
+                for (int k = firstDataRow; k < 100 && emptyRows < 4; k++)
                 {
-                    Object disss = xls.GetCellValue(sheetIndex, k, dissmCol, ref XF);
+                    Object cutPoint = xls.GetCellValue(sheetIndex, k, cutPointCol, ref XF);
                     Object disMM = xls.GetCellValue(sheetIndex, k, disMMCol, ref XF);
                     Object disVV = xls.GetCellValue(sheetIndex, k, disVVCol, ref XF);
-                    Object cumss = xls.GetCellValue(sheetIndex, k, cummmCol, ref XF);
+                    Object cumMM = xls.GetCellValue(sheetIndex, k, cummmCol, ref XF);
                     Object cumVV = xls.GetCellValue(sheetIndex, k, cumvvCol, ref XF);
-                    Object dense = xls.GetCellValue(sheetIndex, k, densCol, ref XF);
-                    if (disss != null)
+                    Object dens = xls.GetCellValue(sheetIndex, k, densCol, ref XF);
+                    if (cutPoint != null)
                     {
-                        string lonzo = disss.ToString();
-                        string otis = "";
-                        string puff = "";
-                        string kobe = "";
-                        string dessert = "";
-                        string soundgarden = "";
+                        string cutPointLabel = cutPoint.ToString();
+                        string disMMText = "";
+                        string disVVText = "";
+                        string cumMMText = "";
+                        string cumVVText = "";
+                        string densText = "";
                         if (disMM != null)
                         {
-                            otis = disMM.ToString();
+                            disMMText = disMM.ToString();
                             // Labels are translated only until 3 consecutive misses. After that
                             // the rows are cut temperatures, and they are kept as raw text.
                             if (nameMatchCount <= 2)
                             {
-                                if (_componentTable.TryGetValue(lonzo, out lonzo))
+                                if (_componentTable.TryGetValue(cutPointLabel, out cutPointLabel))
                                 {
                                     nameMatchCount = 0;
                                 }
                                 else
                                 {
-                                    // TryGetValue sets lonzo to null on a miss, so the raw label
+                                    // TryGetValue sets cutPointLabel to null on a miss, so the raw label
                                     // is restored.
-                                    lonzo = disss.ToString();
+                                    cutPointLabel = cutPoint.ToString();
                                     nameMatchCount++;
                                 }
                             }
                             // Add throws if a cut-point label appears twice on the sheet.
-                            _distDISmmTable.Add(lonzo, otis);
+                            _distDISmmTable.Add(cutPointLabel, disMMText);
                         }
                         if (disVV != null)
                         {
-                            puff = disVV.ToString();
-                            _distDISvvTable.Add(lonzo, puff);
+                            disVVText = disVV.ToString();
+                            _distDISvvTable.Add(cutPointLabel, disVVText);
                         }
-                        if (cumss != null)
+                        if (cumMM != null)
                         {
-                            kobe = cumss.ToString();
-                            _distCUMmmTable.Add(lonzo, kobe);
+                            cumMMText = cumMM.ToString();
+                            _distCUMmmTable.Add(cutPointLabel, cumMMText);
                         }
                         if (cumVV != null)
                         {
-                            dessert = cumVV.ToString();
-                            _distCUMvvTable.Add(lonzo, dessert);
+                            cumVVText = cumVV.ToString();
+                            _distCUMvvTable.Add(cutPointLabel, cumVVText);
                         }
-                        if (dense != null)
+                        if (dens != null)
                         {
-                            soundgarden = dense.ToString();
-                            _distDensTable.Add(lonzo, soundgarden);
+                            densText = dens.ToString();
+                            _distDensTable.Add(cutPointLabel, densText);
                         }
 
                         // The n-butane row also becomes a cut from IBP to 8.8889 °C, using its
                         // cumulative yields and density. The counter is advanced here and not
                         // inside the helper.
-                        if (lonzo == "N-BUTANE")
+                        if (cutPointLabel == "N-BUTANE")
                         {//8.88889
-                            enterLightEndGasCutFromDistillationSheet("IBP-8.8889", kobe, dessert, soundgarden, ref totalCutNumber);
+                            enterLightEndGasCutFromDistillationSheet("IBP-8.8889", cumMMText, cumVVText, densText, ref totalCutNumber);
                             totalCutNumber++;
                         }
-                        else if (lonzo == "GPL")
+                        else if (cutPointLabel == "GPL")
                         {
                             // The LPG row becomes a cut from IBP to 15.0 instead.
-                            enterLightEndGasCutFromDistillationSheet("IBP-15.0", kobe, dessert, soundgarden, ref totalCutNumber);
+                            enterLightEndGasCutFromDistillationSheet("IBP-15.0", cumMMText, cumVVText, densText, ref totalCutNumber);
                             totalCutNumber++;
                         }
-                        subFlag = 0;
+                        emptyRows = 0;
                     }
-                    else { subFlag++; }
+                    else { emptyRows++; }
 
                 }
             }
@@ -2103,78 +2102,78 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         {
             int carbonNumberCol = 1;
             int cutTbpCol = 1;
-            int colSize = 0;
-            int cutCarbon = 0;
-            int cutHeaderRow = 0;
-            int crudeCarbon = 0;
+            int cutDataRow = 0;
+            int crudeDataRow = 0;
+            int crudeHeaderRow = 0;
+            int crudeColCount = 0;
             int cutColCount = 0;
-            int rowSize = 0;
-            int rowFlag = 0;
-            int flag = 0;
-            int subFlag = 0;
+            int cutHeaderRow = 0;
+            int cutEmptyRows = 0;
+            int headersFound = 0;
+            int emptyCols = 0;
             string cutRange = "";
-            bool bypass = false;
-            int flag3 = 0; //tbp rows
-            int flag4 = 0;
+            bool cutDataFound = false;
+            int crudeColsSearched = 0; //tbp rows
+            int crudeEmptyRows = 0;
             string crudeRange = "";
-            bool bypass3 = false;
+            bool crudeDataFound = false;
             for (int i = gacInitCol - 1; i < 15; i++)
             {
-                if (flag >= 2) { break; }
+                if (headersFound >= 2) { break; }
                 else
                 {
                     for (int j = gacInitRow; j < 27; j++)
                     {
-                        if (flag >= 2) { break; }
+                        if (headersFound >= 2) { break; }
                         else
                         {
                             Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
-                            string buffy = "";
+                            string cellText = "";
                             if (val != null)
                             {
-                                buffy = val.ToString();
+                                cellText = val.ToString();
                                 // The row above the header marks which columns belong to cuts or
                                 // to crude. Following blank cells continue the last group. The
                                 // scan stops after 2 columns with neither label nor header.
-                                if (buffy.Contains("Carbon number")) //carbon sums
+                                if (cellText.Contains("Carbon number")) //carbon sums
                                 {
                                     carbonNumberCol = i;
-                                    rowSize = j;
-                                    bool cutberg2 = false;
-                                    bool crudeberg2 = false;
+                                    cutHeaderRow = j;
+                                    bool inCutGroup = false;
+                                    bool inCrudeGroup = false;
                                     for (int k = i; k < 30; k++)
                                     {
-                                        if (subFlag > 1) { break; }
+                                        if (emptyCols > 1) { break; }
                                         else
                                         {
-                                            Object crudCutInRow = xls.GetCellValue(sheetIndex, rowSize - 1, k, ref XF);
-                                            Object cutBack = xls.GetCellValue(sheetIndex, rowSize, k, ref XF);
-                                            if (crudCutInRow != null)
+                                            Object groupLabelCell = xls.GetCellValue(sheetIndex, cutHeaderRow - 1, k, ref XF);
+                                            Object headerCell = xls.GetCellValue(sheetIndex, cutHeaderRow, k, ref XF);
+                                            if (groupLabelCell != null)
                                             {
-                                                string cutOrCrude = crudCutInRow.ToString();
-                                                if (cutOrCrude.Contains("cut"))
+                                                string groupLabel = groupLabelCell.ToString();
+                                                if (groupLabel.Contains("cut"))
                                                 {
                                                     cutTbpCol = k;
                                                     cutColCount++;
-                                                    cutberg2 = true;
-                                                    crudeberg2 = false;
-                                                    subFlag = 0;
+                                                    inCutGroup = true;
+                                                    inCrudeGroup = false;
+                                                    emptyCols = 0;
                                                 }
-                                                else if (cutOrCrude.Contains("crude"))
+                                                else if (groupLabel.Contains("crude"))
                                                 {
-                                                    crudeCarbon++;
-                                                    cutberg2 = false;
-                                                    crudeberg2 = true;
-                                                    subFlag = 0;
+                                                    crudeColCount++;
+                                                    inCutGroup = false;
+                                                    inCrudeGroup = true;
+                                                    emptyCols = 0;
                                                 }
                                             }
                                             else
-                                                if (cutBack != null)
+                                                if (headerCell != null)
                                                 {
-                                                    if (cutberg2) { cutColCount++; subFlag = 0; }
-                                                    if (crudeberg2) { crudeCarbon++; subFlag = 0; }
+                                                    if (inCutGroup) { cutColCount++; emptyCols = 0; }
+                                                    if (inCrudeGroup) { crudeColCount++; emptyCols = 0; }
                                                 }
-                                                else { subFlag++; }
+                                                else { emptyCols++; }
                                         }
                                     }
 
@@ -2182,33 +2181,33 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                     // is where data begins.
                                     for (int l = (j + 1); l < 50; l++)
                                     {
-                                        if (bypass) { break; }
+                                        if (cutDataFound) { break; }
                                         else
                                         {
                                             if (xls.GetCellValue(sheetIndex, l, carbonNumberCol, ref XF) != null)
                                             {
-                                                colSize = l;
-                                                bypass = true;
+                                                cutDataRow = l;
+                                                cutDataFound = true;
                                             }
                                         }
                                     }
 
-                                    flag++;
+                                    headersFound++;
                                 }
-                                if (buffy.Contains("TBP RANGE"))  //tbpRows
+                                if (cellText.Contains("TBP RANGE"))  //tbpRows
                                 {
                                     for (int k = i; k < 15; k++)
                                     {
-                                        Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                        if (yo != null)
+                                        Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                        if (rangeCell != null)
                                         {
-                                            string jo = yo.ToString();
-                                            if (jo.Contains("-") || jo.Contains("+"))
+                                            string rangeText = rangeCell.ToString();
+                                            if (rangeText.Contains("-") || rangeText.Contains("+"))
                                             {
                                                 // Only one range is taken for the first block, and
                                                 // all of its cut columns share it.
-                                                cutRange = fixCutTempRange(jo);
-                                                flag++;
+                                                cutRange = fixCutTempRange(rangeText);
+                                                headersFound++;
                                                 break;
                                             }
                                         }
@@ -2220,59 +2219,59 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            if (bypass)
+            if (cutDataFound)
             {
                 for (int m = 0; m < 15; m++)
                 {
-                    if (flag3 >= 4) { break; }
+                    if (crudeColsSearched >= 4) { break; }
                     else
                     {
                         // The second block's header is searched 7 to 37 rows below the first data
                         // row, across 15 columns.
-                        for (int n = colSize + 7; n < 38 + colSize; n++)
+                        for (int n = cutDataRow + 7; n < 38 + cutDataRow; n++)
                         {
-                            if (flag3 >= 4) { break; }
+                            if (crudeColsSearched >= 4) { break; }
                             else
                             {
-                                Object uno = xls.GetCellValue(sheetIndex, n, (carbonNumberCol + m), ref XF);
-                                string dos = "";
-                                if (uno != null)
+                                Object blockCell = xls.GetCellValue(sheetIndex, n, (carbonNumberCol + m), ref XF);
+                                string blockText = "";
+                                if (blockCell != null)
                                 {
-                                    dos = uno.ToString();
+                                    blockText = blockCell.ToString();
 
-                                    if (dos.Contains("Carbon number"))
+                                    if (blockText.Contains("Carbon number"))
                                     {
-                                        cutHeaderRow = n;
+                                        crudeHeaderRow = n;
                                         for (int q = n + 1; q < 50; q++)
                                         {
-                                            if (bypass3) { break; }
+                                            if (crudeDataFound) { break; }
                                             else
                                             {
                                                 if (xls.GetCellValue(sheetIndex, q, carbonNumberCol, ref XF) != null)
                                                 {
 
-                                                    cutCarbon = q;
-                                                    flag3 = 0;
-                                                    bypass3 = true;
+                                                    crudeDataRow = q;
+                                                    crudeColsSearched = 0;
+                                                    crudeDataFound = true;
                                                 }
                                             }
                                         }
                                     }
-                                    if (dos.Contains("TBP RANGE"))
+                                    if (blockText.Contains("TBP RANGE"))
                                     {
 
                                         for (int p = m; p < 15; p++)
                                         {
-                                            Object tres = xls.GetCellValue(sheetIndex, n, p, ref XF);
-                                            if (tres != null)
+                                            Object rangeCell = xls.GetCellValue(sheetIndex, n, p, ref XF);
+                                            if (rangeCell != null)
                                             {
-                                                string cuatro = tres.ToString();
-                                                if (cuatro.Contains("-") || cuatro.Contains("+"))
+                                                string rangeText = rangeCell.ToString();
+                                                if (rangeText.Contains("-") || rangeText.Contains("+"))
                                                 {
-                                                    crudeRange = fixCutTempRange(cuatro);
+                                                    crudeRange = fixCutTempRange(rangeText);
                                                     // Adding 10 ends both searches once the crude range
                                                     // is found.
-                                                    flag3 += 10;
+                                                    crudeColsSearched += 10;
                                                     break;
                                                 }
                                             }
@@ -2283,111 +2282,111 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         }
                         // Counts the columns searched. The search gives up after 4 columns unless
                         // a header resets it.
-                        flag3++;
+                        crudeColsSearched++;
                     }
                 }
             }
-            for (int r = colSize; r < 100; r++)
+            for (int r = cutDataRow; r < 100; r++)
             {
-                if (rowFlag >= 4) { break; }
+                if (cutEmptyRows >= 4) { break; }
                 else
                 {
-                    Object hyuji = xls.GetCellValue(sheetIndex, r, carbonNumberCol, ref XF);
-                    if (hyuji != null)
+                    Object carbonCell = xls.GetCellValue(sheetIndex, r, carbonNumberCol, ref XF);
+                    if (carbonCell != null)
                     {
-                        string rikuto = hyuji.ToString();
+                        string carbonNumber = carbonCell.ToString();
 
                         for (int s = 0; s < cutColCount; s++)
                         {
-                            Object Juan = xls.GetCellValue(sheetIndex, rowSize, (cutTbpCol + s), ref XF);
-                            Object Cesar = xls.GetCellValue(sheetIndex, r, (cutTbpCol + s), ref XF);
-                            if (Cesar != null)
+                            Object headerCell = xls.GetCellValue(sheetIndex, cutHeaderRow, (cutTbpCol + s), ref XF);
+                            Object valueCell = xls.GetCellValue(sheetIndex, r, (cutTbpCol + s), ref XF);
+                            if (valueCell != null)
                             {
                                 // The header cell of any column that holds a value is assumed to
                                 // be filled.
-                                string Chavez = Juan.ToString();
-                                string Smith = Cesar.ToString();
+                                string header = headerCell.ToString();
+                                string value = valueCell.ToString();
 
                                 // Joins the carbon number and the column header, for example "6"
                                 // and "Napht." give "6 Napht.", which the component table knows.
-                                string diegocarlos = rikuto + " " + Chavez;
-                                string idxFrmT = (cutRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                                string component = carbonNumber + " " + header;
+                                string gcKey = (cutRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
 
-                                // TryGetValue clears diegocarlos on a miss, so the text is
+                                // TryGetValue clears component on a miss, so the text is
                                 // rebuilt.
-                                if (!_componentTable.TryGetValue(diegocarlos, out diegocarlos))
+                                if (!_componentTable.TryGetValue(component, out component))
                                 {//this is to keep the old prop from before we added the Total and don't make new cut or add the result together
-                                    diegocarlos = rikuto + " " + Chavez;
-                                    if (diegocarlos.Contains("Total"))
+                                    component = carbonNumber + " " + header;
+                                    if (component.Contains("Total"))
                                     {
                                         // Totals are also stored as a cut property under their own
                                         // name. They stay in the GC table but are filtered out by
                                         // "Total" when the XML is written. A Total column is named
                                         // "Total 6", not "6 Total": the name becomes an element
                                         // name, which cannot begin with a digit.
-                                        addCutPropDicDicEntry((Chavez.Contains("Total") ? Chavez + " " + rikuto : diegocarlos) + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, Smith);
+                                        addCutPropDicDicEntry((header.Contains("Total") ? header + " " + carbonNumber : component) + "|1|" + "% m/m" + "|2|" + "" + "|3|", cutRange, value);
                                     }
                                     else
                                     {
                                         // Unknown labels are kept but tagged. Cut sections skip
                                         // tagged entries when writing the XML, but "Crude"
                                         // sections do not.
-                                        diegocarlos = diegocarlos + "_NOTFOUND";
+                                        component = component + "_NOTFOUND";
                                     }
                                 }
 
-                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, diegocarlos, Smith);
+                                addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, gcKey, component, value);
                             }
                         }
                     }
                     else
                     {
-                        rowFlag++;
+                        cutEmptyRows++;
                     }
                 }
             }
 
-            if (bypass3)
+            if (crudeDataFound)
             {
-                for (int t = cutCarbon; t < 100; t++)
+                for (int t = crudeDataRow; t < 100; t++)
                 {
-                    if (flag4 >= 4) { break; }
+                    if (crudeEmptyRows >= 4) { break; }
                     else
                     {
-                        Object quatro = xls.GetCellValue(sheetIndex, t, carbonNumberCol, ref XF);
-                        if (quatro != null)
+                        Object carbonCell = xls.GetCellValue(sheetIndex, t, carbonNumberCol, ref XF);
+                        if (carbonCell != null)
                         {
-                            string BNE = quatro.ToString();
+                            string carbonNumber = carbonCell.ToString();
 
                             for (int u = 0; u < cutColCount; u++)
                             {
-                                Object cinco = xls.GetCellValue(sheetIndex, cutHeaderRow, (cutTbpCol + u), ref XF);
-                                Object seis = xls.GetCellValue(sheetIndex, t, (cutTbpCol + u), ref XF);
-                                if (seis != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, crudeHeaderRow, (cutTbpCol + u), ref XF);
+                                Object valueCell = xls.GetCellValue(sheetIndex, t, (cutTbpCol + u), ref XF);
+                                if (valueCell != null)
                                 {
-                                    string adams = cinco.ToString();
-                                    string smith = seis.ToString();
-                                    string idxFrmT = (crudeRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
-                                    string nashi = (BNE + " " + adams);
-                                    if (!_componentTable.TryGetValue(nashi, out nashi))
+                                    string header = headerCell.ToString();
+                                    string value = valueCell.ToString();
+                                    string gcKey = (crudeRange + "|1|" + "% m/m" + "|2|" + "" + "|3|");
+                                    string component = (carbonNumber + " " + header);
+                                    if (!_componentTable.TryGetValue(component, out component))
                                     {//this is to keep the old prop from before we added the Total and don't make new cut or add the result together
-                                        nashi = BNE + " " + adams;
-                                        if (nashi.Contains("Total"))
+                                        component = carbonNumber + " " + header;
+                                        if (component.Contains("Total"))
                                         {
-                                            addCutPropDicDicEntry((adams.Contains("Total") ? adams + " " + BNE : nashi) + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, smith);
+                                            addCutPropDicDicEntry((header.Contains("Total") ? header + " " + carbonNumber : component) + "|1|" + "% m/m" + "|2|" + "" + "|3|", crudeRange, value);
                                         }
                                         else
                                         {
-                                            nashi = nashi + "_NOTFOUND";
+                                            component = component + "_NOTFOUND";
                                         }
                                     }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, idxFrmT, nashi, smith);
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCSummary, gcKey, component, value);
                                 }
                             }
                         }
                         else
                         {
-                            flag4++;
+                            crudeEmptyRows++;
                         }
                     }
                 }
@@ -2401,11 +2400,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void GasChromatographyComponentSheet(int sheetIndex, int gccInitRow, int gccInitCol)
         {
             string cutRange = "";
-            int crudePropCol = 0;
-            int cutPropCol = 0;
-            int rowSize = 0;
-            int colSize = 0;
-            int rowFlag = 0;
+            int unitRow = 0;
+            int valueColCount = 0;
+            int headerRow = 0;
+            int firstDataRow = 0;
+            int emptyRows = 0;
 
             int cutTbpCol = 1;
             int carbonCol = 1;
@@ -2418,85 +2417,85 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
                     if (val != null)
                     {
-                        string buffy = val.ToString();
-                        if (buffy.Contains("TBP RANGE") || buffy.Contains("TBP Range"))
+                        string cellText = val.ToString();
+                        if (cellText.Contains("TBP RANGE") || cellText.Contains("TBP Range"))
                         {
                             cutTbpCol = i;
 
                             for (int k = i; k < 15; k++)
                             {
-                                Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                if (yo != null)
+                                Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                if (rangeCell != null)
                                 {
-                                    string jo = yo.ToString();
+                                    string rangeText = rangeCell.ToString();
                                     // Only a label containing '-' sets the range. The other
                                     // branches only count the label.
-                                    if (jo.Contains("-"))
+                                    if (rangeText.Contains("-"))
                                     {
-                                        cutRange = fixCutTempRange(jo);
+                                        cutRange = fixCutTempRange(rangeText);
                                         colFlag++;
                                     }
-                                    else if (jo.Contains("°"))
+                                    else if (rangeText.Contains("°"))
                                     {
-                                        if (jo.Contains("F"))
+                                        if (rangeText.Contains("F"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("C"))
+                                        else if (rangeText.Contains("C"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("R"))
+                                        else if (rangeText.Contains("R"))
                                         {
                                             colFlag++;
                                         }
                                     }
-                                    else if (jo.Contains("K")) //K is for "VBN"
+                                    else if (rangeText.Contains("K")) //K is for "VBN"
                                     {
                                         colFlag++;
                                     }
                                 }
                             }
                         }
-                        else if (buffy.Contains("Gas Chromatography"))
+                        else if (cellText.Contains("Gas Chromatography"))
                         {//compColSize
-                            rowSize = j;
+                            headerRow = j;
                             for (int l = 1; l < 15; l++)
                             {
-                                Object temp = xls.GetCellValue(sheetIndex, j, l, ref XF);
-                                if (temp != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, j, l, ref XF);
+                                if (headerCell != null)
                                 {
-                                    string costar = temp.ToString();
-                                    Object costanza = xls.GetCellValue(sheetIndex, j + 1, l, ref XF);
+                                    string headerText = headerCell.ToString();
+                                    Object unitCell = xls.GetCellValue(sheetIndex, j + 1, l, ref XF);
 
-                                    if (costanza != null)
+                                    if (unitCell != null)
                                     {
-                                        string efron = costanza.ToString();
-                                        if (!efron.Contains("v/v"))
+                                        string unitText = unitCell.ToString();
+                                        if (!unitText.Contains("v/v"))
                                         {
-                                            if (crudePropCol == 0)
+                                            if (unitRow == 0)
                                             {
                                                 // Holds the row of unit labels, not a column. That
                                                 // row supplies the unit part of each key.
-                                                crudePropCol = j + 1;
+                                                unitRow = j + 1;
                                             }
-                                            if (costar.Contains("ut")) //cut
+                                            if (headerText.Contains("ut")) //cut
                                             {
                                                 if (carbonCol == 1)
                                                 {
                                                     carbonCol = l;
                                                     colFlag++;
                                                 }
-                                                cutPropCol++;
+                                                valueColCount++;
                                             }
-                                            else if (costar.Contains("rude"))
+                                            else if (headerText.Contains("rude"))
                                             {
                                                 if (carbonCol == 1)
                                                 {
                                                     carbonCol = l;
                                                     colFlag++;
                                                 }
-                                                cutPropCol++;
+                                                valueColCount++;
                                             }
                                         }
                                     }
@@ -2507,12 +2506,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             // data begins. This works even when no blank row separates them.
                             for (int m = j + 1; m < 20; m++) //handles sheets where there is no space between the tbp range and the col with the carbon sums
                             {
-                                if (colSize != 0) { break; }
+                                if (firstDataRow != 0) { break; }
                                 else
                                 {
                                     if (xls.GetCellValue(sheetIndex, m, i, ref XF) != null)
                                     {
-                                        colSize = m;
+                                        firstDataRow = m;
                                         colFlag++;
                                     }
                                 }
@@ -2523,56 +2522,55 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             }
 
             // Reading ends after 4 consecutive empty name cells, or at row 299.
-            for (int n = colSize; n < 300; n++)
+            for (int n = firstDataRow; n < 300; n++)
             {
-                if (rowFlag >= 4) { break; }
+                if (emptyRows >= 4) { break; }
                 else
                 {
-                    Object ToeN = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
-                    if (ToeN != null)
+                    Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
+                    if (componentCell != null)
                     {
-                        string ToeNso = ToeN.ToString();
-                        for (int o = 0; o < cutPropCol; o++)
+                        for (int o = 0; o < valueColCount; o++)
                         {
-                            Object ToeO = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
-                            Object ToeP = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
-                            if (ToeP != null)
+                            Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
+                            Object valueCell = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
+                            if (valueCell != null)
                             {
-                                string ToeOso = ToeO.ToString();
-                                string ToePso = ToeP.ToString();
+                                string componentName = nameCell.ToString();
+                                string value = valueCell.ToString();
 
-                                Object ToeQ = xls.GetCellValue(sheetIndex, rowSize, carbonCol + o, ref XF);
-                                Object ToeR = xls.GetCellValue(sheetIndex, crudePropCol, carbonCol + o, ref XF);
-                                if (ToeQ != null && ToeR != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, headerRow, carbonCol + o, ref XF);
+                                Object unitCell = xls.GetCellValue(sheetIndex, unitRow, carbonCol + o, ref XF);
+                                if (headerCell != null && unitCell != null)
                                 {
-                                    string ToeQso = ToeQ.ToString();
-                                    string ToeRso = ToeR.ToString();
+                                    string header = headerCell.ToString();
+                                    string unit = unitCell.ToString();
 
                                     // Crude columns go under a "Crude" key, so they are written as
                                     // light-end components rather than as a GC cut.
-                                    if (ToeQso.Contains("rude"))
+                                    if (header.Contains("rude"))
                                     {
-                                        string idxFrmT = ("Crude" + "|1|" + ToeRso + "|2|" + "" + "|3|");
-                                        string ToeRsoo;
-                                        if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo))
-                                        { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                        string gcKey = ("Crude" + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string componentLabel;
+                                        if (!_componentTable.TryGetValue(componentName, out componentLabel))
+                                        { componentLabel = componentName + "_NOTFOUND"; }
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
                                     }
-                                    else if (ToeQso.Contains("ut"))
+                                    else if (header.Contains("ut"))
                                     {
-                                        string idxFrmT = (cutRange + "|1|" + ToeRso + "|2|" + "" + "|3|");
-                                        string ToeRsoo;
-                                        if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo)) { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                        string gcKey = (cutRange + "|1|" + unit + "|2|" + "" + "|3|");
+                                        string componentLabel;
+                                        if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
+                                        addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
                                     }
                                 }
                             }
                         }
-                        rowFlag = 0;
+                        emptyRows = 0;
                     }
                     else
                     {
-                        rowFlag++;
+                        emptyRows++;
                     }
                 }
             }
@@ -2585,10 +2583,10 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void GasChromatographyComponentSheet2(int sheetIndex, int gccInitRow, int gccInitCol)
         {
             string cutRange = "";
-            int cutPropCol = 0;
-            int rowSize = 0;
-            int colSize = 0;
-            int rowFlag = 0;
+            int valueColCount = 0;
+            int headerRow = 0;
+            int firstDataRow = 0;
+            int emptyRows = 0;
 
             int cutTbpCol = 1;
             int carbonCol = 1;
@@ -2602,63 +2600,63 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     Object val = xls.GetCellValue(sheetIndex, j, i, ref XF);
                     if (val != null)
                     {
-                        string buffy = val.ToString();
-                        if (buffy.Contains("TBP RANGE") || buffy.Contains("TBP Range"))
+                        string cellText = val.ToString();
+                        if (cellText.Contains("TBP RANGE") || cellText.Contains("TBP Range"))
                         {
                             cutTbpCol = i;
 
                             for (int k = i; k < 15; k++)
                             {
-                                Object yo = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                if (yo != null)
+                                Object rangeCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                if (rangeCell != null)
                                 {
-                                    string jo = yo.ToString();
-                                    if (jo.Contains("-"))
+                                    string rangeText = rangeCell.ToString();
+                                    if (rangeText.Contains("-"))
                                     {
-                                        cutRange = fixCutTempRange(jo);
+                                        cutRange = fixCutTempRange(rangeText);
                                         colFlag++;
                                     }
-                                    else if (jo.Contains("°"))
+                                    else if (rangeText.Contains("°"))
                                     {
-                                        if (jo.Contains("F"))
+                                        if (rangeText.Contains("F"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("C"))
+                                        else if (rangeText.Contains("C"))
                                         {
                                             colFlag++;
                                         }
-                                        else if (jo.Contains("R"))
+                                        else if (rangeText.Contains("R"))
                                         {
                                             colFlag++;
                                         }
                                     }
-                                    else if (jo.Contains("K")) //K is for "VBN"
+                                    else if (rangeText.Contains("K")) //K is for "VBN"
                                     {
                                         colFlag++;
                                     }
                                 }
                             }
                         }
-                        else if (buffy.Contains("Gas Chromatography"))
+                        else if (cellText.Contains("Gas Chromatography"))
                         {//compColSize
-                            rowSize = j;
+                            headerRow = j;
                             for (int l = 1; l < 15; l++)
                             {
-                                Object temp = xls.GetCellValue(sheetIndex, j, l, ref XF);
-                                if (temp != null)
+                                Object headerCell = xls.GetCellValue(sheetIndex, j, l, ref XF);
+                                if (headerCell != null)
                                 {
-                                    string temp2 = temp.ToString();
+                                    string headerText = headerCell.ToString();
 
-                                    if (temp2.Contains("m/m"))
+                                    if (headerText.Contains("m/m"))
                                     {
                                         // carbonCol ends at the last m/m column found. Value
-                                        // columns are read rightward from there, cutPropCol of
+                                        // columns are read rightward from there, valueColCount of
                                         // them.
                                         carbonCol = l;
 
                                         colFlag++;
-                                        cutPropCol++;
+                                        valueColCount++;
                                     }
                                 }
                             }
@@ -2666,12 +2664,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             for (int m = j + 1; m < (15 + j); m++) //handles sheets where there is no space between the tbp range and the col with the carbon sums
                             {
 
-                                if (colSize != 0) { break; }
+                                if (firstDataRow != 0) { break; }
                                 else
                                 {
                                     if (xls.GetCellValue(sheetIndex, m, i, ref XF) != null)
                                     {
-                                        colSize = m;
+                                        firstDataRow = m;
 
                                         colFlag++;
                                     }
@@ -2682,48 +2680,47 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 }
             }
 
-            for (int n = colSize; n < 300; n++)
+            for (int n = firstDataRow; n < 300; n++)
             {
-                if (rowFlag >= 4) { break; }
+                if (emptyRows >= 4) { break; }
                 else
                 {
-                    Object ToeN = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
-                    if (ToeN != null)
+                    Object componentCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF); //Component
+                    if (componentCell != null)
                     {
-                        string ToeNso = ToeN.ToString();
-                        for (int o = 0; o < cutPropCol; o++)
+                        for (int o = 0; o < valueColCount; o++)
                         {
-                            Object ToeO = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
-                            Object ToeP = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
-                            if (ToeP != null)
+                            Object nameCell = xls.GetCellValue(sheetIndex, n, cutTbpCol, ref XF);//Component
+                            Object valueCell = xls.GetCellValue(sheetIndex, n, (carbonCol + o), ref XF);//Val
+                            if (valueCell != null)
                             {
-                                string ToeOso = ToeO.ToString();
-                                string ToePso = ToeP.ToString();
+                                string componentName = nameCell.ToString();
+                                string value = valueCell.ToString();
 
-                                Object ToeQ = xls.GetCellValue(sheetIndex, rowSize, carbonCol + o, ref XF);
+                                Object headerCell = xls.GetCellValue(sheetIndex, headerRow, carbonCol + o, ref XF);
 
 
-                                if (ToeQ != null)
+                                if (headerCell != null)
                                 {
-                                    string ToeQso = ToeQ.ToString();
+                                    string header = headerCell.ToString();
 
 
                                     // The unit is written "%m/m" without a space.
                                     // UnitNodeStringFixUp still maps it to "wt %" because spaces
                                     // are removed first.
-                                    string idxFrmT = (cutRange + "|1|" + "%m/m" + "|2|" + "" + "|3|");
-                                    string ToeRsoo;
-                                    if (!_componentTable.TryGetValue(ToeOso, out ToeRsoo)) { ToeRsoo = ToeOso + "_NOTFOUND"; }
-                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, idxFrmT, ToeRsoo, ToePso);
+                                    string gcKey = (cutRange + "|1|" + "%m/m" + "|2|" + "" + "|3|");
+                                    string componentLabel;
+                                    if (!_componentTable.TryGetValue(componentName, out componentLabel)) { componentLabel = componentName + "_NOTFOUND"; }
+                                    addGCPropDicDicEntry(ref _assayGCDataTableFromGCComponents, gcKey, componentLabel, value);
 
                                 }
                             }
                         }
-                        rowFlag = 0;
+                        emptyRows = 0;
                     }
                     else
                     {
-                        rowFlag++;
+                        emptyRows++;
                     }
                 }
             }
@@ -2734,7 +2731,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
 
         /// <summary>
-        /// Reads a cut table, made of a TBP range header row followed by property rows. whiles
+        /// Reads a cut table, made of a TBP range header row followed by property rows. headerMarks
         /// counts 7 header markers: range column, density column pair, range data column, name
         /// column and yield columns. Rows are read only when the count is exactly 7.
         /// </summary>
@@ -2746,12 +2743,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             int ctpColumn = 1;
             int ccvColumn = 1;
             int extraColumn = 1;
-            int cydyColumn = 0;
+            int firstCutCol = 0;
 
-            int cMethod = 0;
-            int cutSize = 0;
-            int severity = 0;
-            int whiles = 0;
+            int cutColSpan = 0;
+            int yieldRowsLeft = 0;
+            int unmatchedRows = 0;
+            int headerMarks = 0;
 
             bool aromaTics = false;
             bool distillateTics = false;
@@ -2760,78 +2757,76 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             string yield = "";
             string prop = "";
 
-            int contCounter = 0;
-            for (int i = cusInitCol; i < 15 && whiles < 7; i++)
+            int emptyCells = 0;
+            for (int i = cusInitCol; i < 15 && headerMarks < 7; i++)
             {
-                for (int j = cusInitRow; j < 30 && whiles < 7; j++)
+                for (int j = cusInitRow; j < 30 && headerMarks < 7; j++)
                 {
                     string cell = ""; //Value of Object Matrix
-                    Object zed = xls.GetCellValue(sheetIndex, j, i, ref XF); //pulled
+                    Object cellValue = xls.GetCellValue(sheetIndex, j, i, ref XF); //pulled
 
-                    if (zed != null)
+                    if (cellValue != null)
                     {
-                        cell = zed.ToString();
+                        cell = cellValue.ToString();
 
                         if (cell.Contains("TBP RANGE"))//contains TRP Ranges
                         {
                             cutRangeCol = j;
                             for (int k = i; k < 27; k++)
                             {
-                                if (contCounter >= 3) { break; }
+                                if (emptyCells >= 3) { break; }
                                 else
                                 {
-                                    string txt = "";
-                                    Object xtx = xls.GetCellValue(sheetIndex, j, k, ref XF);
-                                    if (xtx != null)
+                                    string headerText = "";
+                                    Object headerCell = xls.GetCellValue(sheetIndex, j, k, ref XF);
+                                    if (headerCell != null)
                                     {
-                                        txt = xtx.ToString();
+                                        headerText = headerCell.ToString();
                                         if (ccvColumn == 1)
                                         {
                                             // The first filled cell right of "TBP RANGE" becomes
                                             // the value column for unnamed rows.
-                                            ccvColumn = k; whiles++; 
+                                            ccvColumn = k; headerMarks++; 
                                         }
-                                        else if (txt.Contains("C") && ctpColumn == 1)
+                                        else if (headerText.Contains("C") && ctpColumn == 1)
                                         {
-                                            char charIndex1 = Convert.ToChar(65 + (k - 1));
                                             densityCol = k;
-                                            char charIndex2 = Convert.ToChar(65 + (k - 2));
                                             ctpColumn = k - 1;
-                                            whiles = whiles + 2;
+                                            headerMarks = headerMarks + 2;
                                         }
-                                        else if (txt.Contains("-") || txt.Contains("+"))
+                                        else if (headerText.Contains("-") || headerText.Contains("+"))
                                         {
-                                            if (cMethod == 0)
+                                            if (cutColSpan == 0)
                                             {
-                                                // cydyColumn is the first range column. Cut values
-                                                // are read from there across cMethod columns, up to
+                                                // firstCutCol is the first range column. Cut values
+                                                // are read from there across cutColSpan columns, up to
                                                 // the last range, empty columns between included.
-                                                cydyColumn = k; whiles++;
+                                                firstCutCol = k; headerMarks++;
                                             }
-                                            cMethod = k - cydyColumn + 1;
+                                            cutColSpan = k - firstCutCol + 1;
 
-                                            txt = fixCutTempRange(txt);
+                                            headerText = fixCutTempRange(headerText);
 
                                             // Every range gets the next global index. A range
                                             // already listed is re-pointed to the new index.
-                                            addDicEntry(ref _assayCutList, txt, totalCutNumber);
+                                            addDicEntry(ref _assayCutList, headerText, totalCutNumber);
                                             totalCutNumber++;
-                                            contCounter = 0; //counter to end index search
+                                            emptyCells = 0; //counter to end index search
                                         }
                                     }
 
                                     else
                                     {
                                         // After the first range, 3 empty cells end the range row.
-                                        if (cMethod > 0) { contCounter++; }//Apparently Spread, So finish on empty
+                                        if (cutColSpan > 0) { emptyCells++; }//Apparently Spread, So finish on empty
                                     }
                                 }
                             }
                         }
-                        else if (cell.Contains("DENSITY")) { nameColumn = i; whiles++; }
+                        else if (cell.Contains("DENSITY")) { nameColumn = i; headerMarks++; }
                         else if (cell.Contains("YIELD % ON CRUDE"))
                         {
-                            ccvColumn = i; extraColumn = i + 1; whiles = whiles + 2;
+                            ccvColumn = i; extraColumn = i + 1; headerMarks = headerMarks + 2;
                         }
                     }
                 }
@@ -2841,16 +2836,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             {
                 // Rows are read until 4 consecutive rows match no branch below, or row 99 is
                 // reached.
-                if (whiles == 7 && severity < 4)
+                if (headerMarks == 7 && unmatchedRows < 4)
                 {
-                    Object inity = xls.GetCellValue(sheetIndex, n, nameColumn, ref XF); //property name
-                    Object unity = xls.GetCellValue(sheetIndex, n, ccvColumn, ref XF);
-                    Object typy = xls.GetCellValue(sheetIndex, n, extraColumn, ref XF);
+                    Object nameCell = xls.GetCellValue(sheetIndex, n, nameColumn, ref XF); //property name
+                    Object yieldCell = xls.GetCellValue(sheetIndex, n, ccvColumn, ref XF);
+                    Object extraCell = xls.GetCellValue(sheetIndex, n, extraColumn, ref XF);
 
-                    if (inity != null)
+                    if (nameCell != null)
                     {//gets all values for cut data matrixs
 
-                        comp = inity.ToString();
+                        comp = nameCell.ToString();
 
                         // A section heading switches how later unnamed rows are read: aromatics
                         // rows become properties, distillation rows become distribution points.
@@ -2868,57 +2863,57 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                     else
                     {
                         comp = null;
-                        if (unity != null)
+                        if (yieldCell != null)
                         {
-                            yield = unity.ToString();
+                            yield = yieldCell.ToString();
                             // A "YIELD" row under an aromatics section makes the next two unnamed
                             // rows yields.
-                            if(yield.Contains("YIELD")){ cutSize = 2; } // For Aromatics Sheets
+                            if(yield.Contains("YIELD")){ yieldRowsLeft = 2; } // For Aromatics Sheets
                         }
                         else { yield = null; }
 
-                        if (typy != null)
+                        if (extraCell != null)
                         {
-                            prop = "Aromatic" + typy.ToString();
+                            prop = "Aromatic" + extraCell.ToString();
                         }
                         else { prop = null; }
                     }
 
-                    string tedious;
+                    string componentLabel;
                     // Branch order matters. Component names go to GC first. Every other named row,
                     // except one naming both DISTILLATION and AROMATICS, goes to cut properties.
-                    if (comp != null && _componentTable.TryGetValue(NameNodeStringFixUp(comp), out tedious))
+                    if (comp != null && _componentTable.TryGetValue(NameNodeStringFixUp(comp), out componentLabel))
                     {//sends to gcdata
-                        collectGCDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, tedious);
-                        severity = 0;
+                        collectGCDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, componentLabel);
+                        unmatchedRows = 0;
                     }
                     else if (comp != null && (!comp.Contains("DISTILLATION") || !comp.Contains("AROMATICS")))
                     {//sends to selfproperty                        
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, comp, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, comp, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
                     else if (distillateTics && comp == null && yield != null)
                     {//send to distribution
-                        collectCutDistDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, yield);
-                        severity = 0;
+                        collectCutDistDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, yield);
+                        unmatchedRows = 0;
                     }
-                    else if (comp == null && cutSize > 0) // pick up on aromatics
+                    else if (comp == null && yieldRowsLeft > 0) // pick up on aromatics
                     {//send to yield
-                        collectCutYieldDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, densityCol);
-                        cutSize--;
-                        severity = 0;
+                        collectCutYieldDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, densityCol);
+                        yieldRowsLeft--;
+                        unmatchedRows = 0;
                     }
                     else if (aromaTics && comp == null && yield != null)
                     {//send to selfprops for "extra" aromatic info
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, yield, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, yield, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
                     else if (aromaTics && comp == null && yield == null && prop != null)
                     {
-                        collectCutPropDataInRow(sheetIndex, cydyColumn, cMethod, cutRangeCol, n, prop, ctpColumn, densityCol);
-                        severity = 0;
+                        collectCutPropDataInRow(sheetIndex, firstCutCol, cutColSpan, cutRangeCol, n, prop, ctpColumn, densityCol);
+                        unmatchedRows = 0;
                     }
-                    else { severity++; }
+                    else { unmatchedRows++; }
                 }
             }
         }
@@ -3033,54 +3028,54 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private void collectCutPropDataInRow(int sheetIndex, int FirstCutCol, int NumOfCuts, int TitleRow, int CurrentRow,
                                              string PropertyName, int TempColInt, int UnitColInt)
         {
-            Object temp = xls.GetCellValue(sheetIndex, CurrentRow, TempColInt, ref XF); //required
-            Object unit = xls.GetCellValue(sheetIndex, CurrentRow, UnitColInt, ref XF); //required
-            string val;
-            string buffy;
+            Object paramCell = xls.GetCellValue(sheetIndex, CurrentRow, TempColInt, ref XF); //required
+            Object unitCell = xls.GetCellValue(sheetIndex, CurrentRow, UnitColInt, ref XF); //required
+            string paramValue;
+            string unit;
             string tempUnit = "";
             bool paraFlag = false; // set when the unit is "dmm"
-            if (unit != null)
+            if (unitCell != null)
             {
-                buffy = unit.ToString();
+                unit = unitCell.ToString();
                 // VBN rows are dropped here, as they are in CrudeSheet.
-                if (buffy.Contains("VBN"))
+                if (unit.Contains("VBN"))
                     return; //skip rows with a "VBN" unit
-                if (buffy.Contains("dmm"))
+                if (unit.Contains("dmm"))
                 {
-                    buffy = "mm";
+                    unit = "mm";
                     paraFlag = true;
                 }
             }
-            else { buffy = ""; }
+            else { unit = ""; }
 
-            if (temp != null)
+            if (paramCell != null)
             {
-                val = temp.ToString();
-                val = val.Replace("°", "");//for KVIS
+                paramValue = paramCell.ToString();
+                paramValue = paramValue.Replace("°", "");//for KVIS
 
                 // A kinematic viscosity parameter is taken as Celsius even when the cell has no C.
                 // The unit tests run in order: C, ditto, F, K, R.
-                if (val.Contains("C") || PropertyName.Contains("KINEMATIC")) { tempUnit = "C"; val = val.Replace("C", ""); }//for KVIS
+                if (paramValue.Contains("C") || PropertyName.Contains("KINEMATIC")) { tempUnit = "C"; paramValue = paramValue.Replace("C", ""); }//for KVIS
                 else if (PropertyName.Contains("\"\"")) { tempUnit = "C"; } //for GCC and kv
-                else if (val.Contains("F")) { tempUnit = "F"; val = val.Replace("F", ""); }
-                else if (val.Contains("K")) { tempUnit = "K"; val = val.Replace("K", ""); }
-                else if (val.Contains("R")) { tempUnit = "R"; val = val.Replace("R", ""); }
+                else if (paramValue.Contains("F")) { tempUnit = "F"; paramValue = paramValue.Replace("F", ""); }
+                else if (paramValue.Contains("K")) { tempUnit = "K"; paramValue = paramValue.Replace("K", ""); }
+                else if (paramValue.Contains("R")) { tempUnit = "R"; paramValue = paramValue.Replace("R", ""); }
 
             }
-            else { val = ""; tempUnit = ""; }
+            else { paramValue = ""; tempUnit = ""; }
 
             // With no unit, parameter or temperature cell, the parameter is taken from digits in
             // the name. For example "VISCOSITY 100C" gives tempUnit "C" and value "100", and the
             // unit stays empty.
-            if (buffy == "" && val == "" && tempUnit == "") //for Kinimatic viscosity 210F also works on gcc
+            if (unit == "" && paramValue == "" && tempUnit == "") //for Kinimatic viscosity 210F also works on gcc
             {
                 string[] parms = FindParametersInPropertyName(PropertyName);
-                buffy = parms[0];
+                unit = parms[0];
                 tempUnit = parms[1];
-                val = parms[2];
+                paramValue = parms[2];
             }
 
-            string myKey1 = PropertyName + "|1|" + buffy + "|2|" + tempUnit + "|3|" + val;
+            string myKey1 = PropertyName + "|1|" + unit + "|2|" + tempUnit + "|3|" + paramValue;
 
             // Columns from the first to the last range column; one without a range title is
             // skipped, whatever it holds.
@@ -3183,19 +3178,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             char[] returnStringArrayNum = new char[20];
             char[] returnStringArrayAlpha = new char[20];
 
-            int flagArray = 0;
-            int flagArrayAlphaNum = 0;
+            int digitCount = 0;
+            int letterCount = 0;
             for (int i = 0; i < bufferStringArray.Length; i++) //count the length of the string
             {
                 if (bufferStringArray[i] >= '0' && bufferStringArray[i] <= '9')//if its a number
                 {
-                    returnStringArrayNum[flagArray] = bufferStringArray[i];
-                    flagArray++;
+                    returnStringArrayNum[digitCount] = bufferStringArray[i];
+                    digitCount++;
                 }
-                else if (flagArray >= 1 && bufferStringArray[i] >= 'C' && bufferStringArray[i] <= 'R')//catch parameter units, end on catch
+                else if (digitCount >= 1 && bufferStringArray[i] >= 'C' && bufferStringArray[i] <= 'R')//catch parameter units, end on catch
                 {
-                    returnStringArrayAlpha[flagArrayAlphaNum] = bufferStringArray[i];
-                    flagArrayAlphaNum++;
+                    returnStringArrayAlpha[letterCount] = bufferStringArray[i];
+                    letterCount++;
                 }
             }
 
@@ -3291,11 +3286,11 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessNumberOfCuts(Dictionary<string, int> _assayCutList, XmlNode propNode)   //only adding all cuts
         {
-            string newCutPoint;
-            string newCutPoint2;
+            string cutIBP;
+            string cutEBP;
             XmlAttribute attr;
-            XmlNode numCuts3;
-            XmlNode numCuts4;
+            XmlNode ibpEntry;
+            XmlNode ebpEntry;
             XmlNode IBPNode = AppendAttr("IBP",
                         new string[] { "ParameterUnit", "ParameterValue", "Unit" },
                         new string[] { "", "", "C" });
@@ -3309,29 +3304,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // EBP.
                 attr = doc.CreateAttribute("P" + kvp.Value.ToString());
                 attr.Value = "Cut" + (kvp.Value + 1).ToString();
-                numCuts3 = doc.CreateNode("element", "P"+ kvp.Value.ToString(), "");
-                newCutPoint = getCutIBP(kvp.Key);
-                numCuts3.InnerText = newCutPoint;
+                ibpEntry = doc.CreateNode("element", "P"+ kvp.Value.ToString(), "");
+                cutIBP = getCutIBP(kvp.Key);
+                ibpEntry.InnerText = cutIBP;
 
-                numCuts4 = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
-                newCutPoint2 = getCutEBP(kvp.Key);
-                numCuts4.InnerText = newCutPoint2;
+                ebpEntry = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
+                cutEBP = getCutEBP(kvp.Key);
+                ebpEntry.InnerText = cutEBP;
 
                 foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutYieldTable)
                 {
-                    bool notFound = false;
+                    bool found = false;
                     foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
                     {
                         if (kvp.Key == kvp3.Key) //compares names
                         {
                             propNode.Attributes.Append(attr); //makes new Attributes for Crude(X)
-                            EBPNode.AppendChild(numCuts4);
-                            IBPNode.AppendChild(numCuts3);//makes new nodes for OverviewNode
-                            notFound = true;
+                            EBPNode.AppendChild(ebpEntry);
+                            IBPNode.AppendChild(ibpEntry);//makes new nodes for OverviewNode
+                            found = true;
                             break;
                         }
                     }
-                    if (notFound) { break; }
+                    if (found) { break; }
                 }
             }
             propNode.AppendChild(IBPNode);
@@ -3344,12 +3339,12 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessCutYieldForXML(XmlNode propNode, Dictionary<string, int> _assayCutList, Dictionary<string, Dictionary<string, string>> _assayCutYieldTable)
         {
-            XmlNode val;
+            XmlNode yieldNode;
             XmlNode crdNode = doc.DocumentElement.SelectSingleNode("Crude");
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutYieldTable)
             {
-                val = AppendAttr("Yield", new string[] { "ParameterUnit", "ParameterValue", "Unit" }, new string[] { "", "", kvp2.Key });
-                propNode.AppendChild(val);
+                yieldNode = AppendAttr("Yield", new string[] { "ParameterUnit", "ParameterValue", "Unit" }, new string[] { "", "", kvp2.Key });
+                propNode.AppendChild(yieldNode);
                 crdNode.AppendChild(propNode);
 
                 foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
@@ -3361,8 +3356,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                             XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                             crdPropNode.InnerText = (kvp3.Value.Trim());
 
-                            val.AppendChild(crdPropNode);
-                            propNode.AppendChild(val);
+                            yieldNode.AppendChild(crdPropNode);
+                            propNode.AppendChild(yieldNode);
                         }
                     }
                 }
@@ -3375,7 +3370,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         /// </summary>
         private void ProcessCutPropForXML(XmlNode propNode, Dictionary<string, int> _assayCutList, Dictionary<string, Dictionary<string, string>> _assayCutPropTable)
         {
-            XmlNode val;
+            XmlNode propertyNode;
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp2 in _assayCutPropTable)
@@ -3393,9 +3388,9 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 // marker and is not "0".
                 if (_DNRCalculatedProperties.Contains(keyEnties[0])) { nodeIsGood = false; }
 
-                val = AppendAttr(keyEnties[0], new string[] { "ParameterUnit", "ParameterValue", "Unit" },
+                propertyNode = AppendAttr(keyEnties[0], new string[] { "ParameterUnit", "ParameterValue", "Unit" },
                       new string[] { keyEnties[3], keyEnties[2], keyEnties[1] });
-                propNode.AppendChild(val);
+                propNode.AppendChild(propertyNode);
                 crdNode.AppendChild(propNode);
 
                 foreach (KeyValuePair<string, string> kvp3 in kvp2.Value)
@@ -3409,16 +3404,16 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                                 XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                                 crdPropNode.InnerText = fixEntryValue(kvp3.Value.Trim());
 
-                                val.AppendChild(crdPropNode);
-                                propNode.AppendChild(val);
+                                propertyNode.AppendChild(crdPropNode);
+                                propNode.AppendChild(propertyNode);
                             }
                             else if (!nodeIsGood && !kvp3.Value.Contains("[c]") && !kvp3.Value.Contains("[C]") && kvp3.Value != "0")
                             {
                                 XmlNode crdPropNode = doc.CreateNode("element", "P" + kvp.Value.ToString(), "");
                                 crdPropNode.InnerText = fixEntryValue(kvp3.Value.Trim());
 
-                                val.AppendChild(crdPropNode);
-                                propNode.AppendChild(val);
+                                propertyNode.AppendChild(crdPropNode);
+                                propNode.AppendChild(propertyNode);
                             }
                         }
                     }
@@ -3451,14 +3446,14 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
 
-            int builder2 = 5;
+            int distCutNumber = 5;
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayCutDistTable)
             {
-                builder2++;
+                distCutNumber++;
 
                 discutnode = AppendAttr("Cut",
                             new string[] { "Name", "CompBasis", "Method", "FBP", "IBP", "Unit", "TempUnit" },
-                            new string[] { "Dist" + Convert.ToString(builder2), compBasis, "TBP", getCutEBP(kvp.Key), getCutIBP(kvp.Key), "%", "C" });
+                            new string[] { "Dist" + Convert.ToString(distCutNumber), compBasis, "TBP", getCutEBP(kvp.Key), getCutIBP(kvp.Key), "%", "C" });
 
                 foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                 {//In System, These are For Distribution Cut Values
@@ -3515,21 +3510,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
         /// <summary>
         /// Writes the GC data. "Crude" ranges become light-end components. Other ranges become
-        /// GCData&lt;n&gt; cuts. builder runs across all three tables, so the cut names stay
+        /// GCData&lt;n&gt; cuts. gcCutNumber runs across all three tables, so the cut names stay
         /// unique.
         /// </summary>
         private void ProcessGCDataForXML(XmlNode gcNode, XmlNode lightEndInfoNode, XmlNode bulkNode, XmlNode propNode,
                                          Dictionary<string, int> _assayCutList)
         {
-            XmlNode syCompNode;
+            XmlNode componentNode;
             XmlNode root = doc.DocumentElement;
             XmlNode crdNode = root.SelectSingleNode("Crude");
-            int builder = 0;
-            //str is formatted as; "BROADCUT NAME|1|% m/m|2||3|"
+            int gcCutNumber = 0;
+            //kvp.Key is formatted as; "BROADCUT NAME|1|% m/m|2||3|"
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromGCComponents)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Lightends, Components, SpecialValues, etc
@@ -3539,29 +3534,29 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         // "Crude" entries skip totals but keep names tagged _NOTFOUND.
                         if (!kvp2.Key.Contains("Total"))//this is to ignore totals
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut", new string[]{"Name", "CompBasis", "IBP", "FBP", "TempUnit"},
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                    XmlNode gcCutNode = AppendAttr("Cut", new string[]{"Name", "CompBasis", "IBP", "FBP", "TempUnit"},
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))//this is to ignore totals
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3570,8 +3565,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromGCSummary)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Light ends, components, special values, etc
@@ -3580,30 +3575,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut",
+                    XmlNode gcCutNode = AppendAttr("Cut",
                                 new string[] { "Name", "CompBasis", "IBP", "FBP", "TempUnit" },
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3612,8 +3607,8 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
 
             foreach (KeyValuePair<string, Dictionary<string, string>> kvp in _assayGCDataTableFromCuts)
             {
-                string[] str = ParseKey(kvp.Key);
-                str[1] = UnitNodeStringFixUp(str[1]);
+                string[] keyParts = ParseKey(kvp.Key);
+                keyParts[1] = UnitNodeStringFixUp(keyParts[1]);
 
                 if (kvp.Key.Contains("Crude"))
                 {//collects Light ends, components, special values, etc
@@ -3622,30 +3617,30 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            lightEndInfoNode.AppendChild(syCompNode);
+                            lightEndInfoNode.AppendChild(componentNode);
                             crdNode.AppendChild(lightEndInfoNode);
                         }
                     }
                 }
                 else if (!kvp.Key.Contains("Crude"))
                 {
-                    XmlNode compNode1 = AppendAttr("Cut",
+                    XmlNode gcCutNode = AppendAttr("Cut",
                                 new string[] { "Name", "CompBasis", "IBP", "FBP", "TempUnit" },
-                                new string[] { "GCData" + Convert.ToString(builder), str[1], getCutIBP(str[0]), getCutEBP(str[0]), "C" });
-                    builder++;
+                                new string[] { "GCData" + Convert.ToString(gcCutNumber), keyParts[1], getCutIBP(keyParts[0]), getCutEBP(keyParts[0]), "C" });
+                    gcCutNumber++;
                     foreach (KeyValuePair<string, string> kvp2 in kvp.Value)
                     {
                         string relabeledLightEnd = kvp2.Key;
                         if (!kvp2.Key.Contains("Total") && !kvp2.Key.Contains("NOTFOUND"))
                         {
-                            syCompNode = AppendAttr("Component",
+                            componentNode = AppendAttr("Component",
                                         new string[] { "Label", "Value" },
                                         new string[] { relabeledLightEnd, fixEntryValue(kvp2.Value) });
-                            compNode1.AppendChild(syCompNode);
-                            gcNode.AppendChild(compNode1);
+                            gcCutNode.AppendChild(componentNode);
+                            gcNode.AppendChild(gcCutNode);
                             crdNode.AppendChild(gcNode);
                         }
                     }
@@ -3699,21 +3694,21 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         //splits a key into name, unit, value and temperature unit
         private string[] ParseKey(string cutPropEntryKey)
         {
-            string ene;
-            string uno;
-            string pare;
-            string peren;
+            string name;
+            string unit;
+            string value;
+            string tempUnit;
 
             int idxOne = cutPropEntryKey.IndexOf("|1|");//length
             int idxTwo = cutPropEntryKey.IndexOf("|2|");//length
             int idxThree = cutPropEntryKey.IndexOf("|3|"); //length
 
-            ene = cutPropEntryKey.Substring(0, idxOne) ?? ""; //name
-            uno = cutPropEntryKey.Substring((idxOne + 3), (idxTwo - idxOne - 3)) ?? "";//unit
-            peren = cutPropEntryKey.Substring((idxTwo + 3), (idxThree - idxTwo - 3)) ?? ""; //tempUnit
-            pare = cutPropEntryKey.Substring((idxThree + 3), (cutPropEntryKey.Length - idxThree - 3)) ?? ""; //val
+            name = cutPropEntryKey.Substring(0, idxOne) ?? ""; //name
+            unit = cutPropEntryKey.Substring((idxOne + 3), (idxTwo - idxOne - 3)) ?? "";//unit
+            tempUnit = cutPropEntryKey.Substring((idxTwo + 3), (idxThree - idxTwo - 3)) ?? ""; //tempUnit
+            value = cutPropEntryKey.Substring((idxThree + 3), (cutPropEntryKey.Length - idxThree - 3)) ?? ""; //val
 
-            return new string[] { ene, uno, pare, peren };
+            return new string[] { name, unit, value, tempUnit };
         }
 
         /// <summary>
@@ -3850,27 +3845,27 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
             Name = Name.Replace("Oil", "");
             Name = Name.Replace("C.O.", "");
             Name = Name.Trim();
-            char[] buffy = Name.ToCharArray();
-            for (int i = 1; i < buffy.Length; i++)
+            char[] letters = Name.ToCharArray();
+            for (int i = 1; i < letters.Length; i++)
             {
-                if (buffy[i] >= 'A' && buffy[i] <= 'Z' && buffy[i - 1] != ' ' && buffy[i - 1] != '_'
-                    && buffy[i - 1] != '\'' && buffy[i - 1] != '(' && buffy[i - 1] != '-' && buffy[i - 1] != '/')
+                if (letters[i] >= 'A' && letters[i] <= 'Z' && letters[i - 1] != ' ' && letters[i - 1] != '_'
+                    && letters[i - 1] != '\'' && letters[i - 1] != '(' && letters[i - 1] != '-' && letters[i - 1] != '/')
                 {
-                    if (i != (buffy.Length - 1))
+                    if (i != (letters.Length - 1))
                     {
-                        if (buffy[i + 1] != '.')
+                        if (letters[i + 1] != '.')
                         {
-                            buffy[i] = Convert.ToChar(buffy[i] + 32);
+                            letters[i] = Convert.ToChar(letters[i] + 32);
                         }
                     }
                     else
                     {
-                        buffy[i] = Convert.ToChar(buffy[i] + 32);
+                        letters[i] = Convert.ToChar(letters[i] + 32);
                     }
                 }
             }
-            string yee = new string(buffy, 0, buffy.Length);
-            return yee.Replace("_", "");
+            string casedName = new string(letters, 0, letters.Length);
+            return casedName.Replace("_", "");
         }
 
         /// <summary>
@@ -3907,18 +3902,18 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         private string getAPI(string API)
         {
             API = API.Trim();
-            string APIbuffy = "";
+            string truncatedAPI = "";
 
             if (API.Contains("."))
             {
                 int index = API.IndexOf(".");
                 if ((index + 2) < API.Length)
                 {
-                    APIbuffy = API.Substring(0, (index + 2));
+                    truncatedAPI = API.Substring(0, (index + 2));
                 }
                 else
                 {
-                    APIbuffy = API;
+                    truncatedAPI = API;
                 }
             }
             else if (API.Contains(","))
@@ -3926,19 +3921,19 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
                 int index = API.IndexOf(",");
                 if ((index + 2) < API.Length)
                 {
-                    APIbuffy = API.Substring(0, (index + 2));
+                    truncatedAPI = API.Substring(0, (index + 2));
                 }
                 else
                 {
-                    APIbuffy = API;
+                    truncatedAPI = API;
                 }
-                APIbuffy = APIbuffy.Replace(",", "."); //Changes "," to "." for all API
+                truncatedAPI = truncatedAPI.Replace(",", "."); //Changes "," to "." for all API
             }
             else
             {
-                APIbuffy = API;
+                truncatedAPI = API;
             }
-            return APIbuffy;
+            return truncatedAPI;
         }
 
         private string fixCutTempRange(string CutTempRange)
