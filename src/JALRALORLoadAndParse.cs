@@ -3649,7 +3649,7 @@ namespace BelneLia.TorroRex.ExternalAssaySupport
         }
         #endregion
 
-        #region Change Shit up
+        #region Label and key translation
         //make it say normal phrase
         private string TranslateDistillationCStringToNumber(string oldDistillationCutPointLabel)
         {
